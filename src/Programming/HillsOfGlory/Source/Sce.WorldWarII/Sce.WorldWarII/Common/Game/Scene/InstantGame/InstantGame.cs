@@ -1,0 +1,11 @@
+namespace HillsOfGloryPSM
+{
+	public class InstantGame
+	{
+
+		public void Update()
+		{
+		}
+
+	};
+};

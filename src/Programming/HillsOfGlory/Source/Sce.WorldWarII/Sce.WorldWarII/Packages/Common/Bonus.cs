@@ -1,0 +1,9 @@
+namespace HillsOfGloryPSM
+{
+	public class BonusManager
+	{
+		public BonusManager()
+		{
+		}
+	};
+};

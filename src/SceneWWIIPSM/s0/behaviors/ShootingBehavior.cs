@@ -1,0 +1,122 @@
+using System;
+using Sce.PlayStation.Core;
+
+
+namespace HillsOfGloryPSM
+{
+	public class ShootingBehavior : AbstractBehavior, BehaviorFactory
+	{
+
+		protected CharacterController m_pCharacter;
+		
+		protected bool m_bFrozen;
+		
+		protected bool m_bShooting;
+		
+		public ShootingBehavior()
+		{
+		}
+		
+		public ShootingBehavior(CharacterController pCharacter) : base()
+		{
+			m_pCharacter = pCharacter;
+			m_bFrozen = false;
+			m_bShooting = true;
+			
+			pCharacter.SetAngle( (pCharacter.GetPosition().X < 320.0f) ? 1 : -1);
+			CharacterController.ECharacterAnimationFlags eFlags = CharacterController.ECharacterAnimationFlags.E_CHARACTER_ANIMATION_END_CALLBACK;
+			eFlags |= CharacterController.ECharacterAnimationFlags.E_CHARACTER_ANIMATION_DAMAGE;
+			eFlags |= CharacterController.ECharacterAnimationFlags.E_CHARACTER_ANIMATION_DIRECTION;
+			
+			m_pCharacter.PlayAnimation("Shoot_Shoot", eFlags);
+			m_pCharacter.SetState(CharacterController.CharacterState.E_CHARACTER_STATE_SHOOTING);
+		}
+		
+		public override void Dispose()
+		{
+			this.UnFreeze();
+		}
+		
+		public AbstractBehavior CreateBehavior(CharacterController pCharacter)
+		{
+			return new WalkingBehavior(pCharacter);
+		}
+		
+		public override void CharacterAnimationHasEnded(string sAnimationName)
+		{
+			CharacterController.ECharacterAnimationFlags eFlags = CharacterController.ECharacterAnimationFlags.E_CHARACTER_ANIMATION_END_CALLBACK;
+			eFlags |= CharacterController.ECharacterAnimationFlags.E_CHARACTER_ANIMATION_DAMAGE;
+			eFlags |= CharacterController.ECharacterAnimationFlags.E_CHARACTER_ANIMATION_DIRECTION;
+			
+			if(StringTool.StartWith(sAnimationName, "Shoot_Shoot"))
+			{
+				m_pCharacter.PlayAnimation("Shoot_Idle", eFlags);
+				m_bShooting = false;
+			}
+			else
+			{
+				m_pCharacter.SetNextBehavior(this);
+			}
+		}
+		
+		public override bool UpdateCharacter(float fDt)
+		{
+			if(!m_bFrozen && m_bShooting)
+			{
+				Shoot();
+				m_bShooting = false;
+				m_pCharacter.SetState(CharacterController.CharacterState.E_CHARACTER_STATE_WALKING);
+			}
+			return false;
+		}
+		
+		public override void Pause()
+		{
+		}
+		
+		public override void Restart()
+		{
+		}
+		
+		public override void Freeze()
+		{
+			m_bFrozen = true;
+			m_pCharacter.FreezeAnimation();
+			this.Pause();
+		}
+		
+		public override void UnFreeze()
+		{
+			m_bFrozen = false;
+			m_pCharacter.UnFreezeAnimation();
+			this.Restart();
+		}
+		
+		protected void Shoot()
+		{
+			m_pCharacter.GetWWIIMap().GetBunkerController().HitBunker(m_pCharacter.GetCurrentShootDamage());
+			
+			string sSoundID = "";
+			System.Random rnd;
+			if(m_pCharacter.GetHittableType() == EHittable.E_HITTABLE_FIRST)
+			{
+				rnd = new System.Random();
+				if(rnd.Next()%2==1) 
+					sSoundID = "Soldat_shoot01";
+				else
+					sSoundID = "Soldat_shoot02";
+			}
+			else if (m_pCharacter.GetHittableType() == EHittable.E_HITTABLE_CHAR_TANK)
+				sSoundID = "Tank_shoot";
+			
+			
+			AbstractBasicSoundEffect oSoundEffect = AppMain.application.GetSoundEngine().GetEffectByName(sSoundID, SoundType.SOUND_TYPE_BACKGROUND, this);
+			if(oSoundEffect != null)
+			{
+				oSoundEffect.Start();
+				AppMain.application.GetSoundEngine().ReleaseASoundEffect(oSoundEffect, this);
+			}
+		}
+	}
+
+}
