@@ -17,7 +17,7 @@ namespace HillsOfGloryPSM
         Scene m_pScene;
         ResourceStringManager m_pManager;
         Window m_pWindow;
-        Sce.PlayStation.Core.Graphics.Texture2D[] m_aHeroTexture = new Sce.PlayStation.Core.Graphics.Texture2D[(int)HeroId.Num];
+        Sce.PlayStation.Core.Graphics.Texture2D[] m_aHeroTexture = new Sce.PlayStation.Core.Graphics.Texture2D[(int)HeroId.E_HERO_COUNT];
 
         public BilanHeroMenu(ResourceStringManager pManager, Container pContainer, Scene pScene, UIScene pUIScene)
         {
@@ -39,7 +39,7 @@ namespace HillsOfGloryPSM
             m_pUIScene.RemoveWidget(m_pWindow);
             m_pContainer.AddWidget(m_pWindow);
 
-            for (int i = 0; i < (int)HeroId.Num; i++)
+            for (int i = 0; i < (int)HeroId.E_HERO_COUNT; i++)
             {
                 m_aHeroTexture[i] = m_pScene.GetTextureBank().GetTexture(new ResourceInfo(WWIIEnum.oHeroTable[i].texture_id));
             }

@@ -69,6 +69,7 @@ namespace HillsOfGloryPSM {
             eTrophyRank,
 
             eTrophyCount,
+            eTrophyDestroyProps,
         };
         #endregion
     #region ArmorResistance

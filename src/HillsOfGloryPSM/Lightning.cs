@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
-using EasyPeasyFirstPersonEngine;
 
 namespace HillsOfGloryPSM
 {

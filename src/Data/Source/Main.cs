@@ -122,7 +122,12 @@ namespace HillsOfGloryPSM
 				}
 				else if(_currentStage.GetExitName() == "PlayEndless")
 				{
-					_currentStage.Dispose();
+					AbstractStage tmpAbstractStage = _currentStage;
+					WWIIEndlessLevel pTmpLevel = new WWIIEndlessLevel("WWIIEndlessLevel", m_ResourceStringManager, "WWIIEndlessLevel");
+
+					_currentStage = new WWIILevelLoadingScreen("Loading", tmpAbstractStage, pTmpLevel);
+					_currentStage.InitScene();
+					_currentStage.Init();
 				}
 			}
 			else if(_currentStage is WWIIEndlessLevel)
@@ -138,7 +143,7 @@ namespace HillsOfGloryPSM
 				_currentStage.InitScene();
 				_currentStage.Init();
 			}
-			else if(_currentStage is CampaignMenuStage)
+			else if(_currentStage is CampaignMenuStage || _currentStage is TutoMenuStage)
 			{	
 				if(_currentStage.GetExitName() == "PlayCampaign")
 				{

@@ -78,10 +78,10 @@ namespace HillsOfGloryPSM {
         {
             base.UpdateAchivements();
 
-            if (!AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyPlayEndless))
+            if (!AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyPlayEndless))
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyPlayEndless);
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + eTrophies.eTrophyPlayEndless, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyPlayEndless, true);
             }
 
             if (!m_sUnlockedAchivementsInPreviousSessions.TimeEndless &&
@@ -90,7 +90,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyTimeEndless);
                 m_sUnlockedAchivementsInThisSession.TimeEndless = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + eTrophies.eTrophyTimeEndless, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyTimeEndless, true);
             }
 
             if (!m_sUnlockedAchivementsInPreviousSessions.ScoreEndless &&
@@ -99,7 +99,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyScoreEndless);
                 m_sUnlockedAchivementsInThisSession.ScoreEndless = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + eTrophies.eTrophyScoreEndless, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyScoreEndless, true);
             }
         }
     }

@@ -311,18 +311,18 @@ namespace HillsOfGloryPSM {
 
         private void CheckAchivements()
         {
-            m_sUnlockedAchivementsInPreviousSessions.DestroyProps = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyDestroyProps);
-            m_sUnlockedAchivementsInPreviousSessions.SoldiersKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyKillSoldiers);
-            m_sUnlockedAchivementsInPreviousSessions.TanksKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyKillTanks);
-            m_sUnlockedAchivementsInPreviousSessions.VTBKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyKillVTB);
-            m_sUnlockedAchivementsInPreviousSessions.OfficerKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyKillOfficers);
-            m_sUnlockedAchivementsInPreviousSessions.SSKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyKillSS);
+            m_sUnlockedAchivementsInPreviousSessions.DestroyProps = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyDestroyProps);
+            m_sUnlockedAchivementsInPreviousSessions.SoldiersKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyKillSoldiers);
+            m_sUnlockedAchivementsInPreviousSessions.TanksKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyKillTanks);
+            m_sUnlockedAchivementsInPreviousSessions.VTBKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyKillVTB);
+            m_sUnlockedAchivementsInPreviousSessions.OfficerKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyKillOfficers);
+            m_sUnlockedAchivementsInPreviousSessions.SSKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyKillSS);
 
-            m_sUnlockedAchivementsInPreviousSessions.ElectricityKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyElectricity);
-            m_sUnlockedAchivementsInPreviousSessions.FlameKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyFlame);
+            m_sUnlockedAchivementsInPreviousSessions.ElectricityKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyElectricity);
+            m_sUnlockedAchivementsInPreviousSessions.FlameKills = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyFlame);
 
-            m_sUnlockedAchivementsInPreviousSessions.TimeEndless = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyTimeEndless);
-            m_sUnlockedAchivementsInPreviousSessions.ScoreEndless = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + eTrophies.eTrophyScoreEndless);
+            m_sUnlockedAchivementsInPreviousSessions.TimeEndless = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyTimeEndless);
+            m_sUnlockedAchivementsInPreviousSessions.ScoreEndless = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyScoreEndless);
         }
 
         protected virtual void UpdateAchivements()

@@ -234,6 +234,11 @@ namespace HillsOfGloryPSM.Collections {
 		} 
 	} 
 
+	public class NodeList<T> : AbstractNodeList<T, Node<T>> {
+		public NodeList() : base() {}
+		public NodeList(int initialSize) : base(initialSize) {}
+	}
+
 	public class AbstractNodeList<T, U> : System.Collections.ObjectModel.Collection<U> where U : Node<T> {		
 		public AbstractNodeList() : base() {} 
 

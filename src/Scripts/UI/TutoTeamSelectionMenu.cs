@@ -139,9 +139,9 @@ namespace HillsOfGloryPSM
 			m_TextureTable[UNAVAILABLE2] = m_pScene.GetTextureBank().GetTexture(new ResourceInfo("HeroTuto03"));
 			
 			// On force les héros
-			m_aSelectedHero[0] = (int)HeroId.E_HERO_0;
-			m_aSelectedHero[1] = (int)HeroId.E_HERO_1;
-			m_aSelectedHero[2] = (int)HeroId.E_HERO_2;
+			m_aSelectedHero[0] = (int)HeroId.E_HERO_1;
+			m_aSelectedHero[1] = (int)HeroId.E_HERO_2;
+			m_aSelectedHero[2] = (int)HeroId.E_HERO_3;
 			
 			// Et on update les slots
 			m_iSelectedSlot = 0;
@@ -218,7 +218,7 @@ namespace HillsOfGloryPSM
 				"TeamMenu03",
 				"TeamMenu04"
 			};
-			m_pManager.SetVariableValue("heroName", WWIIEnum.oHeroTable[(int)HeroId.E_HERO_0].name_id);
+			m_pManager.SetVariableValue("heroName", WWIIEnum.oHeroTable[(int)HeroId.E_HERO_1].name_id);
 			
 			for(int i = 0; i < aPopups.Length; i++)
 			{

@@ -55,21 +55,21 @@ namespace HillsOfGloryPSM
 
 			switch (WWIIEnum.oMissionTable[Convert.ToInt32(eMission)].type)
 			{
-				case (WWIIEnum.MissionType.eMissionAccident):
+				case (MissionType.eMissionAccident):
 					{
 						m_pWindow.GetWidgetAtPath("PictoAccident").SetVisible(true);
 						m_pWindow.GetWidgetAtPath("PictoDefense").SetVisible(false);
 						m_pWindow.GetWidgetAtPath("PictoAttack").SetVisible(false);
 					}
 					break;
-				case (WWIIEnum.MissionType.eMissionDefense):
+				case (MissionType.eMissionDefense):
 					{
 						m_pWindow.GetWidgetAtPath("PictoAccident").SetVisible(false);
 						m_pWindow.GetWidgetAtPath("PictoDefense").SetVisible(true);
 						m_pWindow.GetWidgetAtPath("PictoAttack").SetVisible(false);
 					}
 					break;
-				case (WWIIEnum.MissionType.eMissionAttack):
+				case (MissionType.eMissionAttack):
 					{
 						m_pWindow.GetWidgetAtPath("PictoAccident").SetVisible(false);
 						m_pWindow.GetWidgetAtPath("PictoDefense").SetVisible(false);

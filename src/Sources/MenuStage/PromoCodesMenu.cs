@@ -47,6 +47,7 @@ namespace HillsOfGloryPSM
 
         public void Init(Window par1)
         {
+            m_pBackButton = par1.GetWidgetAtPath<Button>("Back");
         }
 	};
 }

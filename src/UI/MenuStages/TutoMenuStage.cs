@@ -100,7 +100,7 @@ namespace HillsOfGloryPSM
 			return true;
 		}
 
-		public void GoToTeamSelection(Sce.PlayStation.HighLevel.UI.Widget pSender)
+		public void GoToTeamSelection(Widget pSender)
 		{
 			if(m_pTeamSelectMenu != null)
 			{
@@ -121,7 +121,7 @@ namespace HillsOfGloryPSM
 			m_sExitName = sExitName;
 		}
 
-		public void StartGame(Sce.PlayStation.HighLevel.UI.Widget pSender)
+		public void StartGame(Widget pSender)
 		{
 			if(m_pTeamSelectMenu != null)
 			{

@@ -39,7 +39,7 @@ namespace HillsOfGloryPSM
 
         }
 
-        public void Init()    {
+        public override bool Init()    {
             m_bShouldShowPopUpAtEndOfTimer = false;
             m_bPowerHasBeenSuccesfullyLaunched = false;
 			m_pWatchPower = null;
@@ -91,6 +91,7 @@ namespace HillsOfGloryPSM
             Button pNextWave = m_pInGameMenu.GetUIScene().GetWidgetAtPath<Button>("Root.IGMenu.NextWave");
             pNextWave.SetEnabled(false);
             pNextWave.SetVisible(false);
+            return true;
         }
 
         public void UnLoad()

@@ -26,7 +26,7 @@ namespace HillsOfGloryPSM
 
         }
 
-        public void Init()
+        public override bool Init()
         {
             base.Init();
             this.Stop();
@@ -64,6 +64,7 @@ namespace HillsOfGloryPSM
 
             m_pWWIIMap.GetWavesManager().TruncateNextWaves();
             RegisterEventListener();
+            return true;
         }
 
         public void UnLoad()

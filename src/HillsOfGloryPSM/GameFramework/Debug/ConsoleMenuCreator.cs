@@ -9,6 +9,8 @@ using Sce.PlayStation.HighLevel.UI;
 
 namespace HillsOfGloryPSM.Debug
 {
+	using Button = Sce.PlayStation.HighLevel.UI.Button;
+
 	public class ConsoleMenuCreator : Dialog
 	{
 		const int i_Column = 3;
@@ -58,7 +60,7 @@ namespace HillsOfGloryPSM.Debug
 			this.Button_Back.TextFont = new UIFont( FontAlias.System, 25, FontStyle.Regular );
 			this.Button_Back.Style = ButtonStyle.Default;
 			this.Button_Back.Text = "Back";
-			this.BackgroundStyle = DialogBackgroundStyle.DefaultStyle;
+			this.BackgroundStyle = DialogBackgroundStyle.Default;
 			this.CustomBackgroundNinePatchMargin = new NinePatchMargin( 34, 34, 34, 34 );
 			this.CustomBackgroundColor =  new UIColor( 0.0f, 0.0f, 0.0f, 0.0f );
 

@@ -1,6 +1,6 @@
 namespace HillsOfGloryPSM
 {
-	public class LevelExitStage
+	public class LevelExitStage : AbstractExitStage
 	{
 		private int m_iScore;		
 		private int m_iTime;

@@ -386,16 +386,16 @@ namespace HillsOfGloryPSM
 						break;
 					case eTrophies.eTrophyOriginalTeam:
 						if(pLevelExit.IsVictory() && m_iPlayedMission == eMissionDefinition.eC3M6 && 
-							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char1Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.eHeroHumanus].power1 &&
-							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char2Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.eHeroSweeper].power1 &&
-							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char3Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.eHeroTitanus].power1)
+							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char1Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.E_HERO_1].power1 &&
+							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char2Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.E_HERO_2].power1 &&
+							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char3Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.E_HERO_3].power1)
 							bHasBeenUnlocked = true;
 						break;
 					case eTrophies.eTrophyFemaleTeam:
 						if(pLevelExit.IsVictory() && 
-							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char1Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.eHeroSamba].power1 &&
-							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char2Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.eHeroGazell].power1 &&
-							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char3Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.eHeroFaucheuse].power1)
+							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char1Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.E_HERO_7].power1 &&
+							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char2Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.E_HERO_5].power1 &&
+							m_pDict.GetStringByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char3Power1Id]+"Name") == WWIIEnum.oHeroTable[(int)HeroId.E_HERO_6].power1)
 							bHasBeenUnlocked = true;
 						break;
 					case eTrophies.eTrophyHighLvlTeam:

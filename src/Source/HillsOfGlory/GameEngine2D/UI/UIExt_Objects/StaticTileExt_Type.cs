@@ -113,7 +113,7 @@ public class StaticTile : BaseTile
 		}
 
 		
-		_geometry		= new Geometry(Sce.PlayStation.Core.Graphics.ePrimitiveType.ePrimitiveTypeTriangleStrip);
+		_geometry		= new Geometry(ePrimitiveType.ePrimitiveTypeTriangleStrip);
 
 		Atlas pAtlas	= Atlas;
 		if (pAtlas == null)

@@ -4,7 +4,6 @@ using System.Linq;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Imaging;
-using PssCommon;
 
 namespace HillsOfGloryPSM
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Imaging;
-using PssCommon;
 
 namespace HillsOfGloryPSM
 {

@@ -4,7 +4,6 @@ using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Imaging;
 using System.Xml;
-using PssCommon;
 
 namespace HillsOfGloryPSM
 {

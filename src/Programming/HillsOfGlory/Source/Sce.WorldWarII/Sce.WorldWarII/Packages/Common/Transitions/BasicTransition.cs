@@ -1,6 +1,5 @@
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
-using PssCommon;
 
 namespace HillsOfGloryPSM
 {

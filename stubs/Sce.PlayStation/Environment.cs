@@ -1,0 +1,40 @@
+// Stand-in for the PSM SDK (Sce.PlayStation.Core.Environment), written from the game's calls.
+// Env PSM_FRAMES=<n>: the host asks to quit after n frames; PSM_LANGUAGE overrides the system language ("en-US").
+using System;
+
+namespace Sce.PlayStation.Core.Environment
+{
+	public static class SystemEvents
+	{
+		private static readonly int s_iMaxFrames = int.TryParse(System.Environment.GetEnvironmentVariable("PSM_FRAMES"), out int n) ? n : -1;
+
+		public static int FrameCount { get; private set; }
+
+		public static bool IsQuitRequested { get { return s_iMaxFrames >= 0 && FrameCount >= s_iMaxFrames; } }
+
+		public static void CheckEvents()
+		{
+			FrameCount++;
+		}
+	}
+
+	public static class SystemParameters
+	{
+		public static string Language { get { return System.Environment.GetEnvironmentVariable("PSM_LANGUAGE") ?? "en-US"; } }
+	}
+
+	public static class Shell
+	{
+		public struct Action
+		{
+			public string Url;
+
+			public static Action BrowserAction(string url) { return new Action { Url = url }; }
+		}
+
+		public static void Execute(ref Action action)
+		{
+			Console.WriteLine("Shell: open " + action.Url);
+		}
+	}
+}

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using Sce.PlayStation.Core;
+using Xunit;
+
+namespace HillsOfGloryPSM.Tests
+{
+	// One power of each gesture family, fired in a level by a touch script through GestureManager and PowerManager.
+	// Assumes: the splash screens lead to MainMenuStage (which creates the sound engine), Campagne1Mission1 (CurrentMission 0)
+	// sends soldiers, and PowersSettings/LevelTilesBank hold the powers, tiles and animations the powers use.
+	public class PowersTests
+	{
+		private static readonly string[] s_tTeam = { "Tap_Rifle", "SlideDown_Tesla", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Napalm", "DoubleSlide_Nuke" };
+
+		private class PowersLevel : WWIILevel
+		{
+			public PowersLevel() : base("WIILevel", AppMain.application.ResourceStringManager, "WIILevel")
+			{
+			}
+
+			public PowerManager Powers { get { return m_pPowerManager; } }
+			public WWIIMap Map { get { return m_pWWIIMap; } }
+		}
+
+		// Starts the game, and once on the main menu replaces it by a level played with s_tTeam, as WWIILevelLoadingScreen does.
+		private static PowersLevel StartLevel()
+		{
+			TestGame.Start();
+			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1200, "main menu");
+			UserSettings pSave = AppMain.application.UserSettingsMan.GetUserSettings("Save");
+			for(int i = 0; i < 6; i++)
+			{
+				pSave.SetStringSetting(PowerManager.oPowerTypeKey[i] + "Name", s_tTeam[i]);
+				pSave.SetIntSetting(PowerManager.oPowerTypeKey[i] + "Level", 1);
+			}
+			TestGame.Stage.Dispose();
+			PowersLevel pLevel = new PowersLevel();
+			pLevel.InitScene();
+			pLevel.Init();
+			typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppMain.application, pLevel);
+			return pLevel;
+		}
+
+		// Stops the first soldier to come at vAt and returns it.
+		private static CharacterController Soldier(PowersLevel pLevel, Vector2 vAt)
+		{
+			List<HittableObject> oSoldiers = pLevel.Map.GetCharactersManager().GetOnScreenCharacters()[0];
+			TestGame.Until(() => oSoldiers.Count > 0, 3600, "a soldier on the field");
+			CharacterController pSoldier = (CharacterController)oSoldiers[0];
+			pSoldier.Stop();
+			pSoldier.SetPosition(vAt);
+			return pSoldier;
+		}
+
+		private static Vector2 Center(HittableObject pObject)
+		{
+			return (pObject.GetCollisionBox().GetCorner(0) + pObject.GetCollisionBox().GetCorner(2)) * 0.5f;
+		}
+
+		// Touch script line of a game-space point (inverse of GraphicsDeviceRotated.FromScreen).
+		private static string Line(int iFrame, Vector2 vGame, string sStatus, int iFinger)
+		{
+			BaseGraphicsDevice pGraphic = AppMain.application.Graphic;
+			Vector2 vOffset = pGraphic.GetDeviceDefaultOffset();
+			float fX = (1.0f - (vGame.Y - vOffset.Y) / pGraphic.Width) * 960.0f;
+			float fY = (1.0f - (vGame.X + vOffset.X) / pGraphic.Height) * 544.0f;
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3} {4}\n", iFrame, fX, fY, sStatus, iFinger);
+		}
+
+		// One finger: down at vFrom, moves to vTo over iMoveFrames frames, stays iHoldFrames, lifts.
+		private static string Finger(int iFinger, Vector2 vFrom, Vector2 vTo, int iMoveFrames, int iHoldFrames)
+		{
+			StringBuilder oScript = new StringBuilder(Line(0, vFrom, "Down", iFinger));
+			for(int i = 1; i <= iMoveFrames; i++)
+				oScript.Append(Line(i, vFrom + (vTo - vFrom) * ((float)i / iMoveFrames), "Move", iFinger));
+			oScript.Append(Line(iMoveFrames + iHoldFrames + 1, vTo, "Up", iFinger));
+			return oScript.ToString();
+		}
+
+		// The power of ePower, just reloaded, is fired by the script built around the soldier's center; it must damage
+		// the soldier within iMaxFrames and be reloading at that moment.
+		private static void FireAndCheckDamage(PowerType ePower, string sPowerName, Vector2 vSoldierAt, Func<Vector2, string> pScript, int iMaxFrames)
+		{
+			PowersLevel pLevel = StartLevel();
+			try
+			{
+				AbstractPower pPower = pLevel.Powers.GetPowerByType(ePower);
+				Assert.Equal(sPowerName, pPower.GetName());
+				CharacterController pSoldier = Soldier(pLevel, vSoldierAt);
+				float fHitPoint = pSoldier.GetHitPoint();
+				pPower.SetPowerIndicatorState(PowerIndicatorState.E_POWERINDICATOR_STATE_END_LOADING);
+
+				TestGame.Touch(pScript(Center(pSoldier)));
+				TestGame.Until(() => pSoldier.GetHitPoint() < fHitPoint, iMaxFrames, sPowerName + " damages the soldier");
+				Assert.NotEqual(PowerIndicatorState.E_POWERINDICATOR_STATE_LOADED, pPower.GetPowerIndicatorState());
+			}
+			finally
+			{
+				pLevel.Dispose();
+			}
+		}
+
+		[Fact]
+		public void Tap_Rifle_DamagesTheTappedSoldier()
+		{
+			FireAndCheckDamage(PowerType.E_POWER_GUNMAN_FIRST, "Tap_Rifle", new Vector2(320, 400),
+				v => Finger(0, v, v, 3, 0), 120);
+		}
+
+		[Fact]
+		public void SlideDown_Tesla_DamagesASoldierOnTheSlide()
+		{
+			FireAndCheckDamage(PowerType.E_POWER_GUNMAN_SECOND, "SlideDown_Tesla", new Vector2(320, 400),
+				v => Finger(0, v + new Vector2(0, 300), v, 8, 0), 300);
+		}
+
+		[Fact]
+		public void LongPress_Frag_DamagesThePressedSoldier()
+		{
+			FireAndCheckDamage(PowerType.E_POWER_ARTILLERYMAN_FIRST, "LongPress_Frag", new Vector2(320, 400),
+				v => Finger(0, v, v, 1, 80), 400);
+		}
+
+		[Fact]
+		public void SlideHorizontal_Mortar_ShellsASoldierOnTheSlideLine()
+		{
+			FireAndCheckDamage(PowerType.E_POWER_ARTILLERYMAN_SECOND, "SlideHorizontal_Mortar", new Vector2(320, 400),
+				v => Finger(0, new Vector2(100, v.Y), new Vector2(420, v.Y), 8, 0), 600);
+		}
+
+		[Fact]
+		public void Pinch_Napalm_BurnsASoldierAtThePinchCenter()
+		{
+			FireAndCheckDamage(PowerType.E_POWER_LOGISTICIAN_FIRST, "Pinch_Napalm", new Vector2(320, 400),
+				v => Finger(0, v - new Vector2(40, 0), v - new Vector2(140, 0), 8, 0) + Finger(1, v + new Vector2(40, 0), v + new Vector2(140, 0), 8, 0), 200);
+		}
+
+		[Fact]
+		public void DoubleSlide_Nuke_DamagesASoldierAnywhere()
+		{
+			FireAndCheckDamage(PowerType.E_POWER_LOGISTICIAN_SECOND, "DoubleSlide_Nuke", new Vector2(150, 250),
+				v => Finger(0, new Vector2(250, 700), new Vector2(250, 350), 8, 0) + Finger(1, new Vector2(390, 700), new Vector2(390, 350), 8, 0), 400);
+		}
+	}
+}

@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Reflection;
+using HillsOfGloryPSM;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace HillsOfGloryPSM.Tests
+{
+	// Starts the game as AppMain.Main does, on the host stand-in (/Application -> src, /Documents -> a fresh folder).
+	public static class TestGame
+	{
+		public static string Root
+		{
+			get
+			{
+				string sDir = AppContext.BaseDirectory;
+				while(!File.Exists(Path.Combine(sDir, "src", "HillsOfGloryPSM.csproj")))
+					sDir = Path.GetDirectoryName(sDir);
+				return sDir;
+			}
+		}
+
+		public static void Host(bool bFreshDocuments)
+		{
+			string sDocuments = Path.Combine(Root, ".documents-tests");
+			if(bFreshDocuments && Directory.Exists(sDocuments))
+				Directory.Delete(sDocuments, true);
+			Directory.CreateDirectory(sDocuments);
+			Link("/Application", Path.Combine(Root, "src"));
+			Link("/Documents", sDocuments);
+		}
+
+		private static void Link(string sLink, string sTarget)
+		{
+			if(new FileInfo(sLink).LinkTarget == sTarget)
+				return;
+			if(File.Exists(sLink) || Directory.Exists(sLink))
+				File.Delete(sLink);
+			File.CreateSymbolicLink(sLink, sTarget);
+		}
+
+		public static HillsOfGlory Start(bool bFreshDocuments = true)
+		{
+			Host(bFreshDocuments);
+			AppMain.application = new HillsOfGlory();
+			Assert.True(AppMain.application.Initialize());
+			return AppMain.application;
+		}
+
+		public static void Frames(int iCount)
+		{
+			for(int i = 0; i < iCount; i++)
+				AppMain.application.Frame();
+		}
+
+		// Runs frames until the condition holds; fails after iMaxFrames.
+		public static void Until(Func<bool> pCondition, int iMaxFrames, string sWhat)
+		{
+			for(int i = 0; i < iMaxFrames && !pCondition(); i++)
+				AppMain.application.Frame();
+			Assert.True(pCondition(), "not reached: " + sWhat);
+		}
+
+		public static AbstractStage Stage
+		{
+			get { return (AbstractStage)typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppMain.application); }
+		}
+
+		public static void Touch(string sScript)
+		{
+			string sPath = Path.GetTempFileName();
+			File.WriteAllText(sPath, sScript);
+			Sce.PlayStation.Core.Input.Touch.Replay(sPath);
+		}
+	}
+}

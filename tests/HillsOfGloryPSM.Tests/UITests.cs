@@ -1,0 +1,113 @@
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using Sce.PlayStation.Core;
+using Xunit;
+
+namespace HillsOfGloryPSM.Tests
+{
+	public class UITests
+	{
+		// Touch script point of a UI-space point (portrait, y up): the inverse of GraphicsDeviceRotated.FromScreen.
+		private static string Point(Vector2 vUI)
+		{
+			BaseGraphicsDevice pGraphic = AppMain.application.Graphic;
+			Vector2 vOffset = pGraphic.GetDeviceDefaultOffset();
+			float fX = (1.0f - (vUI.Y - vOffset.Y) / pGraphic.Width) * 960.0f;
+			float fY = (1.0f - (vUI.X + vOffset.X) / pGraphic.Height) * 544.0f;
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1}", fX, fY);
+		}
+
+		// Press at vFrom, slide to vTo, lift there; the scene is updated after each frame as a stage would.
+		private static void Press(UIScene pUIScene, Vector2 vFrom, Vector2 vTo)
+		{
+			TestGame.Touch("0 " + Point(vFrom) + " Down\n1 " + Point(vTo) + " Move\n2 " + Point(vTo) + " Up\n");
+			for (int i = 0; i < 4; i++)
+			{
+				TestGame.Frames(1);
+				pUIScene.Update();
+			}
+		}
+
+		private static Button AddButton(Container pParent, string sName, float fX, StringBuilder oClicks)
+		{
+			Button pButton = new Button();
+			pButton.SetName(sName);
+			pButton.SetLocation(new Vector2(fX, 400));
+			pButton.SetSize(new Vector2(200, 80));
+			pButton.SetSoundTap("");
+			pButton.SetCallback(delegate(Widget pSender) { oClicks.Append(pSender.GetName() + ";"); });
+			pParent.AddWidget(pButton);
+			return pButton;
+		}
+
+		private static Window AddWindow(Container pParent, string sName)
+		{
+			Window pWindow = new Window();
+			pWindow.SetName(sName);
+			pWindow.SetSize(new Vector2(640, 960));
+			pParent.AddWidget(pWindow);
+			return pWindow;
+		}
+
+		[Fact]
+		public void Touches_GoToTheButtonUnderTheFinger_AndToTheShownPopupOnly()
+		{
+			TestGame.Start();
+			UIScene pUIScene = new UIScene(AppMain.application.ResourceStringManager, new Scene());
+			pUIScene.SetEnabled(true);
+			ContainerWithTransition pRoot = new ContainerWithTransition();
+			pRoot.SetName("Root");
+			pRoot.SetSize(new Vector2(640, 960));
+			pUIScene.AddWidgetToScene(pRoot);
+			Window pPage = AddWindow(pRoot, "Page");
+			Window pPopup = AddWindow(pRoot, "Popup");
+			StringBuilder oClicks = new StringBuilder();
+			Button pLeft = AddButton(pPage, "Left", 100, oClicks);
+			AddButton(pPage, "Right", 340, oClicks);
+			AddButton(pPopup, "Ok", 100, oClicks);
+			Vector2 vOnLeft = new Vector2(200, 440);
+			Vector2 vOnRight = new Vector2(440, 440);
+
+			Assert.Same(pLeft, pUIScene.GetWidgetAtPath<Button>("Root.Page.Left"));
+			Assert.Null(pUIScene.GetWidgetAtPath("Root.Page.Missing"));
+			Assert.Null(pUIScene.GetWidgetAtPath("Root.Page.Left.Label"));
+
+			Press(pUIScene, vOnLeft, vOnLeft);
+			Press(pUIScene, vOnRight, vOnRight);
+			// the release goes to the pressed button, which ignores it off its area; the neighbour under the finger gets nothing
+			Press(pUIScene, vOnLeft, vOnRight);
+			Assert.Equal("Left;Right;", oClicks.ToString());
+
+			pRoot.ShowPopup(pPopup);
+			Press(pUIScene, vOnLeft, vOnLeft);
+			Press(pUIScene, vOnRight, vOnRight);
+			Assert.Equal("Left;Right;Ok;", oClicks.ToString());
+
+			pRoot.HidePopup();
+			Press(pUIScene, vOnLeft, vOnLeft);
+			Assert.Equal("Left;Right;Ok;Left;", oClicks.ToString());
+			pUIScene.Dispose();
+		}
+
+		// The run from the start: splash screens, the main menu built from its XML, a tap on Play, the campaign menu.
+		[Fact]
+		public void MainMenu_IsBuiltFromItsXml_AndPlayLeadsToTheCampaignMenu()
+		{
+			TestGame.Start();
+			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1500, "main menu");
+			UIScene pUIScene = (UIScene)typeof(MainMenuStage).GetField("m_UIScene", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TestGame.Stage);
+			Button pPlay = pUIScene.GetWidgetAtPath<Button>("Root.MainMenu.Play");
+			Assert.NotNull(pPlay);
+			Assert.Null(pUIScene.GetWidgetAtPath("Root.MainMenu.NoSuchButton"));
+			Label pPlayLabel = (Label)typeof(Button).GetField("m_pLabel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pPlay);
+			Assert.NotEqual("", pPlayLabel.GetText());
+
+			Vector2 vCentre = pPlay.GetLocation() + pPlay.GetSize() * 0.5f;
+			for (Widget pParent = pPlay.GetParent(); pParent != null; pParent = pParent.GetParent())
+				vCentre += pParent.GetLocation();
+			TestGame.Touch("0 " + Point(vCentre) + " Down\n3 " + Point(vCentre) + " Up\n");
+			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 600, "campaign menu");
+		}
+	}
+}
