@@ -154,7 +154,7 @@ namespace HillsOfGloryPSM.Tests
 			Assert.True(pUnit.IsDead());
 			Assert.IsType<DefaultDyingBehavior>(pUnit.GetBehavior());
 			Assert.Equal(CharacterController.CharacterState.E_CHARACTER_STATE_DYING, pUnit.GetState());
-			Assert.StartsWith("Hit_Bullet_DamageState2_", pUnit.GetCurrentAnimationName());
+			Assert.StartsWith("Death_Bullet_DamageState2_", pUnit.GetCurrentAnimationName());
 			Assert.False(pUnit.Update(0.016f));
 
 			Stopwatch oClock = Stopwatch.StartNew();

@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using HillsOfGloryPSM;
+using Sce.PlayStation.Core;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -66,6 +68,34 @@ namespace HillsOfGloryPSM.Tests
 		public static AbstractStage Stage
 		{
 			get { return (AbstractStage)typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppMain.application); }
+		}
+
+		// Touch script point (pixels of the 960 x 544 screen) of a point of the UI's portrait space (y up):
+		// the inverse of GraphicsDeviceRotated.FromScreen.
+		public static string Point(Vector2 vUI)
+		{
+			BaseGraphicsDevice pGraphic = AppMain.application.Graphic;
+			Vector2 vOffset = pGraphic.GetDeviceDefaultOffset();
+			float fX = (1.0f - (vUI.Y - vOffset.Y) / pGraphic.Width) * 960.0f;
+			float fY = (1.0f - (vUI.X + vOffset.X) / pGraphic.Height) * 544.0f;
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1}", fX, fY);
+		}
+
+		// Centre of a widget in the UI's space: its location summed up its parents, plus half its size.
+		public static Vector2 Centre(Widget pWidget)
+		{
+			Vector2 vCentre = pWidget.GetSize() * 0.5f;
+			for(Widget pW = pWidget; pW != null; pW = pW.GetParent())
+				vCentre += pW.GetLocation();
+			return vCentre;
+		}
+
+		// Presses and releases the widget as a finger would, through the host's touch screen, then runs a few frames.
+		public static void Tap(Widget pWidget)
+		{
+			string sPoint = Point(Centre(pWidget));
+			Touch("0 " + sPoint + " Down\n2 " + sPoint + " Up\n");
+			Frames(6);
 		}
 
 		public static void Touch(string sScript)

@@ -1,6 +1,7 @@
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Graphics;
 using HillsOfGloryPSM.DataAccess;
+using HillsOfGloryPSM.Debug;
 using HillsOfGloryPSM.Input;
 
 namespace HillsOfGloryPSM
@@ -42,6 +43,11 @@ namespace HillsOfGloryPSM
 			m_ResourceStringManager = new ResourceStringManager();
 			m_pUserSettingsMan = new UserSettingsManager();
 
+			DebugConsoleCaller pCaller = new DebugConsoleCaller();
+			pCaller.Init();
+			DebugInfo.DebugConsoleMan = new DebugConsoleManager(new SettingsXmlReader("DebugConsole.xml"), pCaller);
+			DebugInfo.DebugConsoleMan.LoadConsoleSettings();
+
 			return DoInit();
 		}
 
@@ -65,6 +71,7 @@ namespace HillsOfGloryPSM
 				}
 			}
 			DoTerm();
+			DebugInfo.DebugConsoleMan.Term();
 			SLogger.Log(LogCategory.E_CORE, "Application terminated after " + SystemEvents.FrameCount + " frames");
 		}
 

@@ -5,11 +5,12 @@ namespace HillsOfGloryPSM.Input
 {
 	// Reads the touch screen once a frame (Application.Frame), keeps the fingers in a stable order (ReorderTouchInput)
 	// and hands the list to every registered ITouchDetector (GestureManager's GestureTouch, the UI scenes).
-	// No debug flag exists in the game, so DebugTouchProcessing is not in the chain.
+	// The debug console switches the touch trace (DebugTouchProcessing) in and out of the chain.
 	public class InputManager
 	{
 		private List<ITouchProcessing>	m_oTouchProcessings	= new List<ITouchProcessing>();
 		private List<ITouchDetector>	m_oTouchDetectors	= new List<ITouchDetector>();
+		private DebugTouchProcessing	m_pDebugTouches		= null;
 
 		public InputManager()
 		{
@@ -34,6 +35,20 @@ namespace HillsOfGloryPSM.Input
 				{
 					pDetector.Update(oTouches);
 				}
+			}
+		}
+
+		public void SwitchTouchDebug()
+		{
+			if(m_pDebugTouches == null)
+			{
+				m_pDebugTouches = new DebugTouchProcessing();
+				m_oTouchProcessings.Add(m_pDebugTouches);
+			}
+			else
+			{
+				m_oTouchProcessings.Remove(m_pDebugTouches);
+				m_pDebugTouches = null;
 			}
 		}
 

@@ -1,7 +1,7 @@
 namespace HillsOfGloryPSM
 {
 	//! DefaultDyingBehavior plays, to its end, the animation of the blow that killed the character
-	//! ("Hit_" + the power's hit animation name, as SimpleHitBehavior does), then the character leaves play.
+	//! ("Death_" + the power's hit animation name), then the character leaves play.
 	//! The kill itself is counted by the power when its hit brings the character down.
 	public class DefaultDyingBehavior : AbstractBehavior
 	{
@@ -19,7 +19,7 @@ namespace HillsOfGloryPSM
 			m_bAnimationEnded = false;
 
 			m_pCharacter.SetState(CharacterController.CharacterState.E_CHARACTER_STATE_DYING);
-			m_pCharacter.PlayAnimation("Hit_" + pPower.GetHitAnimationName(), eFlags, pPower.GetHitAnimationDuration());
+			m_pCharacter.PlayAnimation("Death_" + pPower.GetHitAnimationName(), eFlags, pPower.GetHitAnimationDuration());
 		}
 
 		public override bool UpdateCharacter(float fDt)
