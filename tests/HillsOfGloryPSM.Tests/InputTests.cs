@@ -12,44 +12,25 @@ namespace HillsOfGloryPSM.Tests
 {
 	public class InputTests
 	{
-		// Touch script line of a game-space point (portrait, y up): the inverse of GraphicsDeviceRotated.FromScreen.
-		private static string Line(int iFrame, Vector2 vGame, string sStatus, int iFinger)
-		{
-			BaseGraphicsDevice pGraphic = AppMain.application.Graphic;
-			Vector2 vOffset = pGraphic.GetDeviceDefaultOffset();
-			float fX = (1.0f - (vGame.Y - vOffset.Y) / pGraphic.Width) * 960.0f;
-			float fY = (1.0f - (vGame.X + vOffset.X) / pGraphic.Height) * 544.0f;
-			return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3} {4}\n", iFrame, fX, fY, sStatus, iFinger);
-		}
-
-		// One finger: down at vFrom, moves to vTo over iMoveFrames frames, stays iHoldFrames, lifts.
-		private static string Finger(int iFinger, Vector2 vFrom, Vector2 vTo, int iMoveFrames, int iHoldFrames)
-		{
-			StringBuilder oScript = new StringBuilder(Line(0, vFrom, "Down", iFinger));
-			for(int i = 1; i <= iMoveFrames; i++)
-				oScript.Append(Line(i, vFrom + (vTo - vFrom) * ((float)i / iMoveFrames), "Move", iFinger));
-			oScript.Append(Line(iMoveFrames + iHoldFrames + 1, vTo, "Up", iFinger));
-			return oScript.ToString();
-		}
 
 		private static string Script(string sCase)
 		{
 			switch(sCase)
 			{
 			case "tap":
-				return Finger(0, new Vector2(320, 480), new Vector2(320, 480), 3, 0);
+				return TestGame.Finger(0, new Vector2(320, 480), new Vector2(320, 480), 3, 0);
 			case "slide down":
-				return Finger(0, new Vector2(320, 700), new Vector2(320, 350), 8, 0);
+				return TestGame.Finger(0, new Vector2(320, 700), new Vector2(320, 350), 8, 0);
 			case "horizontal slide":
-				return Finger(0, new Vector2(150, 480), new Vector2(490, 480), 8, 0);
+				return TestGame.Finger(0, new Vector2(150, 480), new Vector2(490, 480), 8, 0);
 			case "long press":
-				return Finger(0, new Vector2(320, 480), new Vector2(320, 480), 1, 30);
+				return TestGame.Finger(0, new Vector2(320, 480), new Vector2(320, 480), 1, 30);
 			case "pinch":
-				return Finger(0, new Vector2(280, 480), new Vector2(160, 480), 8, 0) + Finger(1, new Vector2(360, 480), new Vector2(480, 480), 8, 0);
+				return TestGame.Finger(0, new Vector2(280, 480), new Vector2(160, 480), 8, 0) + TestGame.Finger(1, new Vector2(360, 480), new Vector2(480, 480), 8, 0);
 			case "double slide down":
-				return Finger(0, new Vector2(250, 700), new Vector2(250, 350), 8, 0) + Finger(1, new Vector2(390, 700), new Vector2(390, 350), 8, 0);
+				return TestGame.Finger(0, new Vector2(250, 700), new Vector2(250, 350), 8, 0) + TestGame.Finger(1, new Vector2(390, 700), new Vector2(390, 350), 8, 0);
 			default:
-				return Finger(0, new Vector2(320, 600), new Vector2(320, 480), 8, 0);
+				return TestGame.Finger(0, new Vector2(320, 600), new Vector2(320, 480), 8, 0);
 			}
 		}
 

@@ -60,25 +60,6 @@ namespace HillsOfGloryPSM.Tests
 			return (pObject.GetCollisionBox().GetCorner(0) + pObject.GetCollisionBox().GetCorner(2)) * 0.5f;
 		}
 
-		// Touch script line of a game-space point (inverse of GraphicsDeviceRotated.FromScreen).
-		private static string Line(int iFrame, Vector2 vGame, string sStatus, int iFinger)
-		{
-			BaseGraphicsDevice pGraphic = AppMain.application.Graphic;
-			Vector2 vOffset = pGraphic.GetDeviceDefaultOffset();
-			float fX = (1.0f - (vGame.Y - vOffset.Y) / pGraphic.Width) * 960.0f;
-			float fY = (1.0f - (vGame.X + vOffset.X) / pGraphic.Height) * 544.0f;
-			return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3} {4}\n", iFrame, fX, fY, sStatus, iFinger);
-		}
-
-		// One finger: down at vFrom, moves to vTo over iMoveFrames frames, stays iHoldFrames, lifts.
-		private static string Finger(int iFinger, Vector2 vFrom, Vector2 vTo, int iMoveFrames, int iHoldFrames)
-		{
-			StringBuilder oScript = new StringBuilder(Line(0, vFrom, "Down", iFinger));
-			for(int i = 1; i <= iMoveFrames; i++)
-				oScript.Append(Line(i, vFrom + (vTo - vFrom) * ((float)i / iMoveFrames), "Move", iFinger));
-			oScript.Append(Line(iMoveFrames + iHoldFrames + 1, vTo, "Up", iFinger));
-			return oScript.ToString();
-		}
 
 		// The power of ePower, just reloaded, is fired by the script built around the soldier's center; it must damage
 		// the soldier within iMaxFrames and be reloading at that moment.
@@ -107,42 +88,42 @@ namespace HillsOfGloryPSM.Tests
 		public void Tap_Rifle_DamagesTheTappedSoldier()
 		{
 			FireAndCheckDamage(PowerType.E_POWER_GUNMAN_FIRST, "Tap_Rifle", new Vector2(320, 400),
-				v => Finger(0, v, v, 3, 0), 120);
+				v => TestGame.Finger(0, v, v, 3, 0), 120);
 		}
 
 		[Fact]
 		public void SlideDown_Tesla_DamagesASoldierOnTheSlide()
 		{
 			FireAndCheckDamage(PowerType.E_POWER_GUNMAN_SECOND, "SlideDown_Tesla", new Vector2(320, 400),
-				v => Finger(0, v + new Vector2(0, 300), v, 8, 0), 300);
+				v => TestGame.Finger(0, v + new Vector2(0, 300), v, 8, 0), 300);
 		}
 
 		[Fact]
 		public void LongPress_Frag_DamagesThePressedSoldier()
 		{
 			FireAndCheckDamage(PowerType.E_POWER_ARTILLERYMAN_FIRST, "LongPress_Frag", new Vector2(320, 400),
-				v => Finger(0, v, v, 1, 80), 400);
+				v => TestGame.Finger(0, v, v, 1, 80), 400);
 		}
 
 		[Fact]
 		public void SlideHorizontal_Mortar_ShellsASoldierOnTheSlideLine()
 		{
 			FireAndCheckDamage(PowerType.E_POWER_ARTILLERYMAN_SECOND, "SlideHorizontal_Mortar", new Vector2(320, 400),
-				v => Finger(0, new Vector2(100, v.Y), new Vector2(420, v.Y), 8, 0), 600);
+				v => TestGame.Finger(0, new Vector2(100, v.Y), new Vector2(420, v.Y), 8, 0), 600);
 		}
 
 		[Fact]
 		public void Pinch_Napalm_BurnsASoldierAtThePinchCenter()
 		{
 			FireAndCheckDamage(PowerType.E_POWER_LOGISTICIAN_FIRST, "Pinch_Napalm", new Vector2(320, 400),
-				v => Finger(0, v - new Vector2(40, 0), v - new Vector2(140, 0), 8, 0) + Finger(1, v + new Vector2(40, 0), v + new Vector2(140, 0), 8, 0), 200);
+				v => TestGame.Finger(0, v - new Vector2(40, 0), v - new Vector2(140, 0), 8, 0) + TestGame.Finger(1, v + new Vector2(40, 0), v + new Vector2(140, 0), 8, 0), 200);
 		}
 
 		[Fact]
 		public void DoubleSlide_Nuke_DamagesASoldierAnywhere()
 		{
 			FireAndCheckDamage(PowerType.E_POWER_LOGISTICIAN_SECOND, "DoubleSlide_Nuke", new Vector2(150, 250),
-				v => Finger(0, new Vector2(250, 700), new Vector2(250, 350), 8, 0) + Finger(1, new Vector2(390, 700), new Vector2(390, 350), 8, 0), 400);
+				v => TestGame.Finger(0, new Vector2(250, 700), new Vector2(250, 350), 8, 0) + TestGame.Finger(1, new Vector2(390, 700), new Vector2(390, 350), 8, 0), 400);
 		}
 	}
 }

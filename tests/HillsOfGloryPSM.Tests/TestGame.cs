@@ -81,6 +81,22 @@ namespace HillsOfGloryPSM.Tests
 			return string.Format(CultureInfo.InvariantCulture, "{0} {1}", fX, fY);
 		}
 
+		// Touch script line of a point of the UI's portrait space for one finger.
+		public static string Line(int iFrame, Vector2 vUI, string sStatus, int iFinger)
+		{
+			return iFrame + " " + Point(vUI) + " " + sStatus + " " + iFinger + "\n";
+		}
+
+		// One finger: down at vFrom, moves to vTo over iMoveFrames frames, stays iHoldFrames, lifts.
+		public static string Finger(int iFinger, Vector2 vFrom, Vector2 vTo, int iMoveFrames, int iHoldFrames)
+		{
+			System.Text.StringBuilder oScript = new System.Text.StringBuilder(Line(0, vFrom, "Down", iFinger));
+			for(int i = 1; i <= iMoveFrames; i++)
+				oScript.Append(Line(i, vFrom + (vTo - vFrom) * ((float)i / iMoveFrames), "Move", iFinger));
+			oScript.Append(Line(iMoveFrames + iHoldFrames + 1, vTo, "Up", iFinger));
+			return oScript.ToString();
+		}
+
 		// Centre of a widget in the UI's space: its location summed up its parents, plus half its size.
 		public static Vector2 Centre(Widget pWidget)
 		{

@@ -8,20 +8,10 @@ namespace HillsOfGloryPSM.Tests
 {
 	public class UITests
 	{
-		// Touch script point of a UI-space point (portrait, y up): the inverse of GraphicsDeviceRotated.FromScreen.
-		private static string Point(Vector2 vUI)
-		{
-			BaseGraphicsDevice pGraphic = AppMain.application.Graphic;
-			Vector2 vOffset = pGraphic.GetDeviceDefaultOffset();
-			float fX = (1.0f - (vUI.Y - vOffset.Y) / pGraphic.Width) * 960.0f;
-			float fY = (1.0f - (vUI.X + vOffset.X) / pGraphic.Height) * 544.0f;
-			return string.Format(CultureInfo.InvariantCulture, "{0} {1}", fX, fY);
-		}
-
 		// Press at vFrom, slide to vTo, lift there; the scene is updated after each frame as a stage would.
 		private static void Press(UIScene pUIScene, Vector2 vFrom, Vector2 vTo)
 		{
-			TestGame.Touch("0 " + Point(vFrom) + " Down\n1 " + Point(vTo) + " Move\n2 " + Point(vTo) + " Up\n");
+			TestGame.Touch("0 " + TestGame.Point(vFrom) + " Down\n1 " + TestGame.Point(vTo) + " Move\n2 " + TestGame.Point(vTo) + " Up\n");
 			for (int i = 0; i < 4; i++)
 			{
 				TestGame.Frames(1);
@@ -106,7 +96,7 @@ namespace HillsOfGloryPSM.Tests
 			Vector2 vCentre = pPlay.GetLocation() + pPlay.GetSize() * 0.5f;
 			for (Widget pParent = pPlay.GetParent(); pParent != null; pParent = pParent.GetParent())
 				vCentre += pParent.GetLocation();
-			TestGame.Touch("0 " + Point(vCentre) + " Down\n3 " + Point(vCentre) + " Up\n");
+			TestGame.Touch("0 " + TestGame.Point(vCentre) + " Down\n3 " + TestGame.Point(vCentre) + " Up\n");
 			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 600, "campaign menu");
 		}
 	}
