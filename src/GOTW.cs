@@ -406,6 +406,7 @@ namespace HillsOfGloryPSM
                 AppMain.application.UserSettingsMan.GetUserSettings("Save").SetIntSetting("LastSelectedHero3", -1);
 
                 AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("InitFirstStart", true);
+                UserSettingsHelper.Save();
             }
 
             AppMain.application.SoundEngine = new SoundEngine();

@@ -144,12 +144,10 @@ namespace HillsOfGloryPSM
 			{
 				return false;
 			}
-			Stream fs = File.OpenRead(fileName);
-
-			AppMain.application.UserSettingsMan.DeserializeUserSettings(userSettingsName, fs);
-
-			fs.Close();
-			fs.Dispose();
+			using(Stream fs = File.OpenRead(fileName))
+			{
+				AppMain.application.UserSettingsMan.DeserializeUserSettings(userSettingsName, fs);
+			}
 
 			return true;
 		}

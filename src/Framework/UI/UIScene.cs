@@ -23,6 +23,8 @@ namespace HillsOfGloryPSM
 	//              given), Labels excepted: give pure containers BackColor="0,0,0,0".
 	//   Texture    texture resource name, through the scene's TextureBank (on a Button: its normal texture)
 	//   PressedTexture (Button), OffTexture (OnOffButton), Sound (Button: tap sound effect name, "" for none)
+	//   Link       Button: path of a page ("Root.Stats") that a tap shows in its ContainerWithTransition (the menu
+	//              navigation that no stage code makes)
 	//   TextColor, PressedTextColor   "r,g,b,a" (Button, Label)
 	//   Align      Label alignment, AlignMode names without "eAlignMode" joined by '|', e.g. "Center|VerticalCenter"
 	//   Font, FontSize   font resource base name (default KitLocalisation) and size (Button, Label)
@@ -131,6 +133,11 @@ namespace HillsOfGloryPSM
 					pButton.SetFont(GetFontName(oElement), GetFontSize(oElement));
 				if (oElement.HasAttribute("Text"))
 					pButton.SetText(oElement.GetAttribute("Text"));
+				if (oElement.HasAttribute("Link"))
+				{
+					string sLink = oElement.GetAttribute("Link");
+					pButton.SetCallback(delegate(Widget pSender) { GetWidgetAtPath<ContainerWithTransition>(sLink.Substring(0, sLink.LastIndexOf('.'))).SwitchWidget(GetWidgetAtPath(sLink)); });
+				}
 			}
 
 			if (pLabel != null)

@@ -1,0 +1,346 @@
+using System;
+using System.IO;
+using System.Reflection;
+using HillsOfGloryPSM.DataAccess;
+using Xunit;
+
+namespace HillsOfGloryPSM.Tests
+{
+	// Jobs 10-12 (campaign select and purchase, mission select and briefing, team select, hero shop and training):
+	// CampaignMenuStage and its menus, reached from the main menu's Play and left by its exits, as HillsOfGlory joins them.
+	public class CampaignMenuJobsTests
+	{
+		// The powers of the three starting heroes, slot by slot (WWIIEnum.oPowerTypeKey order)
+		private static readonly string[] S_DEFAULT_POWERS = { "Tap_Rifle", "SlideDown_MachineGun", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Napalm", "DoubleSlideDown_Helicopter" };
+
+		private static T Get<T>(object pObject, string sField)
+		{
+			for(Type t = pObject.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo pField = t.GetField(sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+				if(pField != null)
+					return (T)pField.GetValue(pObject);
+			}
+			throw new MissingFieldException(sField);
+		}
+
+		private static UserSettings Save
+		{
+			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
+		}
+
+		// The settings written in /Documents/Save.data, read back by a fresh manager
+		private static UserSettings Saved()
+		{
+			UserSettingsManager pManager = new UserSettingsManager();
+			using(FileStream oFile = File.OpenRead("/Documents/Save.data"))
+				pManager.DeserializeUserSettings("Save", oFile);
+			return pManager.GetUserSettings("Save");
+		}
+
+		private static string Text(string sKey)
+		{
+			return AppMain.application.ResourceStringManager.GetString(sKey);
+		}
+
+		// From the start: main menu (the profile set by pSetup), Play, the campaign menu
+		private static CampaignMenuStage OpenCampaignMenu(Action<UserSettings> pSetup)
+		{
+			TestGame.Start();
+			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1200, "main menu");
+			pSetup(Save);
+			TestGame.Tap(Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
+			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 1200, "campaign menu");
+			return (CampaignMenuStage)TestGame.Stage;
+		}
+
+		private static Widget Page(CampaignMenuStage pStage)
+		{
+			return Get<Widget>(Get<ContainerWithTransition>(pStage, "m_pContainer"), "m_pActiveWidget");
+		}
+
+		// Title of the popup shown over the page, null without one
+		private static string PopUpTitle(CampaignMenuStage pStage)
+		{
+			Window pPopUp = Get<Window>(Get<ContainerWithTransition>(pStage, "m_pContainer"), "m_pPopup");
+			return pPopUp == null ? null : pPopUp.GetWidgetAtPath<Label>("Title").GetText();
+		}
+
+		private static void TapCampaign(CampaignMenuStage pStage, int iCampaign)
+		{
+			TestGame.Tap(Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetWindow().GetWidgetAtPath("Campaigns.StartCampaign" + iCampaign));
+		}
+
+		// The level that the exit started, once loaded, is disposed
+		private static void DisposeLevel<T>() where T : WWIILevel
+		{
+			TestGame.Until(() => TestGame.Stage is T, 1800, typeof(T).Name);
+			TestGame.Stage.Dispose();
+		}
+
+		// Campaign menu with the tutorial done → campaign 1 (restart-tutorial popup: Cancel) → mission 1 → Play → team
+		private static CampaignMenuStage OpenTeamSelect(Action<UserSettings> pSetup)
+		{
+			CampaignMenuStage pStage = OpenCampaignMenu(delegate(UserSettings pSave) { pSave.SetBoolSetting("HasFinishTuto", true); pSetup(pSave); });
+			TapCampaign(pStage, 1);
+			TestGame.Tap(Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetPopUpMenu().GetCancelButton());
+			TestGame.Tap(Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetWindow().GetWidgetAtPath("MissionSlot1.MissionButton"));
+			TestGame.Tap(Get<MissionMenu>(pStage, "m_pMissionMenu").GetValidateButton());
+			Assert.Same(Get<TeamSelectMenu>(pStage, "m_pTeamSelectMenu").GetWindow(), Page(pStage));
+			return pStage;
+		}
+
+		[Fact]
+		public void Campaign1_BeforeTheTutorialIsDone_GoesToTheTutorialMission_OrOffersToContinueIt()
+		{
+			CampaignMenuStage pStage = OpenCampaignMenu(delegate(UserSettings pSave) { });
+			CampaignSelectMenu pCampaigns = Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu");
+			MissionMenu pBriefing = Get<MissionMenu>(pStage, "m_pMissionMenu");
+
+			// first time: the briefing of mission 1 in tutorial mode; Back returns to the campaigns
+			TapCampaign(pStage, 1);
+			Assert.Same(pBriefing.GetWindow(), Page(pStage));
+			Assert.Equal(0, Save.GetIntByName("CurrentMission"));
+			Assert.True(Save.GetBoolByName("IsInTuto"));
+			TestGame.Tap(pBriefing.GetMainMenuButton());
+			Assert.Same(pCampaigns.GetWindow(), Page(pStage));
+
+			// tutorial left at mission 2: Cancel restarts it at mission 1
+			Save.SetIntSetting("CurrentMission", 1);
+			TapCampaign(pStage, 1);
+			Assert.Equal(Text("PopUpContinueSavedTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pCampaigns.GetPopUpMenu().GetCancelButton());
+			Assert.Null(PopUpTitle(pStage));
+			Assert.Equal(0, Save.GetIntByName("CurrentMission"));
+			Assert.Same(pBriefing.GetWindow(), Page(pStage));
+
+			// Ok continues it, saved (back through the mission list: the stage still holds mission 2); the continued
+			// mission restores the powers' levels, as mission 1's exit leaves them
+			TestGame.Tap(pBriefing.GetMainMenuButton());
+			TestGame.Tap(Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetMainMenuButton());
+			Assert.Same(pCampaigns.GetWindow(), Page(pStage));
+			Save.SetIntSetting("CurrentMission", 1);
+			foreach(string sPower in S_DEFAULT_POWERS)
+				Save.SetIntSetting(sPower + "CurrentLevel", 1);
+			TapCampaign(pStage, 1);
+			TestGame.Tap(pCampaigns.GetPopUpMenu().GetOkButton());
+			Assert.True(Saved().GetBoolByName("RestartFromTuto"));
+			Assert.Equal(Text("camp01MissionDescription02"), pBriefing.GetWindow().GetWidgetAtPath<Label>("MissionDesc").GetText());
+
+			// Play skips the team select: the starting powers at level 1, exit PlayTutoMission2
+			TestGame.Tap(pBriefing.GetValidateButton());
+			Assert.IsType<WWIITutoLevelMission2>(((LoadingScreen)TestGame.Stage).NextStage);
+			for(int i = 0; i < 6; i++)
+			{
+				Assert.Equal(S_DEFAULT_POWERS[i], Save.GetStringByName(WWIIEnum.oPowerTypeKey[i] + "Name"));
+				Assert.Equal(1, Save.GetIntByName(WWIIEnum.oPowerTypeKey[i] + "Level"));
+			}
+			DisposeLevel<WWIITutoLevelMission2>();
+		}
+
+		[Fact]
+		public void LockedCampaigns_AreBoughtOnlyWithTheRankAndEnoughMoney_ElseRefusedUnchanged()
+		{
+			CampaignMenuStage pStage = OpenCampaignMenu(delegate(UserSettings pSave) { });
+			CampaignSelectMenu pCampaigns = Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu");
+			Window pPresentation = Get<Window>(pCampaigns, "m_pCampaignDescription");
+			PopUpMenu pPopUp = pCampaigns.GetPopUpMenu();
+
+			TapCampaign(pStage, 2);
+			Assert.Same(pPresentation, Page(pStage));
+			// rank 1 < 2
+			Save.SetIntSetting("WeakMoney", 1000);
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
+			Assert.Equal(Text("RankRequiredTItle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			// rank 2 but 39 gold and no bulky cash to convert; bulky cash 1 < 2
+			Save.SetIntSetting("PlayerLvl", 2);
+			Save.SetIntSetting("WeakMoney", 39);
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
+			Assert.Equal(Text("NotEnoughtGoldCoinsTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Save.SetIntSetting("StrongMoney", 1);
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyStrong"));
+			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.Null(PopUpTitle(pStage));
+			Assert.False(Save.GetBoolByName("Campaign2Unlocked"));
+			Assert.Equal(39, Save.GetIntByName("WeakMoney"));
+			Assert.Equal(1, Save.GetIntByName("StrongMoney"));
+
+			// 45 gold: bought for 40, saved; back on the campaigns it is no longer locked
+			Save.SetIntSetting("WeakMoney", 45);
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
+			Assert.Equal(Text("BuyCampaignTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.True(Saved().GetBoolByName("Campaign2Unlocked"));
+			Assert.Equal(5, Saved().GetIntByName("WeakMoney"));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.Same(pCampaigns.GetWindow(), Page(pStage));
+			Assert.False(pCampaigns.GetWindow().GetWidgetAtPath("Campaigns.Locked2").IsVisible());
+
+			// campaign 3 with 5 bulky cash, whatever the rank
+			Save.SetIntSetting("PlayerLvl", 1);
+			Save.SetIntSetting("StrongMoney", 5);
+			TestGame.Tap(pCampaigns.GetWindow().GetWidgetAtPath("Campaigns.Buy3"));
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyStrong"));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.True(Saved().GetBoolByName("Campaign3Unlocked"));
+			Assert.Equal(0, Saved().GetIntByName("StrongMoney"));
+
+			// a bought campaign opens its missions
+			TestGame.Tap(pPopUp.GetOkButton());
+			TapCampaign(pStage, 3);
+			Assert.Same(Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetWindow(), Page(pStage));
+			Assert.Equal((int)eMissionDefinition.eC3M1, Save.GetIntByName("CurrentMission"));
+		}
+
+		[Fact]
+		public void MissionSelect_SetsTheCurrentMission_AndTheBriefingShowsItsText()
+		{
+			CampaignMenuStage pStage = OpenCampaignMenu(delegate(UserSettings pSave)
+			{
+				pSave.SetBoolSetting("HasFinishTuto", true);
+				pSave.SetBoolSetting("Campaign2Unlocked", true);
+				pSave.SetBoolSetting("CompletedMission4", true);
+			});
+			MissionSelectMenu pMissions = Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu");
+			MissionMenu pBriefing = Get<MissionMenu>(pStage, "m_pMissionMenu");
+			Window pList = pMissions.GetWindow();
+
+			// campaign 1 once the tutorial is done: restart-tutorial popup, Cancel → its 4 missions
+			TapCampaign(pStage, 1);
+			Assert.Equal(Text("RestartTutorialTitle"), PopUpTitle(pStage));
+			TestGame.Tap(Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetPopUpMenu().GetCancelButton());
+			Assert.Same(pList, Page(pStage));
+			Assert.False(Save.GetBoolByName("IsInTuto"));
+			Assert.False(pList.GetWidgetAtPath("MissionSlot5").IsVisible());
+
+			// campaign 2: 6 missions, the completed one stamped
+			TestGame.Tap(pMissions.GetMainMenuButton());
+			TapCampaign(pStage, 2);
+			Assert.Same(pList, Page(pStage));
+			Assert.True(pList.GetWidgetAtPath("MissionSlot6").IsVisible());
+			Assert.Equal(Text("camp02MissionTitle03"), pList.GetWidgetAtPath<Label>("MissionSlot3.MissionTitle").GetText());
+			Assert.True(pList.GetWidgetAtPath("MissionSlot1.SuccessStamp").IsVisible());
+			Assert.False(pList.GetWidgetAtPath("MissionSlot2.SuccessStamp").IsVisible());
+
+			TestGame.Tap(pList.GetWidgetAtPath("MissionSlot3.MissionButton"));
+			Assert.Equal((int)eMissionDefinition.eC2M3, Save.GetIntByName("CurrentMission"));
+			Assert.Same(pBriefing.GetWindow(), Page(pStage));
+			Assert.Equal(Text("camp02MissionDescription03"), pBriefing.GetWindow().GetWidgetAtPath<Label>("MissionDesc").GetText());
+			Assert.True(pBriefing.GetWindow().GetWidgetAtPath("PictoDefense").IsVisible());
+			Assert.False(pBriefing.GetWindow().GetWidgetAtPath("PictoAttack").IsVisible());
+		}
+
+		[Fact]
+		public void TeamSelect_PlaysOnlyWithThreeUnlockedHeroes_BoughtIfNeeded_AndWritesTheirPowers()
+		{
+			CampaignMenuStage pStage = OpenTeamSelect(delegate(UserSettings pSave) { pSave.SetIntSetting("PlayerLvl", 2); });
+			TeamSelectMenu pTeam = Get<TeamSelectMenu>(pStage, "m_pTeamSelectMenu");
+			Window pWindow = pTeam.GetWindow();
+			Window pPresentation = Get<HeroPresentationMenu>(pTeam, "m_pHeroPresentationMenu").GetWindow();
+			PopUpMenu pPopUp = Get<PopUpMenu>(pTeam, "m_pPopUp");
+			OnOffButton pPlay = (OnOffButton)pTeam.GetValidateButton();
+
+			// no hero chosen: Play is off and says so
+			Assert.True(pPlay.IsButtonOff());
+			TestGame.Tap(pPlay);
+			Assert.Equal(Text("heroMissingTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+
+			// the arrows cycle each slot's heroes through the empty slot
+			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot1.LeftArrow"));
+			Assert.Equal(Text("heroName10"), pWindow.GetWidgetAtPath<Label>("HeroSlot1.HeroTitle").GetText());
+			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot1.RightArrow"));
+			Assert.Equal(Text("SlotShooterTitle"), pWindow.GetWidgetAtPath<Label>("HeroSlot1.HeroTitle").GetText());
+			for(int i = 1; i <= 3; i++)
+				TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot" + i + ".RightArrow"));
+			// the third (hero 3) is locked
+			Assert.True(pPlay.IsButtonOff());
+			TestGame.Tap(pPlay);
+			Assert.Equal(Text("LockedHeroTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+
+			// bought with 200 gold at rank 2, saved; Play turns on
+			Save.SetIntSetting("WeakMoney", 200);
+			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot3.Train"));
+			Assert.Same(pPresentation, Page(pStage));
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
+			Assert.Equal(Text("BuyHeroTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.True(Saved().GetBoolByName("HeroUnlocked2"));
+			Assert.Equal(0, Saved().GetIntByName("WeakMoney"));
+			TestGame.Tap(pPopUp.GetOkButton());
+			TestGame.Tap(pPresentation.GetWidgetAtPath("Back"));
+			Assert.False(pPlay.IsButtonOff());
+
+			// Play: the three heroes' powers and levels, the chosen heroes, exit PlayCampaign
+			Save.SetIntSetting("HeroLvl1", 4);
+			TestGame.Tap(pPlay);
+			Assert.IsType<WWIILevel>(((LoadingScreen)TestGame.Stage).NextStage);
+			int[] aLevels = { 1, 1, 4, 4, 1, 1 };
+			for(int i = 0; i < 6; i++)
+			{
+				Assert.Equal(S_DEFAULT_POWERS[i], Save.GetStringByName(WWIIEnum.oPowerTypeKey[i] + "Name"));
+				Assert.Equal(aLevels[i], Save.GetIntByName(WWIIEnum.oPowerTypeKey[i] + "Level"));
+			}
+			Assert.Equal(0, Save.GetIntByName("LastSelectedHero3"));
+			DisposeLevel<WWIILevel>();
+		}
+
+		[Fact]
+		public void HeroPurchaseAndTraining_AreRefusedWithoutRankOrMoney_AndTrainingRaisesTheLevel()
+		{
+			CampaignMenuStage pStage = OpenTeamSelect(delegate(UserSettings pSave) { });
+			TeamSelectMenu pTeam = Get<TeamSelectMenu>(pStage, "m_pTeamSelectMenu");
+			Window pWindow = pTeam.GetWindow();
+			Window pPresentation = Get<HeroPresentationMenu>(pTeam, "m_pHeroPresentationMenu").GetWindow();
+			PopUpMenu pPopUp = Get<PopUpMenu>(pTeam, "m_pPopUp");
+
+			// hero 3 (rank 2, 200 gold or 2 bulky cash): rank 1; then rank 2 with 100 gold and nothing to convert; 1 bulky cash
+			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot3.RightArrow"));
+			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot3.Train"));
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
+			Assert.Equal(Text("RankRequiredTItle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Save.SetIntSetting("PlayerLvl", 2);
+			Save.SetIntSetting("WeakMoney", 100);
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
+			Assert.Equal(Text("NotEnoughtGoldCoinsTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Save.SetIntSetting("StrongMoney", 1);
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyStrong"));
+			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.False(Save.GetBoolByName("HeroUnlocked2"));
+			Assert.Equal(100, Save.GetIntByName("WeakMoney"));
+			Assert.Equal(1, Save.GetIntByName("StrongMoney"));
+			TestGame.Tap(pPresentation.GetWidgetAtPath("Back"));
+
+			// training hero 1 from level 1 costs 150 + e^1 → 153 gold: 152 and no bulky cash to convert is refused
+			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot1.RightArrow"));
+			Save.SetIntSetting("WeakMoney", 152);
+			Save.SetIntSetting("StrongMoney", 0);
+			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot1.Train"));
+			Assert.Equal(Text("NotEnoughtGoldCoinsTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.Equal(1, Save.GetIntByName("HeroLvl0"));
+			Assert.Equal(152, Save.GetIntByName("WeakMoney"));
+
+			Save.SetIntSetting("WeakMoney", 153);
+			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot1.Train"));
+			Assert.Equal(Text("TrainingAskTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.Equal(2, Saved().GetIntByName("HeroLvl0"));
+			Assert.Equal(0, Saved().GetIntByName("WeakMoney"));
+			Assert.Equal("2", pWindow.GetWidgetAtPath<Label>("HeroSlot1.LvlLabel").GetText());
+		}
+	}
+}

@@ -1,0 +1,351 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using HillsOfGloryPSM.DataAccess;
+using Sce.PlayStation.Core;
+using Xunit;
+
+namespace HillsOfGloryPSM.Tests
+{
+	// Jobs 13, 15, 16 (campaign mission, pause menu, mission results): WWIILevel, its InGameMenu, then EndGameStage,
+	// joined by HillsOfGlory. Assumes Campagne1Mission1 (CurrentMission 0) sends soldiers first, Tap_Rifle kills a
+	// soldier with one tap and DoubleSlide_Nuke everything on the field (PowersSettings/WavesSettings).
+	public class LevelJobsTests
+	{
+		private static T Get<T>(object pObject, string sField)
+		{
+			for(Type t = pObject.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo pField = t.GetField(sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+				if(pField != null)
+					return (T)pField.GetValue(pObject);
+			}
+			throw new MissingFieldException(sField);
+		}
+
+		private static UserSettings Save
+		{
+			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
+		}
+
+		// The settings written in /Documents/Save.data, read back by a fresh manager
+		private static UserSettings Saved()
+		{
+			UserSettingsManager pManager = new UserSettingsManager();
+			using(FileStream oFile = File.OpenRead("/Documents/Save.data"))
+				pManager.DeserializeUserSettings("Save", oFile);
+			return pManager.GetUserSettings("Save");
+		}
+
+		private static void StartToMainMenu()
+		{
+			TestGame.Start();
+			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1200, "main menu");
+		}
+
+		// Main menu Play → campaign 1 (tutorial done: restart-tutorial popup, Cancel) → mission 1 → Play → team (the
+		// first hero of each slot) → Play; then waits for the level to play.
+		private static WWIILevel PlayCampaignFromMainMenu()
+		{
+			TestGame.Tap(Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
+			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 1200, "campaign menu");
+			AbstractStage pMenu = TestGame.Stage;
+			CampaignSelectMenu pCampaigns = Get<CampaignSelectMenu>(pMenu, "m_pCampaignSelectMenu");
+			TestGame.Tap(pCampaigns.GetWindow().GetWidgetAtPath("Campaigns.StartCampaign1"));
+			TestGame.Tap(pCampaigns.GetPopUpMenu().GetCancelButton());
+			TestGame.Tap(Get<MissionSelectMenu>(pMenu, "m_pMissionSelectMenu").GetWindow().GetWidgetAtPath("MissionSlot1.MissionButton"));
+			TestGame.Tap(Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
+			TeamSelectMenu pTeam = Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
+			for(int i = 1; i <= 3; i++)
+				TestGame.Tap(pTeam.GetWindow().GetWidgetAtPath("HeroSlot" + i + ".RightArrow"));
+			TestGame.Tap(pTeam.GetValidateButton());
+			TestGame.Until(() => TestGame.Stage is WWIILevel, 1200, "level");
+			return (WWIILevel)TestGame.Stage;
+		}
+
+		// Replaces the main menu by a campaign level of the mission, played by the three heroes (indexes in oHeroTable) as
+		// the team select writes them, as WWIILevelLoadingScreen does
+		private static WWIILevel StartLevel(int iMission, params int[] aHeroes)
+		{
+			Save.SetIntSetting("CurrentMission", iMission);
+			for(int i = 0; i < 6; i++)
+			{
+				Hero oHero = WWIIEnum.oHeroTable[aHeroes[i / 2]];
+				Save.SetStringSetting(WWIIEnum.oPowerTypeKey[i] + "Name", i % 2 == 0 ? oHero.power1 : oHero.power2);
+				Save.SetIntSetting(WWIIEnum.oPowerTypeKey[i] + "Level", 1);
+			}
+			TestGame.Stage.Dispose();
+			WWIILevel pLevel = new WWIILevel("WIILevel", AppMain.application.ResourceStringManager, "WIILevel");
+			pLevel.InitScene();
+			pLevel.Init();
+			typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppMain.application, pLevel);
+			return pLevel;
+		}
+
+		// A level the game did not dispose yet (test failed before its end) is disposed here
+		private static void Dispose(WWIILevel pLevel)
+		{
+			if(pLevel != null && Get<WWIIMap>(pLevel, "m_pWWIIMap") != null)
+				pLevel.Dispose();
+		}
+
+		private static List<HittableObject> Soldiers(WWIILevel pLevel)
+		{
+			return Get<WWIIMap>(pLevel, "m_pWWIIMap").GetCharactersManager().GetOnScreenCharacters()[0];
+		}
+
+		private static Vector2 Centre(HittableObject pObject)
+		{
+			return (pObject.GetCollisionBox().GetCorner(0) + pObject.GetCollisionBox().GetCorner(2)) * 0.5f;
+		}
+
+		// Taps the first living soldier well inside the field with one finger (Tap_Rifle) and waits for the kill
+		private static void TapSoldier(WWIILevel pLevel)
+		{
+			List<HittableObject> oSoldiers = Soldiers(pLevel);
+			Predicate<HittableObject> pOnField = p => !p.IsDead() && Centre(p).Y > 60.0f;
+			TestGame.Until(() => oSoldiers.Exists(pOnField), 1800, "a soldier on the field");
+			HittableObject pSoldier = oSoldiers.Find(pOnField);
+			string sPoint = TestGame.Point(Centre(pSoldier));
+			TestGame.Touch("0 " + sPoint + " Down\n2 " + sPoint + " Up\n");
+			TestGame.Until(() => pSoldier.IsDead(), 60, "the tapped soldier killed");
+		}
+
+		// One finger sliding down the field at fX from fFrom to fTo (game space) over iFrames frames
+		private static string Slide(int iFinger, float fX, float fFrom, float fTo, int iFrames)
+		{
+			string sScript = "";
+			for(int i = 0; i <= iFrames + 1; i++)
+			{
+				float fY = fFrom + (fTo - fFrom) * Math.Min(i, iFrames) / iFrames;
+				sScript += i + " " + TestGame.Point(new Vector2(fX, fY)) + (i == 0 ? " Down " : i > iFrames ? " Up " : " Move ") + iFinger + "\n";
+			}
+			return sScript;
+		}
+
+		private static UIScene Menu(WWIILevel pLevel)
+		{
+			return Get<InGameMenu>(pLevel, "m_pInGameMenu").GetUIScene();
+		}
+
+		private static Window Popup(UIScene pUIScene)
+		{
+			return Get<Window>(pUIScene.GetWidgetAtPath("Root"), "m_pPopup");
+		}
+
+		private static Window Popup(EndGameStage pResults)
+		{
+			return Get<Window>(Get<ContainerWithTransition>(pResults, "m_pContainer"), "m_pPopup");
+		}
+
+		[Fact]
+		public void CampaignMission_FromTheMainMenu_ScoresKillsWithTheMultiplier_ShowsTrophies_AndSavesTheStatsOnALoss()
+		{
+			StartToMainMenu();
+			Save.SetBoolSetting("HasFinishTuto", true);
+			Save.SetBoolSetting("HeroUnlocked2", true);
+			Save.SetIntSetting("SoldiersKilled", 999);
+			WWIILevel pLevel = PlayCampaignFromMainMenu();
+			try
+			{
+				Assert.Equal("Tap_Rifle", Save.GetStringByName("PowerGunman1Name"));
+				TestGame.Frames(90);
+				TapSoldier(pLevel);
+				TestGame.Frames(2);
+				Assert.Equal(1, Get<int>(pLevel, "m_iScore"));
+				TrophiesFeedBack pTrophies = Get<TrophiesFeedBack>(pLevel, "m_oTrophiesFeedBack");
+				Assert.True(Get<Label>(pTrophies, "m_pLabel").IsVisible());
+				Assert.Equal(eTrophies.eTrophyKillSoldiers, Get<eTrophies>(pTrophies, "m_eWhichTrophy"));
+
+				WavesManager pWaves = Get<WWIIMap>(pLevel, "m_pWWIIMap").GetWavesManager();
+				int iWave = Get<int>(pWaves, "m_iCurrentWave");
+				TestGame.Tap(Menu(pLevel).GetWidgetAtPath("Root.IGMenu.NextWave"));
+				Assert.Equal(iWave + 1, Get<int>(pWaves, "m_iCurrentWave"));
+				Assert.Equal(2, Get<Multiplicator>(pLevel, "m_oMultiplicator").GetMultiplicator());
+				TestGame.Frames(60);
+				TapSoldier(pLevel);
+				TestGame.Frames(2);
+				Assert.Equal(3, Get<int>(pLevel, "m_iScore"));
+				Assert.Equal("000003", Menu(pLevel).GetWidgetAtPath<Label>("Root.IGMenu.Time").GetText());
+
+				// The multiplier stops at 3, and the button with it
+				OnOffButton pNextWave = Menu(pLevel).GetWidgetAtPath<OnOffButton>("Root.IGMenu.NextWave");
+				TestGame.Tap(pNextWave);
+				Assert.Equal(3, Get<Multiplicator>(pLevel, "m_oMultiplicator").GetMultiplicator());
+				Assert.True(pNextWave.IsButtonOff());
+				TestGame.Tap(pNextWave);
+				Assert.Equal(iWave + 2, Get<int>(pWaves, "m_iCurrentWave"));
+
+				BunkerController pBunker = Get<WWIIMap>(pLevel, "m_pWWIIMap").GetBunkerController();
+				pBunker.HitBunker(pBunker.GetCurrentHitPoint());
+				TestGame.Until(() => TestGame.Stage is EndGameStage, 900, "results after the bunker fell");
+				Assert.False(Get<LevelExitStage>(TestGame.Stage, "m_pLevelExit").IsVictory());
+			}
+			finally
+			{
+				Dispose(pLevel);
+			}
+			UserSettings pSaved = Saved();
+			Assert.Equal(3, pSaved.GetIntByName("NumberOfDeath"));
+			Assert.Equal(3, pSaved.GetIntByName("TotalPoints"));
+			Assert.Equal(1001, pSaved.GetIntByName("SoldiersKilled"));
+			Assert.Equal(WWIIMoney.MoneyFromScore(3), pSaved.GetIntByName("WeakMoney"));
+			Assert.True(pSaved.GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyKillSoldiers));
+			Assert.Equal(0, pSaved.GetIntByName("CurrentMission"));
+		}
+
+		[Fact]
+		public void PauseMenu_FreezesTheField_Resumes_AndQuitsToTheResultsAsALoss()
+		{
+			StartToMainMenu();
+			WWIILevel pLevel = StartLevel(0, 0, 1, 2);
+			try
+			{
+				UIScene pMenu = Menu(pLevel);
+				List<HittableObject> oSoldiers = Soldiers(pLevel);
+				TestGame.Until(() => oSoldiers.Count > 0, 1800, "a soldier on the field");
+				HittableObject pSoldier = oSoldiers[0];
+
+				TestGame.Tap(pMenu.GetWidgetAtPath("Root.IGMenu.Pause"));
+				Assert.Same(pMenu.GetWidgetAtPath("Root.PauseWindow"), Popup(pMenu));
+				Vector2 vAt = pSoldier.GetPosition();
+				TestGame.Frames(60);
+				Assert.Equal(vAt, pSoldier.GetPosition());
+
+				TestGame.Tap(pMenu.GetWidgetAtPath("Root.PauseWindow.Resume"));
+				Assert.Null(Popup(pMenu));
+				TestGame.Frames(60);
+				Assert.NotEqual(vAt, pSoldier.GetPosition());
+
+				TestGame.Tap(pMenu.GetWidgetAtPath("Root.IGMenu.Pause"));
+				TestGame.Tap(pMenu.GetWidgetAtPath("Root.PauseWindow.Button"));
+				Assert.Same(pMenu.GetWidgetAtPath("Root.MainMenuPopup"), Popup(pMenu));
+				TestGame.Tap(pMenu.GetWidgetAtPath("Root.MainMenuPopup.Cancel"));
+				Assert.Same(pMenu.GetWidgetAtPath("Root.PauseWindow"), Popup(pMenu));
+				Assert.False(pLevel.IsFinished);
+				TestGame.Tap(pMenu.GetWidgetAtPath("Root.PauseWindow.Button"));
+				TestGame.Tap(pMenu.GetWidgetAtPath("Root.MainMenuPopup.OK"));
+				TestGame.Until(() => TestGame.Stage is EndGameStage, 600, "results after quitting");
+			}
+			finally
+			{
+				Dispose(pLevel);
+			}
+			Assert.False(Get<LevelExitStage>(TestGame.Stage, "m_pLevelExit").IsVictory());
+			Assert.Equal(0, Saved().GetIntByName("CurrentMission"));
+			Assert.False(Saved().GetBoolByName("CompletedMission0"));
+
+			EndGameStage pResults = (EndGameStage)TestGame.Stage;
+			TestGame.Tap(Get<StatsMenu>(pResults, "m_pStatsMenu").GetValidateButton());
+			Window pPlayAgain = Popup(pResults);
+			Assert.Same(Get<Window>(pResults, "m_pPlayAgainPopUp"), pPlayAgain);
+			TestGame.Tap(pPlayAgain.GetWidgetAtPath("Cancel"));
+			Assert.Equal("ProfileMenu", pResults.GetExitName());
+			TestGame.Until(() => TestGame.Stage is MainMenuStage, 600, "main menu after the results");
+		}
+
+		[Fact]
+		public void MissionResults_AfterAWin_PayMoneyAndXP_LevelUp_ShowTrophiesHeroesAndTheCampaignEnd_ThenTheCampaignMenu()
+		{
+			StartToMainMenu();
+			Save.SetBoolSetting("HasFinishTuto", true);
+			Save.SetIntSetting("PlayerXP", 100);
+			WWIILevel pLevel = StartLevel((int)eMissionDefinition.eC1M4, 0, 1, 8);	// hero 8 brings the nuke
+			try
+			{
+				// Every wave launched at once (as Next wave does); the nuke, reloaded at once, fired by a double slide
+				// whenever enemies are on the field
+				WWIIMap pMap = Get<WWIIMap>(pLevel, "m_pWWIIMap");
+				AbstractPower pNuke = Get<PowerManager>(pLevel, "m_pPowerManager").GetPowerByType(PowerType.E_POWER_LOGISTICIAN_SECOND);
+				Assert.Equal("DoubleSlide_Nuke", pNuke.GetName());
+				int iFrame = 0, iNextNuke = 0;
+				TestGame.Until(delegate
+				{
+					if(TestGame.Stage == pLevel && !pLevel.IsFinished)
+					{
+						pMap.GetWavesManager().NextWave();
+						if(++iFrame >= iNextNuke && pMap.GetCharactersManager().GetCharacterCount() > 0)
+						{
+							pNuke.SetPowerIndicatorState(PowerIndicatorState.E_POWERINDICATOR_STATE_END_LOADING);
+							TestGame.Touch(Slide(0, 250, 700, 350, 8) + Slide(1, 390, 700, 350, 8));
+							iNextNuke = iFrame + 150;
+						}
+					}
+					return TestGame.Stage is EndGameStage;
+				}, 3000, "results after the last wave");
+			}
+			finally
+			{
+				Dispose(pLevel);
+			}
+			EndGameStage pResults = (EndGameStage)TestGame.Stage;
+			Assert.True(Get<LevelExitStage>(pResults, "m_pLevelExit").IsVictory());
+			int iScore = Get<LevelExitStage>(pResults, "m_pLevelExit").GetScore();
+			UserSettings pSaved = Saved();
+			Assert.Equal(WWIIMoney.MoneyFromScore(iScore) + 100, pSaved.GetIntByName("WeakMoney"));
+			Assert.Equal(4, pSaved.GetIntByName("CurrentMission"));
+			Assert.True(pSaved.GetBoolByName("CompletedMission3"));
+			Assert.Equal(2, pSaved.GetIntByName("PlayerLvl"));
+			Assert.Equal(100 + 300 - 350, pSaved.GetIntByName("PlayerXP"));
+			Assert.Equal(1, pSaved.GetIntByName("StrongMoney"));
+
+			// Stats, then one page per new trophy (full team, campaign 1, graduate), the hero of the new grade, the campaign outro
+			ContainerWithTransition pContainer = Get<ContainerWithTransition>(pResults, "m_pContainer");
+			Func<Widget> pPage = () => Get<Widget>(pContainer, "m_pActiveWidget");
+			TestGame.Tap(Get<StatsMenu>(pResults, "m_pStatsMenu").GetValidateButton());
+			foreach(eTrophies eTrophy in new[] { eTrophies.eTrophyFullTeam, eTrophies.eTrophyCampaign1, eTrophies.eTrophyGraduate })
+			{
+				Assert.True(pSaved.GetBoolByName("TrophySuccess" + (int)eTrophy));
+				Assert.Same(Get<BilanTrophyMenu>(pResults, "m_pBilanTrophyMenu").GetWindow(), pPage());
+				TestGame.Tap(Get<BilanTrophyMenu>(pResults, "m_pBilanTrophyMenu").GetValidateButton());
+			}
+			Assert.Same(Get<BilanHeroMenu>(pResults, "m_pBilanHeroMenu").GetWindow(), pPage());
+			Assert.Equal(AppMain.application.ResourceStringManager.GetString(WWIIEnum.oHeroTable[2].name_id), ((Window)pPage()).GetWidgetAtPath<Label>("HeroTitle").GetText());
+			TestGame.Tap(Get<BilanHeroMenu>(pResults, "m_pBilanHeroMenu").GetValidateButton());
+			Assert.Same(Get<BilanMissionMenu>(pResults, "m_pBilanMissionMenu").GetWindow(), pPage());
+			TestGame.Tap(Get<BilanMissionMenu>(pResults, "m_pBilanMissionMenu").GetValidateButton());
+			Assert.Same(Get<Window>(pResults, "m_pCampaign2End"), pPage());
+			TestGame.Tap(((Window)pPage()).GetWidgetAtPath("Ok"));
+			Assert.Equal("CampaignMenu", pResults.GetExitName());
+			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 600, "campaign menu after the results");
+		}
+
+		private static EndGameStage Results(int iMission, bool bVictory)
+		{
+			Save.SetIntSetting("CurrentMission", iMission);
+			LevelExitStage pExit = new LevelExitStage();
+			pExit.SetVictory(bVictory);
+			EndGameStage pResults = new EndGameStage(AppMain.application.ResourceStringManager, pExit);
+			pResults.InitScene();
+			pResults.Init();
+			return pResults;
+		}
+
+		// The campaign flow after the results (last page, or play-again Ok): tutorial menu while the tutorial is not
+		// finished, else the mission intro, the campaign select when a campaign was completed; past the last mission,
+		// the last mission is kept.
+		[Fact]
+		public void MissionResults_LeadToTheCampaignMenuMatchingTheTutorialAndTheMissionReached()
+		{
+			StartToMainMenu();
+			// tutorial done, mission played, victory → exit, CurrentMission after it
+			object[][] aCases =
+			{
+				new object[] { false, eMissionDefinition.eC1M1, false, "TutoMenu", eMissionDefinition.eC1M1 },
+				new object[] { true, eMissionDefinition.eC2M2, false, "CampaignMenuFromEndGame", eMissionDefinition.eC2M2 },
+				new object[] { true, eMissionDefinition.eC2M6, true, "CampaignMenu", eMissionDefinition.eC3M1 },
+				new object[] { true, eMissionDefinition.eC3M6, true, "CampaignMenu", eMissionDefinition.eC3M6 },
+			};
+			foreach(object[] aCase in aCases)
+			{
+				Save.SetBoolSetting("HasFinishTuto", (bool)aCase[0]);
+				EndGameStage pResults = Results((int)(eMissionDefinition)aCase[1], (bool)aCase[2]);
+				pResults.GoToCampaignStage(null);
+				Assert.Equal((string)aCase[3], pResults.GetExitName());
+				Assert.Equal((int)(eMissionDefinition)aCase[4], Save.GetIntByName("CurrentMission"));
+				pResults.Dispose();
+			}
+		}
+	}
+}
