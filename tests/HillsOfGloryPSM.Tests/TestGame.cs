@@ -46,6 +46,12 @@ namespace HillsOfGloryPSM.Tests
 		public static HillsOfGlory Start(bool bFreshDocuments = true)
 		{
 			Host(bFreshDocuments);
+			// No finger of an earlier test's script is left on the screen
+			BindingFlags eStatic = BindingFlags.NonPublic | BindingFlags.Static;
+			Type oTouch = typeof(Sce.PlayStation.Core.Input.Touch);
+			((System.Collections.IList)oTouch.GetField("s_oEvents", eStatic).GetValue(null)).Clear();
+			((System.Collections.IDictionary)oTouch.GetField("s_oDown", eStatic).GetValue(null)).Clear();
+			((System.Collections.IList)oTouch.GetField("s_oCurrent", eStatic).GetValue(null)).Clear();
 			AppMain.application = new HillsOfGlory();
 			Assert.True(AppMain.application.Initialize());
 			return AppMain.application;

@@ -32,7 +32,7 @@ if len(sys.argv) == 2:
 	sys.exit()
 for a in sys.argv[2:]:
 	k, v = a.split('=')
-	settings[k] = v == 'true' if v in ('true', 'false') else int(v)
+	settings[k] = v == 'true' if v in ('true', 'false') else int(v) if v.lstrip('-').isdigit() else v
 o = struct.pack('<i', len(settings))
 for k, v in settings.items():
 	o += write_string(k)

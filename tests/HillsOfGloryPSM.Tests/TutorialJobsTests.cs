@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Xml;
+using Xunit;
+
+namespace HillsOfGloryPSM.Tests
+{
+	// Jobs 17-18 (tutorial menu, tutorial missions 1-4): the missions follow each other through EndGameStage's
+	// exit TutoMenu and TutoMenuStage's exits PlayTutoMission1-4, as HillsOfGlory joins them. The results of each
+	// mission are a won LevelExitStage (a prepared save); the levels are checked as loaded, then disposed.
+	public class TutorialJobsTests
+	{
+		private static T Get<T>(object pObject, string sField)
+		{
+			for(Type t = pObject.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo pField = t.GetField(sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+				if(pField != null)
+					return (T)pField.GetValue(pObject);
+			}
+			throw new MissingFieldException(sField);
+		}
+
+		private static UserSettings Save
+		{
+			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
+		}
+
+		private static Window Popup(Widget pContainer)
+		{
+			return Get<Window>(pContainer, "m_pPopup");
+		}
+
+		// Taps Ok on the popup shown, which must be sName
+		private static void Ok(Widget pContainer, string sName)
+		{
+			Assert.Equal(sName, Popup(pContainer)?.GetName());
+			TestGame.Tap(Popup(pContainer).GetWidgetAtPath("Ok"));
+		}
+
+		private static Widget Page(AbstractStage pStage)
+		{
+			return Get<Widget>(Get<ContainerWithTransition>(pStage, "m_pContainer"), "m_pActiveWidget");
+		}
+
+		private static UIScene Hud(WWIILevel pLevel)
+		{
+			return Get<InGameMenu>(pLevel, "m_pInGameMenu").GetUIScene();
+		}
+
+		private static T Level<T>() where T : WWIILevel
+		{
+			TestGame.Until(() => TestGame.Stage is T, 1800, typeof(T).Name);
+			return (T)TestGame.Stage;
+		}
+
+		// The level's results as the game makes them after a won mission; taps them through (popups, pages) up to the next stage.
+		private static AbstractStage WinAndTapThroughResults(WWIILevel pLevel)
+		{
+			pLevel.Dispose();
+			LevelExitStage pExit = new LevelExitStage();
+			pExit.SetVictory(true);
+			EndGameStage pResults = new EndGameStage(AppMain.application.ResourceStringManager, pExit);
+			pResults.InitScene();
+			pResults.Init();
+			typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppMain.application, pResults);
+			ContainerWithTransition pContainer = Get<ContainerWithTransition>(pResults, "m_pContainer");
+			for(int i = 0; i < 8 && TestGame.Stage == pResults; i++)
+			{
+				Widget pPage = Popup(pContainer) ?? Page(pResults);
+				TestGame.Tap(((Container)pPage).GetWidgetAtPath("Ok") ?? ((Container)pPage).GetWidgetAtPath("Play"));
+			}
+			TestGame.Until(() => !(TestGame.Stage is LoadingScreen) && TestGame.Stage != pResults, 600, "the stage after the results");
+			return TestGame.Stage;
+		}
+
+		[Fact]
+		public void Tutorial_Missions1To4_FollowEachOtherThroughTheTutorialMenu_WithTheirPopups()
+		{
+			TestGame.Start();
+			try
+			{
+				PlayTheTutorial();
+			}
+			finally
+			{
+				WWIILevel pLevel = TestGame.Stage as WWIILevel;
+				if(pLevel != null && Get<WWIIMap>(pLevel, "m_pWWIIMap") != null)
+					pLevel.Dispose();
+			}
+		}
+
+		private static void PlayTheTutorial()
+		{
+			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1200, "main menu");
+			TestGame.Tap(Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
+			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 1200, "campaign menu");
+			TestGame.Tap(Get<CampaignSelectMenu>(TestGame.Stage, "m_pCampaignSelectMenu").GetWindow().GetWidgetAtPath("Campaigns.StartCampaign1"));
+			TestGame.Tap(Get<MissionMenu>(TestGame.Stage, "m_pMissionMenu").GetValidateButton());
+
+			// mission 1: the intro popup once the intro is over
+			WWIILevel pLevel = Level<WWIITutoLevelMission1>();
+			TestGame.Until(() => Popup(Hud(pLevel).GetWidgetAtPath("Root")) != null, 600, "intro popup");
+			Assert.Equal("PopUpIntro", Popup(Hud(pLevel).GetWidgetAtPath("Root"))?.GetName());
+
+			// tutorial menu 2: the guided team (Play only after the training popups), with 80 gold
+			TutoMenuStage pMenu = Assert.IsType<TutoMenuStage>(WinAndTapThroughResults(pLevel));
+			Widget pContainer = Get<Widget>(pMenu, "m_pContainer");
+			TeamSelectMenu pTeam = Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
+			TestGame.Tap(Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
+			Ok(pContainer, "PopUpTeamMenu01");
+			TestGame.Tap(pTeam.GetWindow().GetWidgetAtPath("HeroSlot1.Train"));
+			Ok(pContainer, "PopUp");
+			Ok(pContainer, "PopUp");
+			Ok(pContainer, "PopUpTeamMenu02");
+			TestGame.Tap(pTeam.GetValidateButton());
+			pLevel = Level<WWIITutoLevelMission2>();
+
+			// tutorial menu 3: the hero of slot 3 bought with gold, then its card
+			Save.SetIntSetting("WeakMoney", 300);
+			pMenu = Assert.IsType<TutoMenuStage>(WinAndTapThroughResults(pLevel));
+			pContainer = Get<Widget>(pMenu, "m_pContainer");
+			pTeam = Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
+			TestGame.Tap(Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
+			Ok(pContainer, "PopUpTeamMenu05");
+			TestGame.Tap(pTeam.GetWindow().GetWidgetAtPath("HeroSlot3.Train"));
+			Ok(pContainer, "PopUpTeamMenu06");
+			TestGame.Tap(((Container)Page(pMenu)).GetWidgetAtPath("BuySection.BuyWeak"));
+			Ok(pContainer, "PopUp");
+			Ok(pContainer, "PopUp");
+			Assert.True(Save.GetBoolByName("HeroUnlocked2"));
+			Ok(pContainer, "PopUpTeamMenu07");
+			TestGame.Tap(((Container)Page(pMenu)).GetWidgetAtPath("Ok"));
+			TestGame.Tap(pTeam.GetValidateButton());
+
+			// mission 3: its set-up hides Next wave, keeps the pinch off until its popup and cuts the waves at EndTuto
+			pLevel = Level<WWIITutoLevelMission3>();
+			PowerManager pPowers = Get<PowerManager>(pLevel, "m_pPowerManager");
+			Assert.False(Hud(pLevel).GetWidgetAtPath("Root.IGMenu.NextWave").IsVisible());
+			Assert.True(Get<Dictionary<PowerType, bool>>(pPowers, "m_oInibPowerList")[PowerType.E_POWER_LOGISTICIAN_FIRST]);
+			Assert.Equal(5, Get<List<WaveTriggerConfig>>(Get<WWIIMap>(pLevel, "m_pWWIIMap").GetWavesManager(), "m_oTriggerWaveMap").Count);
+			TestGame.Until(() => Popup(Hud(pLevel).GetWidgetAtPath("Root")) != null, 1800, "first popup of mission 3");
+			Assert.Equal("PopUpActivePinch", Popup(Hud(pLevel).GetWidgetAtPath("Root"))?.GetName());
+			Assert.False(Get<Dictionary<PowerType, bool>>(pPowers, "m_oInibPowerList")[PowerType.E_POWER_LOGISTICIAN_FIRST]);
+
+			// tutorial menu 4: the normal team select
+			pMenu = Assert.IsType<TutoMenuStage>(WinAndTapThroughResults(pLevel));
+			pTeam = Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
+			TestGame.Tap(Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
+			for(int i = 1; i <= 3; i++)
+				TestGame.Tap(pTeam.GetWindow().GetWidgetAtPath("HeroSlot" + i + ".RightArrow"));
+			TestGame.Tap(pTeam.GetValidateButton());
+
+			// mission 4: Next wave launches the officer wave, whose popup the set-up registered
+			pLevel = Level<WWIITutoLevelMission4>();
+			TestGame.Frames(240);
+			TestGame.Tap(Hud(pLevel).GetWidgetAtPath("Root.IGMenu.NextWave"));
+			Assert.Equal("PopUpEventOfficer", Popup(Hud(pLevel).GetWidgetAtPath("Root"))?.GetName());
+
+			// mission 4 won: the tutorial is finished and the campaign menu follows
+			Assert.IsType<CampaignMenuStage>(WinAndTapThroughResults(pLevel));
+			Assert.True(Save.GetBoolByName("HasFinishTuto"));
+			Assert.Equal(4, Save.GetIntByName("CurrentMission"));
+		}
+
+		// Each tutorial mission listens to its popup events: all must come before the EndTuto wave, which
+		// TruncateNextWaves removes with every wave after it.
+		[Fact]
+		public void TutorialMissionFiles_KeepTheirPopupEventsBeforeEndTuto_WhereTheWavesAreCut()
+		{
+			string[][] tEvents =
+			{
+				new[] { "Intro", "ActiveTap", "InfoLifeBar", "ActiveSlideVertical" },
+				new[] { "ActiveLongPress", "ActiveSlideHorizontal" },
+				new[] { "ActivePinch", "ActiveDoubleSlideDown" },
+				new[] { "EventOfficer" },
+			};
+			for(int i = 0; i < 4; i++)
+			{
+				XmlDocument pDoc = new XmlDocument();
+				pDoc.Load(Path.Combine(TestGame.Root, "src/Source/Data/Missions/Campagne1Mission" + (i + 1) + ".xml"));
+				WavesManager pWaves = new WavesManager(null);
+				pWaves.LoadMissionWaves(pDoc);
+				List<WaveTriggerConfig> oWaves = Get<List<WaveTriggerConfig>>(pWaves, "m_oTriggerWaveMap");
+				int iEndTuto = oWaves.FindIndex(w => w.m_sEventTriggered == "EndTuto");
+				Assert.True(iEndTuto > 0, "EndTuto in mission " + (i + 1));
+
+				pWaves.TruncateNextWaves();
+				Assert.Equal(iEndTuto, oWaves.Count);
+				foreach(string sEvent in tEvents[i])
+					Assert.Contains(oWaves, w => w.m_sEventTriggered == "ShowTutoPopUp" + sEvent);
+			}
+		}
+	}
+}
