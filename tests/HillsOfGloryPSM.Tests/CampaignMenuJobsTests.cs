@@ -13,17 +13,6 @@ namespace HillsOfGloryPSM.Tests
 		// The powers of the three starting heroes, slot by slot (WWIIEnum.oPowerTypeKey order)
 		private static readonly string[] S_DEFAULT_POWERS = { "Tap_Rifle", "SlideDown_MachineGun", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Napalm", "DoubleSlideDown_Helicopter" };
 
-		private static T Get<T>(object pObject, string sField)
-		{
-			for(Type t = pObject.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo pField = t.GetField(sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-				if(pField != null)
-					return (T)pField.GetValue(pObject);
-			}
-			throw new MissingFieldException(sField);
-		}
-
 		private static UserSettings Save
 		{
 			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
@@ -49,26 +38,26 @@ namespace HillsOfGloryPSM.Tests
 			TestGame.Start();
 			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1200, "main menu");
 			pSetup(Save);
-			TestGame.Tap(Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
+			TestGame.Tap(TestGame.Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
 			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 1200, "campaign menu");
 			return (CampaignMenuStage)TestGame.Stage;
 		}
 
 		private static Widget Page(CampaignMenuStage pStage)
 		{
-			return Get<Widget>(Get<ContainerWithTransition>(pStage, "m_pContainer"), "m_pActiveWidget");
+			return TestGame.Get<Widget>(TestGame.Get<ContainerWithTransition>(pStage, "m_pContainer"), "m_pActiveWidget");
 		}
 
 		// Title of the popup shown over the page, null without one
 		private static string PopUpTitle(CampaignMenuStage pStage)
 		{
-			Window pPopUp = Get<Window>(Get<ContainerWithTransition>(pStage, "m_pContainer"), "m_pPopup");
+			Window pPopUp = TestGame.Get<Window>(TestGame.Get<ContainerWithTransition>(pStage, "m_pContainer"), "m_pPopup");
 			return pPopUp == null ? null : pPopUp.GetWidgetAtPath<Label>("Title").GetText();
 		}
 
 		private static void TapCampaign(CampaignMenuStage pStage, int iCampaign)
 		{
-			TestGame.Tap(Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetWindow().GetWidgetAtPath("Campaigns.StartCampaign" + iCampaign));
+			TestGame.Tap(TestGame.Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetWindow().GetWidgetAtPath("Campaigns.StartCampaign" + iCampaign));
 		}
 
 		// The level that the exit started, once loaded, is disposed
@@ -83,10 +72,10 @@ namespace HillsOfGloryPSM.Tests
 		{
 			CampaignMenuStage pStage = OpenCampaignMenu(delegate(UserSettings pSave) { pSave.SetBoolSetting("HasFinishTuto", true); pSetup(pSave); });
 			TapCampaign(pStage, 1);
-			TestGame.Tap(Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetPopUpMenu().GetCancelButton());
-			TestGame.Tap(Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetWindow().GetWidgetAtPath("MissionSlot1.MissionButton"));
-			TestGame.Tap(Get<MissionMenu>(pStage, "m_pMissionMenu").GetValidateButton());
-			Assert.Same(Get<TeamSelectMenu>(pStage, "m_pTeamSelectMenu").GetWindow(), Page(pStage));
+			TestGame.Tap(TestGame.Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetPopUpMenu().GetCancelButton());
+			TestGame.Tap(TestGame.Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetWindow().GetWidgetAtPath("MissionSlot1.MissionButton"));
+			TestGame.Tap(TestGame.Get<MissionMenu>(pStage, "m_pMissionMenu").GetValidateButton());
+			Assert.Same(TestGame.Get<TeamSelectMenu>(pStage, "m_pTeamSelectMenu").GetWindow(), Page(pStage));
 			return pStage;
 		}
 
@@ -94,8 +83,8 @@ namespace HillsOfGloryPSM.Tests
 		public void Campaign1_BeforeTheTutorialIsDone_GoesToTheTutorialMission_OrOffersToContinueIt()
 		{
 			CampaignMenuStage pStage = OpenCampaignMenu(delegate(UserSettings pSave) { });
-			CampaignSelectMenu pCampaigns = Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu");
-			MissionMenu pBriefing = Get<MissionMenu>(pStage, "m_pMissionMenu");
+			CampaignSelectMenu pCampaigns = TestGame.Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu");
+			MissionMenu pBriefing = TestGame.Get<MissionMenu>(pStage, "m_pMissionMenu");
 
 			// first time: the briefing of mission 1 in tutorial mode; Back returns to the campaigns
 			TapCampaign(pStage, 1);
@@ -117,7 +106,7 @@ namespace HillsOfGloryPSM.Tests
 			// Ok continues it, saved (back through the mission list: the stage still holds mission 2); the continued
 			// mission restores the powers' levels, as mission 1's exit leaves them
 			TestGame.Tap(pBriefing.GetMainMenuButton());
-			TestGame.Tap(Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetMainMenuButton());
+			TestGame.Tap(TestGame.Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetMainMenuButton());
 			Assert.Same(pCampaigns.GetWindow(), Page(pStage));
 			Save.SetIntSetting("CurrentMission", 1);
 			foreach(string sPower in S_DEFAULT_POWERS)
@@ -142,8 +131,8 @@ namespace HillsOfGloryPSM.Tests
 		public void LockedCampaigns_AreBoughtOnlyWithTheRankAndEnoughMoney_ElseRefusedUnchanged()
 		{
 			CampaignMenuStage pStage = OpenCampaignMenu(delegate(UserSettings pSave) { });
-			CampaignSelectMenu pCampaigns = Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu");
-			Window pPresentation = Get<Window>(pCampaigns, "m_pCampaignDescription");
+			CampaignSelectMenu pCampaigns = TestGame.Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu");
+			Window pPresentation = TestGame.Get<Window>(pCampaigns, "m_pCampaignDescription");
 			PopUpMenu pPopUp = pCampaigns.GetPopUpMenu();
 
 			TapCampaign(pStage, 2);
@@ -193,7 +182,7 @@ namespace HillsOfGloryPSM.Tests
 			// a bought campaign opens its missions
 			TestGame.Tap(pPopUp.GetOkButton());
 			TapCampaign(pStage, 3);
-			Assert.Same(Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetWindow(), Page(pStage));
+			Assert.Same(TestGame.Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetWindow(), Page(pStage));
 			Assert.Equal((int)eMissionDefinition.eC3M1, Save.GetIntByName("CurrentMission"));
 		}
 
@@ -206,14 +195,14 @@ namespace HillsOfGloryPSM.Tests
 				pSave.SetBoolSetting("Campaign2Unlocked", true);
 				pSave.SetBoolSetting("CompletedMission4", true);
 			});
-			MissionSelectMenu pMissions = Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu");
-			MissionMenu pBriefing = Get<MissionMenu>(pStage, "m_pMissionMenu");
+			MissionSelectMenu pMissions = TestGame.Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu");
+			MissionMenu pBriefing = TestGame.Get<MissionMenu>(pStage, "m_pMissionMenu");
 			Window pList = pMissions.GetWindow();
 
 			// campaign 1 once the tutorial is done: restart-tutorial popup, Cancel → its 4 missions
 			TapCampaign(pStage, 1);
 			Assert.Equal(Text("RestartTutorialTitle"), PopUpTitle(pStage));
-			TestGame.Tap(Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetPopUpMenu().GetCancelButton());
+			TestGame.Tap(TestGame.Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetPopUpMenu().GetCancelButton());
 			Assert.Same(pList, Page(pStage));
 			Assert.False(Save.GetBoolByName("IsInTuto"));
 			Assert.False(pList.GetWidgetAtPath("MissionSlot5").IsVisible());
@@ -239,10 +228,10 @@ namespace HillsOfGloryPSM.Tests
 		public void TeamSelect_PlaysOnlyWithThreeUnlockedHeroes_BoughtIfNeeded_AndWritesTheirPowers()
 		{
 			CampaignMenuStage pStage = OpenTeamSelect(delegate(UserSettings pSave) { pSave.SetIntSetting("PlayerLvl", 2); });
-			TeamSelectMenu pTeam = Get<TeamSelectMenu>(pStage, "m_pTeamSelectMenu");
+			TeamSelectMenu pTeam = TestGame.Get<TeamSelectMenu>(pStage, "m_pTeamSelectMenu");
 			Window pWindow = pTeam.GetWindow();
-			Window pPresentation = Get<HeroPresentationMenu>(pTeam, "m_pHeroPresentationMenu").GetWindow();
-			PopUpMenu pPopUp = Get<PopUpMenu>(pTeam, "m_pPopUp");
+			Window pPresentation = TestGame.Get<HeroPresentationMenu>(pTeam, "m_pHeroPresentationMenu").GetWindow();
+			PopUpMenu pPopUp = TestGame.Get<PopUpMenu>(pTeam, "m_pPopUp");
 			OnOffButton pPlay = (OnOffButton)pTeam.GetValidateButton();
 
 			// no hero chosen: Play is off and says so
@@ -295,10 +284,10 @@ namespace HillsOfGloryPSM.Tests
 		public void HeroPurchaseAndTraining_AreRefusedWithoutRankOrMoney_AndTrainingRaisesTheLevel()
 		{
 			CampaignMenuStage pStage = OpenTeamSelect(delegate(UserSettings pSave) { });
-			TeamSelectMenu pTeam = Get<TeamSelectMenu>(pStage, "m_pTeamSelectMenu");
+			TeamSelectMenu pTeam = TestGame.Get<TeamSelectMenu>(pStage, "m_pTeamSelectMenu");
 			Window pWindow = pTeam.GetWindow();
-			Window pPresentation = Get<HeroPresentationMenu>(pTeam, "m_pHeroPresentationMenu").GetWindow();
-			PopUpMenu pPopUp = Get<PopUpMenu>(pTeam, "m_pPopUp");
+			Window pPresentation = TestGame.Get<HeroPresentationMenu>(pTeam, "m_pHeroPresentationMenu").GetWindow();
+			PopUpMenu pPopUp = TestGame.Get<PopUpMenu>(pTeam, "m_pPopUp");
 
 			// hero 3 (rank 2, 200 gold or 2 bulky cash): rank 1; then rank 2 with 100 gold and nothing to convert; 1 bulky cash
 			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot3.RightArrow"));

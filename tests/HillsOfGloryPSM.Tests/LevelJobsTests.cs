@@ -13,17 +13,6 @@ namespace HillsOfGloryPSM.Tests
 	// soldier with one tap and DoubleSlide_Nuke everything on the field (PowersSettings/WavesSettings).
 	public class LevelJobsTests
 	{
-		private static T Get<T>(object pObject, string sField)
-		{
-			for(Type t = pObject.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo pField = t.GetField(sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-				if(pField != null)
-					return (T)pField.GetValue(pObject);
-			}
-			throw new MissingFieldException(sField);
-		}
-
 		private static UserSettings Save
 		{
 			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
@@ -48,15 +37,15 @@ namespace HillsOfGloryPSM.Tests
 		// first hero of each slot) → Play; then waits for the level to play.
 		private static WWIILevel PlayCampaignFromMainMenu()
 		{
-			TestGame.Tap(Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
+			TestGame.Tap(TestGame.Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
 			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 1200, "campaign menu");
 			AbstractStage pMenu = TestGame.Stage;
-			CampaignSelectMenu pCampaigns = Get<CampaignSelectMenu>(pMenu, "m_pCampaignSelectMenu");
+			CampaignSelectMenu pCampaigns = TestGame.Get<CampaignSelectMenu>(pMenu, "m_pCampaignSelectMenu");
 			TestGame.Tap(pCampaigns.GetWindow().GetWidgetAtPath("Campaigns.StartCampaign1"));
 			TestGame.Tap(pCampaigns.GetPopUpMenu().GetCancelButton());
-			TestGame.Tap(Get<MissionSelectMenu>(pMenu, "m_pMissionSelectMenu").GetWindow().GetWidgetAtPath("MissionSlot1.MissionButton"));
-			TestGame.Tap(Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
-			TeamSelectMenu pTeam = Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
+			TestGame.Tap(TestGame.Get<MissionSelectMenu>(pMenu, "m_pMissionSelectMenu").GetWindow().GetWidgetAtPath("MissionSlot1.MissionButton"));
+			TestGame.Tap(TestGame.Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
+			TeamSelectMenu pTeam = TestGame.Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
 			for(int i = 1; i <= 3; i++)
 				TestGame.Tap(pTeam.GetWindow().GetWidgetAtPath("HeroSlot" + i + ".RightArrow"));
 			TestGame.Tap(pTeam.GetValidateButton());
@@ -86,13 +75,13 @@ namespace HillsOfGloryPSM.Tests
 		// A level the game did not dispose yet (test failed before its end) is disposed here
 		private static void Dispose(WWIILevel pLevel)
 		{
-			if(pLevel != null && Get<WWIIMap>(pLevel, "m_pWWIIMap") != null)
+			if(pLevel != null && TestGame.Get<WWIIMap>(pLevel, "m_pWWIIMap") != null)
 				pLevel.Dispose();
 		}
 
 		private static List<HittableObject> Soldiers(WWIILevel pLevel)
 		{
-			return Get<WWIIMap>(pLevel, "m_pWWIIMap").GetCharactersManager().GetOnScreenCharacters()[0];
+			return TestGame.Get<WWIIMap>(pLevel, "m_pWWIIMap").GetCharactersManager().GetOnScreenCharacters()[0];
 		}
 
 		private static Vector2 Centre(HittableObject pObject)
@@ -126,17 +115,17 @@ namespace HillsOfGloryPSM.Tests
 
 		private static UIScene Menu(WWIILevel pLevel)
 		{
-			return Get<InGameMenu>(pLevel, "m_pInGameMenu").GetUIScene();
+			return TestGame.Get<InGameMenu>(pLevel, "m_pInGameMenu").GetUIScene();
 		}
 
 		private static Window Popup(UIScene pUIScene)
 		{
-			return Get<Window>(pUIScene.GetWidgetAtPath("Root"), "m_pPopup");
+			return TestGame.Get<Window>(pUIScene.GetWidgetAtPath("Root"), "m_pPopup");
 		}
 
 		private static Window Popup(EndGameStage pResults)
 		{
-			return Get<Window>(Get<ContainerWithTransition>(pResults, "m_pContainer"), "m_pPopup");
+			return TestGame.Get<Window>(TestGame.Get<ContainerWithTransition>(pResults, "m_pContainer"), "m_pPopup");
 		}
 
 		[Fact]
@@ -153,34 +142,34 @@ namespace HillsOfGloryPSM.Tests
 				TestGame.Frames(90);
 				TapSoldier(pLevel);
 				TestGame.Frames(2);
-				Assert.Equal(1, Get<int>(pLevel, "m_iScore"));
-				TrophiesFeedBack pTrophies = Get<TrophiesFeedBack>(pLevel, "m_oTrophiesFeedBack");
-				Assert.True(Get<Label>(pTrophies, "m_pLabel").IsVisible());
-				Assert.Equal(eTrophies.eTrophyKillSoldiers, Get<eTrophies>(pTrophies, "m_eWhichTrophy"));
+				Assert.Equal(1, TestGame.Get<int>(pLevel, "m_iScore"));
+				TrophiesFeedBack pTrophies = TestGame.Get<TrophiesFeedBack>(pLevel, "m_oTrophiesFeedBack");
+				Assert.True(TestGame.Get<Label>(pTrophies, "m_pLabel").IsVisible());
+				Assert.Equal(eTrophies.eTrophyKillSoldiers, TestGame.Get<eTrophies>(pTrophies, "m_eWhichTrophy"));
 
-				WavesManager pWaves = Get<WWIIMap>(pLevel, "m_pWWIIMap").GetWavesManager();
-				int iWave = Get<int>(pWaves, "m_iCurrentWave");
+				WavesManager pWaves = TestGame.Get<WWIIMap>(pLevel, "m_pWWIIMap").GetWavesManager();
+				int iWave = TestGame.Get<int>(pWaves, "m_iCurrentWave");
 				TestGame.Tap(Menu(pLevel).GetWidgetAtPath("Root.IGMenu.NextWave"));
-				Assert.Equal(iWave + 1, Get<int>(pWaves, "m_iCurrentWave"));
-				Assert.Equal(2, Get<Multiplicator>(pLevel, "m_oMultiplicator").GetMultiplicator());
+				Assert.Equal(iWave + 1, TestGame.Get<int>(pWaves, "m_iCurrentWave"));
+				Assert.Equal(2, TestGame.Get<Multiplicator>(pLevel, "m_oMultiplicator").GetMultiplicator());
 				TestGame.Frames(60);
 				TapSoldier(pLevel);
 				TestGame.Frames(2);
-				Assert.Equal(3, Get<int>(pLevel, "m_iScore"));
+				Assert.Equal(3, TestGame.Get<int>(pLevel, "m_iScore"));
 				Assert.Equal("000003", Menu(pLevel).GetWidgetAtPath<Label>("Root.IGMenu.Time").GetText());
 
 				// The multiplier stops at 3, and the button with it
 				OnOffButton pNextWave = Menu(pLevel).GetWidgetAtPath<OnOffButton>("Root.IGMenu.NextWave");
 				TestGame.Tap(pNextWave);
-				Assert.Equal(3, Get<Multiplicator>(pLevel, "m_oMultiplicator").GetMultiplicator());
+				Assert.Equal(3, TestGame.Get<Multiplicator>(pLevel, "m_oMultiplicator").GetMultiplicator());
 				Assert.True(pNextWave.IsButtonOff());
 				TestGame.Tap(pNextWave);
-				Assert.Equal(iWave + 2, Get<int>(pWaves, "m_iCurrentWave"));
+				Assert.Equal(iWave + 2, TestGame.Get<int>(pWaves, "m_iCurrentWave"));
 
-				BunkerController pBunker = Get<WWIIMap>(pLevel, "m_pWWIIMap").GetBunkerController();
+				BunkerController pBunker = TestGame.Get<WWIIMap>(pLevel, "m_pWWIIMap").GetBunkerController();
 				pBunker.HitBunker(pBunker.GetCurrentHitPoint());
 				TestGame.Until(() => TestGame.Stage is EndGameStage, 900, "results after the bunker fell");
-				Assert.False(Get<LevelExitStage>(TestGame.Stage, "m_pLevelExit").IsVictory());
+				Assert.False(TestGame.Get<LevelExitStage>(TestGame.Stage, "m_pLevelExit").IsVictory());
 			}
 			finally
 			{
@@ -232,14 +221,14 @@ namespace HillsOfGloryPSM.Tests
 			{
 				Dispose(pLevel);
 			}
-			Assert.False(Get<LevelExitStage>(TestGame.Stage, "m_pLevelExit").IsVictory());
+			Assert.False(TestGame.Get<LevelExitStage>(TestGame.Stage, "m_pLevelExit").IsVictory());
 			Assert.Equal(0, Saved().GetIntByName("CurrentMission"));
 			Assert.False(Saved().GetBoolByName("CompletedMission0"));
 
 			EndGameStage pResults = (EndGameStage)TestGame.Stage;
-			TestGame.Tap(Get<StatsMenu>(pResults, "m_pStatsMenu").GetValidateButton());
+			TestGame.Tap(TestGame.Get<StatsMenu>(pResults, "m_pStatsMenu").GetValidateButton());
 			Window pPlayAgain = Popup(pResults);
-			Assert.Same(Get<Window>(pResults, "m_pPlayAgainPopUp"), pPlayAgain);
+			Assert.Same(TestGame.Get<Window>(pResults, "m_pPlayAgainPopUp"), pPlayAgain);
 			TestGame.Tap(pPlayAgain.GetWidgetAtPath("Cancel"));
 			Assert.Equal("ProfileMenu", pResults.GetExitName());
 			TestGame.Until(() => TestGame.Stage is MainMenuStage, 600, "main menu after the results");
@@ -256,8 +245,8 @@ namespace HillsOfGloryPSM.Tests
 			{
 				// Every wave launched at once (as Next wave does); the nuke, reloaded at once, fired by a double slide
 				// whenever enemies are on the field
-				WWIIMap pMap = Get<WWIIMap>(pLevel, "m_pWWIIMap");
-				AbstractPower pNuke = Get<PowerManager>(pLevel, "m_pPowerManager").GetPowerByType(PowerType.E_POWER_LOGISTICIAN_SECOND);
+				WWIIMap pMap = TestGame.Get<WWIIMap>(pLevel, "m_pWWIIMap");
+				AbstractPower pNuke = TestGame.Get<PowerManager>(pLevel, "m_pPowerManager").GetPowerByType(PowerType.E_POWER_LOGISTICIAN_SECOND);
 				Assert.Equal("DoubleSlide_Nuke", pNuke.GetName());
 				int iFrame = 0, iNextNuke = 0;
 				TestGame.Until(delegate
@@ -280,8 +269,8 @@ namespace HillsOfGloryPSM.Tests
 				Dispose(pLevel);
 			}
 			EndGameStage pResults = (EndGameStage)TestGame.Stage;
-			Assert.True(Get<LevelExitStage>(pResults, "m_pLevelExit").IsVictory());
-			int iScore = Get<LevelExitStage>(pResults, "m_pLevelExit").GetScore();
+			Assert.True(TestGame.Get<LevelExitStage>(pResults, "m_pLevelExit").IsVictory());
+			int iScore = TestGame.Get<LevelExitStage>(pResults, "m_pLevelExit").GetScore();
 			UserSettings pSaved = Saved();
 			Assert.Equal(WWIIMoney.MoneyFromScore(iScore) + 100, pSaved.GetIntByName("WeakMoney"));
 			Assert.Equal(4, pSaved.GetIntByName("CurrentMission"));
@@ -291,21 +280,21 @@ namespace HillsOfGloryPSM.Tests
 			Assert.Equal(1, pSaved.GetIntByName("StrongMoney"));
 
 			// Stats, then one page per new trophy (full team, campaign 1, graduate), the hero of the new grade, the campaign outro
-			ContainerWithTransition pContainer = Get<ContainerWithTransition>(pResults, "m_pContainer");
-			Func<Widget> pPage = () => Get<Widget>(pContainer, "m_pActiveWidget");
-			TestGame.Tap(Get<StatsMenu>(pResults, "m_pStatsMenu").GetValidateButton());
+			ContainerWithTransition pContainer = TestGame.Get<ContainerWithTransition>(pResults, "m_pContainer");
+			Func<Widget> pPage = () => TestGame.Get<Widget>(pContainer, "m_pActiveWidget");
+			TestGame.Tap(TestGame.Get<StatsMenu>(pResults, "m_pStatsMenu").GetValidateButton());
 			foreach(eTrophies eTrophy in new[] { eTrophies.eTrophyFullTeam, eTrophies.eTrophyCampaign1, eTrophies.eTrophyGraduate })
 			{
 				Assert.True(pSaved.GetBoolByName("TrophySuccess" + (int)eTrophy));
-				Assert.Same(Get<BilanTrophyMenu>(pResults, "m_pBilanTrophyMenu").GetWindow(), pPage());
-				TestGame.Tap(Get<BilanTrophyMenu>(pResults, "m_pBilanTrophyMenu").GetValidateButton());
+				Assert.Same(TestGame.Get<BilanTrophyMenu>(pResults, "m_pBilanTrophyMenu").GetWindow(), pPage());
+				TestGame.Tap(TestGame.Get<BilanTrophyMenu>(pResults, "m_pBilanTrophyMenu").GetValidateButton());
 			}
-			Assert.Same(Get<BilanHeroMenu>(pResults, "m_pBilanHeroMenu").GetWindow(), pPage());
+			Assert.Same(TestGame.Get<BilanHeroMenu>(pResults, "m_pBilanHeroMenu").GetWindow(), pPage());
 			Assert.Equal(AppMain.application.ResourceStringManager.GetString(WWIIEnum.oHeroTable[2].name_id), ((Window)pPage()).GetWidgetAtPath<Label>("HeroTitle").GetText());
-			TestGame.Tap(Get<BilanHeroMenu>(pResults, "m_pBilanHeroMenu").GetValidateButton());
-			Assert.Same(Get<BilanMissionMenu>(pResults, "m_pBilanMissionMenu").GetWindow(), pPage());
-			TestGame.Tap(Get<BilanMissionMenu>(pResults, "m_pBilanMissionMenu").GetValidateButton());
-			Assert.Same(Get<Window>(pResults, "m_pCampaign2End"), pPage());
+			TestGame.Tap(TestGame.Get<BilanHeroMenu>(pResults, "m_pBilanHeroMenu").GetValidateButton());
+			Assert.Same(TestGame.Get<BilanMissionMenu>(pResults, "m_pBilanMissionMenu").GetWindow(), pPage());
+			TestGame.Tap(TestGame.Get<BilanMissionMenu>(pResults, "m_pBilanMissionMenu").GetValidateButton());
+			Assert.Same(TestGame.Get<Window>(pResults, "m_pCampaign2End"), pPage());
 			TestGame.Tap(((Window)pPage()).GetWidgetAtPath("Ok"));
 			Assert.Equal("CampaignMenu", pResults.GetExitName());
 			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 600, "campaign menu after the results");

@@ -71,6 +71,18 @@ namespace HillsOfGloryPSM.Tests
 			Assert.True(pCondition(), "not reached: " + sWhat);
 		}
 
+		// A field of the object or of one of its bases, public or not
+		public static T Get<T>(object pObject, string sField)
+		{
+			for(Type t = pObject.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo pField = t.GetField(sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+				if(pField != null)
+					return (T)pField.GetValue(pObject);
+			}
+			throw new MissingFieldException(sField);
+		}
+
 		public static AbstractStage Stage
 		{
 			get { return (AbstractStage)typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppMain.application); }

@@ -12,17 +12,6 @@ namespace HillsOfGloryPSM.Tests
 	// mission are a won LevelExitStage (a prepared save); the levels are checked as loaded, then disposed.
 	public class TutorialJobsTests
 	{
-		private static T Get<T>(object pObject, string sField)
-		{
-			for(Type t = pObject.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo pField = t.GetField(sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-				if(pField != null)
-					return (T)pField.GetValue(pObject);
-			}
-			throw new MissingFieldException(sField);
-		}
-
 		private static UserSettings Save
 		{
 			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
@@ -30,7 +19,7 @@ namespace HillsOfGloryPSM.Tests
 
 		private static Window Popup(Widget pContainer)
 		{
-			return Get<Window>(pContainer, "m_pPopup");
+			return TestGame.Get<Window>(pContainer, "m_pPopup");
 		}
 
 		// Taps Ok on the popup shown, which must be sName
@@ -42,12 +31,12 @@ namespace HillsOfGloryPSM.Tests
 
 		private static Widget Page(AbstractStage pStage)
 		{
-			return Get<Widget>(Get<ContainerWithTransition>(pStage, "m_pContainer"), "m_pActiveWidget");
+			return TestGame.Get<Widget>(TestGame.Get<ContainerWithTransition>(pStage, "m_pContainer"), "m_pActiveWidget");
 		}
 
 		private static UIScene Hud(WWIILevel pLevel)
 		{
-			return Get<InGameMenu>(pLevel, "m_pInGameMenu").GetUIScene();
+			return TestGame.Get<InGameMenu>(pLevel, "m_pInGameMenu").GetUIScene();
 		}
 
 		private static T Level<T>() where T : WWIILevel
@@ -66,7 +55,7 @@ namespace HillsOfGloryPSM.Tests
 			pResults.InitScene();
 			pResults.Init();
 			typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppMain.application, pResults);
-			ContainerWithTransition pContainer = Get<ContainerWithTransition>(pResults, "m_pContainer");
+			ContainerWithTransition pContainer = TestGame.Get<ContainerWithTransition>(pResults, "m_pContainer");
 			for(int i = 0; i < 8 && TestGame.Stage == pResults; i++)
 			{
 				Widget pPage = Popup(pContainer) ?? Page(pResults);
@@ -87,7 +76,7 @@ namespace HillsOfGloryPSM.Tests
 			finally
 			{
 				WWIILevel pLevel = TestGame.Stage as WWIILevel;
-				if(pLevel != null && Get<WWIIMap>(pLevel, "m_pWWIIMap") != null)
+				if(pLevel != null && TestGame.Get<WWIIMap>(pLevel, "m_pWWIIMap") != null)
 					pLevel.Dispose();
 			}
 		}
@@ -95,10 +84,10 @@ namespace HillsOfGloryPSM.Tests
 		private static void PlayTheTutorial()
 		{
 			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1200, "main menu");
-			TestGame.Tap(Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
+			TestGame.Tap(TestGame.Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
 			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 1200, "campaign menu");
-			TestGame.Tap(Get<CampaignSelectMenu>(TestGame.Stage, "m_pCampaignSelectMenu").GetWindow().GetWidgetAtPath("Campaigns.StartCampaign1"));
-			TestGame.Tap(Get<MissionMenu>(TestGame.Stage, "m_pMissionMenu").GetValidateButton());
+			TestGame.Tap(TestGame.Get<CampaignSelectMenu>(TestGame.Stage, "m_pCampaignSelectMenu").GetWindow().GetWidgetAtPath("Campaigns.StartCampaign1"));
+			TestGame.Tap(TestGame.Get<MissionMenu>(TestGame.Stage, "m_pMissionMenu").GetValidateButton());
 
 			// mission 1: the intro popup once the intro is over
 			WWIILevel pLevel = Level<WWIITutoLevelMission1>();
@@ -107,9 +96,9 @@ namespace HillsOfGloryPSM.Tests
 
 			// tutorial menu 2: the guided team (Play only after the training popups), with 80 gold
 			TutoMenuStage pMenu = Assert.IsType<TutoMenuStage>(WinAndTapThroughResults(pLevel));
-			Widget pContainer = Get<Widget>(pMenu, "m_pContainer");
-			TeamSelectMenu pTeam = Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
-			TestGame.Tap(Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
+			Widget pContainer = TestGame.Get<Widget>(pMenu, "m_pContainer");
+			TeamSelectMenu pTeam = TestGame.Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
+			TestGame.Tap(TestGame.Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
 			Ok(pContainer, "PopUpTeamMenu01");
 			TestGame.Tap(pTeam.GetWindow().GetWidgetAtPath("HeroSlot1.Train"));
 			Ok(pContainer, "PopUp");
@@ -121,9 +110,9 @@ namespace HillsOfGloryPSM.Tests
 			// tutorial menu 3: the hero of slot 3 bought with gold, then its card
 			Save.SetIntSetting("WeakMoney", 300);
 			pMenu = Assert.IsType<TutoMenuStage>(WinAndTapThroughResults(pLevel));
-			pContainer = Get<Widget>(pMenu, "m_pContainer");
-			pTeam = Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
-			TestGame.Tap(Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
+			pContainer = TestGame.Get<Widget>(pMenu, "m_pContainer");
+			pTeam = TestGame.Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
+			TestGame.Tap(TestGame.Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
 			Ok(pContainer, "PopUpTeamMenu05");
 			TestGame.Tap(pTeam.GetWindow().GetWidgetAtPath("HeroSlot3.Train"));
 			Ok(pContainer, "PopUpTeamMenu06");
@@ -137,18 +126,18 @@ namespace HillsOfGloryPSM.Tests
 
 			// mission 3: its set-up hides Next wave, keeps the pinch off until its popup and cuts the waves at EndTuto
 			pLevel = Level<WWIITutoLevelMission3>();
-			PowerManager pPowers = Get<PowerManager>(pLevel, "m_pPowerManager");
+			PowerManager pPowers = TestGame.Get<PowerManager>(pLevel, "m_pPowerManager");
 			Assert.False(Hud(pLevel).GetWidgetAtPath("Root.IGMenu.NextWave").IsVisible());
-			Assert.True(Get<Dictionary<PowerType, bool>>(pPowers, "m_oInibPowerList")[PowerType.E_POWER_LOGISTICIAN_FIRST]);
-			Assert.Equal(5, Get<List<WaveTriggerConfig>>(Get<WWIIMap>(pLevel, "m_pWWIIMap").GetWavesManager(), "m_oTriggerWaveMap").Count);
+			Assert.True(TestGame.Get<Dictionary<PowerType, bool>>(pPowers, "m_oInibPowerList")[PowerType.E_POWER_LOGISTICIAN_FIRST]);
+			Assert.Equal(5, TestGame.Get<List<WaveTriggerConfig>>(TestGame.Get<WWIIMap>(pLevel, "m_pWWIIMap").GetWavesManager(), "m_oTriggerWaveMap").Count);
 			TestGame.Until(() => Popup(Hud(pLevel).GetWidgetAtPath("Root")) != null, 1800, "first popup of mission 3");
 			Assert.Equal("PopUpActivePinch", Popup(Hud(pLevel).GetWidgetAtPath("Root"))?.GetName());
-			Assert.False(Get<Dictionary<PowerType, bool>>(pPowers, "m_oInibPowerList")[PowerType.E_POWER_LOGISTICIAN_FIRST]);
+			Assert.False(TestGame.Get<Dictionary<PowerType, bool>>(pPowers, "m_oInibPowerList")[PowerType.E_POWER_LOGISTICIAN_FIRST]);
 
 			// tutorial menu 4: the normal team select
 			pMenu = Assert.IsType<TutoMenuStage>(WinAndTapThroughResults(pLevel));
-			pTeam = Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
-			TestGame.Tap(Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
+			pTeam = TestGame.Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
+			TestGame.Tap(TestGame.Get<MissionMenu>(pMenu, "m_pMissionMenu").GetValidateButton());
 			for(int i = 1; i <= 3; i++)
 				TestGame.Tap(pTeam.GetWindow().GetWidgetAtPath("HeroSlot" + i + ".RightArrow"));
 			TestGame.Tap(pTeam.GetValidateButton());
@@ -183,7 +172,7 @@ namespace HillsOfGloryPSM.Tests
 				pDoc.Load(Path.Combine(TestGame.Root, "src/Source/Data/Missions/Campagne1Mission" + (i + 1) + ".xml"));
 				WavesManager pWaves = new WavesManager(null);
 				pWaves.LoadMissionWaves(pDoc);
-				List<WaveTriggerConfig> oWaves = Get<List<WaveTriggerConfig>>(pWaves, "m_oTriggerWaveMap");
+				List<WaveTriggerConfig> oWaves = TestGame.Get<List<WaveTriggerConfig>>(pWaves, "m_oTriggerWaveMap");
 				int iEndTuto = oWaves.FindIndex(w => w.m_sEventTriggered == "EndTuto");
 				Assert.True(iEndTuto > 0, "EndTuto in mission " + (i + 1));
 
