@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using HillsOfGloryPSM;
 using Xunit;
 
@@ -11,11 +10,6 @@ namespace HillsOfGloryPSM.Tests
 	// The save of a player past the tutorial is written before the splashes end, as MainMenuStage loads Save.data in its Init.
 	public class EndlessJobsTests
 	{
-		private static T Field<T>(object pObject, string sName)
-		{
-			return (T)pObject.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pObject);
-		}
-
 		private static UserSettings Save
 		{
 			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
@@ -37,7 +31,7 @@ namespace HillsOfGloryPSM.Tests
 			pProfile(pSave);
 			Assert.True(UserSettingsHelper.Save());
 			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1500, "main menu");
-			return Field<UIScene>(TestGame.Stage, "m_UIScene");
+			return TestGame.Get<UIScene>(TestGame.Stage, "m_UIScene");
 		}
 
 		// Main menu Endless, then the endless menu's Play and the team's Play (heroes 0, 1, 2): the level once loaded.
@@ -45,8 +39,8 @@ namespace HillsOfGloryPSM.Tests
 		{
 			TestGame.Tap(pMainMenu.GetWidgetAtPath("Root.MainMenu.Endless"));
 			TestGame.Until(() => TestGame.Stage is EndlessMenuStage, 900, "endless menu");
-			TestGame.Tap(Field<EndlessPresentationMenu>(TestGame.Stage, "m_pEndlessPresentationMenu").GetValidateButton());
-			TestGame.Tap(Field<TeamSelectMenu>(TestGame.Stage, "m_pTeamSelectMenu").GetValidateButton());
+			TestGame.Tap(TestGame.Get<EndlessPresentationMenu>(TestGame.Stage, "m_pEndlessPresentationMenu").GetValidateButton());
+			TestGame.Tap(TestGame.Get<TeamSelectMenu>(TestGame.Stage, "m_pTeamSelectMenu").GetValidateButton());
 			TestGame.Until(() => TestGame.Stage is WWIIEndlessLevel, 1800, "endless level");
 			return (WWIIEndlessLevel)TestGame.Stage;
 		}
@@ -54,7 +48,7 @@ namespace HillsOfGloryPSM.Tests
 		// The bunker falls (as the units' shots do it, all at once), the level fades out and the results come.
 		private static EndEndlessGameStage Lose(WWIIEndlessLevel pLevel)
 		{
-			BunkerController pBunker = Field<WWIIMap>(pLevel, "m_pWWIIMap").GetBunkerController();
+			BunkerController pBunker = TestGame.Get<WWIIMap>(pLevel, "m_pWWIIMap").GetBunkerController();
 			pBunker.HitBunker(pBunker.GetMaxHitPoint());
 			TestGame.Until(() => TestGame.Stage is EndEndlessGameStage, 900, "endless results");
 			return (EndEndlessGameStage)TestGame.Stage;
@@ -66,8 +60,8 @@ namespace HillsOfGloryPSM.Tests
 		public void EndlessRun_OnARandomMap_ShowsItsTimerAndEndsOnALoss()
 		{
 			WWIIEndlessLevel pLevel = PlayEndless(StartOnMainMenu(p => p.SetBoolSetting("HasFinishTuto", true)));
-			Assert.Contains(Save.GetStringByName("MapName"), Field<string[]>(pLevel, "oRandomMap"));
-			Label pTimer = Field<Label>(Field<InGameMenu>(pLevel, "m_pInGameMenu"), "m_pScoreLabel");
+			Assert.Contains(Save.GetStringByName("MapName"), TestGame.Get<string[]>(pLevel, "oRandomMap"));
+			Label pTimer = TestGame.Get<Label>(TestGame.Get<InGameMenu>(pLevel, "m_pInGameMenu"), "m_pScoreLabel");
 			TestGame.Until(() => pTimer.GetText() == "00:03", 400, "timer at 00:03");
 
 			Lose(pLevel);
@@ -89,12 +83,12 @@ namespace HillsOfGloryPSM.Tests
 			TestGame.Frames(10);
 			EndEndlessGameStage pResults = Lose(pLevel);
 
-			ContainerWithTransition pContainer = Field<ContainerWithTransition>(pResults, "m_pContainer");
-			Widget pScores = Field<ScoreMenu>(pResults, "m_pScoreMenu").GetWindow();
-			Assert.Same(Field<StatsMenu>(pResults, "m_pStatsMenu").GetWindow(), Field<Widget>(pContainer, "m_pActiveWidget"));
-			for(int i = 0; i < 5 && Field<Widget>(pContainer, "m_pActiveWidget") != pScores; i++)
+			ContainerWithTransition pContainer = TestGame.Get<ContainerWithTransition>(pResults, "m_pContainer");
+			Widget pScores = TestGame.Get<ScoreMenu>(pResults, "m_pScoreMenu").GetWindow();
+			Assert.Same(TestGame.Get<StatsMenu>(pResults, "m_pStatsMenu").GetWindow(), TestGame.Get<Widget>(pContainer, "m_pActiveWidget"));
+			for(int i = 0; i < 5 && TestGame.Get<Widget>(pContainer, "m_pActiveWidget") != pScores; i++)
 			{
-				Window pPage = (Window)Field<Widget>(pContainer, "m_pActiveWidget");
+				Window pPage = (Window)TestGame.Get<Widget>(pContainer, "m_pActiveWidget");
 				TestGame.Tap(pPage.GetWidgetAtPath<Button>("Ok") ?? pPage.GetWidgetAtPath<Button>("Play"));
 			}
 			Window pTable = (Window)pScores;
@@ -134,7 +128,7 @@ namespace HillsOfGloryPSM.Tests
 				}
 			});
 			TestGame.Tap(pMenu.GetWidgetAtPath("Root.MainMenu.Endless"));
-			Assert.Same(pMenu.GetWidgetAtPath("Root.PopUpContinueSaved"), Field<Window>(pMenu.GetWidgetAtPath("Root"), "m_pPopup"));
+			Assert.Same(pMenu.GetWidgetAtPath("Root.PopUpContinueSaved"), TestGame.Get<Window>(pMenu.GetWidgetAtPath("Root"), "m_pPopup"));
 			TestGame.Tap(pMenu.GetWidgetAtPath("Root.PopUpContinueSaved.Ok"));
 			TestGame.Until(() => TestGame.Stage is WWIIEndlessLevel, 1800, "endless level");
 			WWIIEndlessLevel pLevel = (WWIIEndlessLevel)TestGame.Stage;
