@@ -68,6 +68,29 @@ namespace HillsOfGloryPSM.Tests
 		}
 
 		// Campaign menu with the tutorial done → campaign 1 (restart-tutorial popup: Cancel) → mission 1 → Play → team
+		// The buy page refuses: rank 1 < 2; rank 2 with too few gold and no bulky cash to convert; 1 bulky cash < 2. Nothing is spent.
+		private static void AssertPurchaseRefused(CampaignMenuStage pStage, Window pPresentation, PopUpMenu pPopUp, int iGold)
+		{
+			Save.SetIntSetting("WeakMoney", 1000);
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
+			Assert.Equal(Text("RankRequiredTItle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Save.SetIntSetting("PlayerLvl", 2);
+			Save.SetIntSetting("WeakMoney", iGold);
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
+			Assert.Equal(Text("NotEnoughtGoldCoinsTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Save.SetIntSetting("StrongMoney", 1);
+			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyStrong"));
+			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
+			TestGame.Tap(pPopUp.GetOkButton());
+			Assert.Null(PopUpTitle(pStage));
+			Assert.Equal(iGold, Save.GetIntByName("WeakMoney"));
+			Assert.Equal(1, Save.GetIntByName("StrongMoney"));
+		}
+
 		private static CampaignMenuStage OpenTeamSelect(Action<UserSettings> pSetup)
 		{
 			CampaignMenuStage pStage = OpenCampaignMenu(delegate(UserSettings pSave) { pSave.SetBoolSetting("HasFinishTuto", true); pSetup(pSave); });
@@ -137,27 +160,8 @@ namespace HillsOfGloryPSM.Tests
 
 			TapCampaign(pStage, 2);
 			Assert.Same(pPresentation, Page(pStage));
-			// rank 1 < 2
-			Save.SetIntSetting("WeakMoney", 1000);
-			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
-			Assert.Equal(Text("RankRequiredTItle"), PopUpTitle(pStage));
-			TestGame.Tap(pPopUp.GetOkButton());
-			// rank 2 but 39 gold and no bulky cash to convert; bulky cash 1 < 2
-			Save.SetIntSetting("PlayerLvl", 2);
-			Save.SetIntSetting("WeakMoney", 39);
-			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
-			Assert.Equal(Text("NotEnoughtGoldCoinsTitle"), PopUpTitle(pStage));
-			TestGame.Tap(pPopUp.GetOkButton());
-			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
-			TestGame.Tap(pPopUp.GetOkButton());
-			Save.SetIntSetting("StrongMoney", 1);
-			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyStrong"));
-			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
-			TestGame.Tap(pPopUp.GetOkButton());
-			Assert.Null(PopUpTitle(pStage));
+			AssertPurchaseRefused(pStage, pPresentation, pPopUp, 39);
 			Assert.False(Save.GetBoolByName("Campaign2Unlocked"));
-			Assert.Equal(39, Save.GetIntByName("WeakMoney"));
-			Assert.Equal(1, Save.GetIntByName("StrongMoney"));
 
 			// 45 gold: bought for 40, saved; back on the campaigns it is no longer locked
 			Save.SetIntSetting("WeakMoney", 45);
@@ -289,26 +293,11 @@ namespace HillsOfGloryPSM.Tests
 			Window pPresentation = TestGame.Get<HeroPresentationMenu>(pTeam, "m_pHeroPresentationMenu").GetWindow();
 			PopUpMenu pPopUp = TestGame.Get<PopUpMenu>(pTeam, "m_pPopUp");
 
-			// hero 3 (rank 2, 200 gold or 2 bulky cash): rank 1; then rank 2 with 100 gold and nothing to convert; 1 bulky cash
+			// hero 3 (rank 2, 200 gold or 2 bulky cash)
 			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot3.RightArrow"));
 			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot3.Train"));
-			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
-			Assert.Equal(Text("RankRequiredTItle"), PopUpTitle(pStage));
-			TestGame.Tap(pPopUp.GetOkButton());
-			Save.SetIntSetting("PlayerLvl", 2);
-			Save.SetIntSetting("WeakMoney", 100);
-			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
-			Assert.Equal(Text("NotEnoughtGoldCoinsTitle"), PopUpTitle(pStage));
-			TestGame.Tap(pPopUp.GetOkButton());
-			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
-			TestGame.Tap(pPopUp.GetOkButton());
-			Save.SetIntSetting("StrongMoney", 1);
-			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyStrong"));
-			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
-			TestGame.Tap(pPopUp.GetOkButton());
+			AssertPurchaseRefused(pStage, pPresentation, pPopUp, 100);
 			Assert.False(Save.GetBoolByName("HeroUnlocked2"));
-			Assert.Equal(100, Save.GetIntByName("WeakMoney"));
-			Assert.Equal(1, Save.GetIntByName("StrongMoney"));
 			TestGame.Tap(pPresentation.GetWidgetAtPath("Back"));
 
 			// training hero 1 from level 1 costs 150 + e^1 → 153 gold: 152 and no bulky cash to convert is refused

@@ -1,5 +1,5 @@
 # Writes the touch script of the tutorial chain (jobs 17-18) run from the start on a fresh profile, to stdout:
-#   python3 tests/scripts/tutorial-chain.py > /tmp/tutorial-chain.txt
+#   python3 tests/scripts/play-levels.py > /tmp/tutorial-chain.txt
 #   rm -rf .documents; PSM_FRAMES=43800 PSM_TOUCH=/tmp/tutorial-chain.txt sh host.sh dotnet run --project src
 # Main menu Play -> campaign 1 -> briefing Play -> mission 1; then for each mission: results -> tutorial menu
 # -> mission 2..4; after mission 4 the results lead to the campaign menu. Points are given in the 640x960
@@ -7,6 +7,13 @@
 # In a level a cycle of 240 frames is played blind on the field: rifle taps on the row in front of the bunker,
 # the popup Ok, a slide down, a long press on a tank's last spot, a horizontal slide, a pinch and a double slide
 # down (a gesture whose power is not active yet does nothing). Menu taps land where they are harmless in a level.
+# With `mission <n> win|lose`, writes instead the script of mission n of WWIIEnum.oMissionTable (0-15) from the start:
+# played blind with 65 cycles (won, PSM_FRAMES=18600) or left alone until the bunker falls (lost, PSM_FRAMES=9600),
+# then the results. Profile: the save of a first run, then
+#   python3 tests/scripts/set-save.py .documents/Save.data HasFinishTuto=true IsInTuto=false Campaign2Unlocked=true
+#     Campaign3Unlocked=true HeroUnlocked2=true HeroLvl0=10 HeroLvl1=10 HeroLvl2=10 LastSelectedHero1=0 LastSelectedHero2=0
+#     LastSelectedHero3=0
+import sys
 out = []
 
 def pt(x, y):
@@ -40,6 +47,13 @@ def taps(f, name, points, step=60):
 
 # popup Ok, the Ok of PopUpMenu's popups (Ok/Cancel), the results pages' Ok, Play of the briefing and team pages
 OK, POPUP_OK, PAGE_OK, PLAY = (320, 340), (210, 340), (320, 65), (465, 65)
+if sys.argv[1:2] == ['mission']:
+	n, win = int(sys.argv[2]), sys.argv[3] == 'win'; c = 0 if n < 4 else (n - 4) // 6 + 1; k = n if n < 4 else (n - 4) % 6
+	taps(600, 'main menu Play, campaign %d (campaign 1: restart-tutorial popup Cancel), mission slot %d, briefing Play, team Play' % (c + 1, k + 1),
+		[(320, 615), (322.5, 712.5 - 205 * c)] + [(430, 340)] * (c == 0) + [(320, 800 - 120 * k), PLAY, PLAY], 150)
+	level(2000, 65 * win, 'mission %d' % n)
+	taps(17900 if win else 9000, 'results: Stats Ok, (won) trophy or hero card Ok, (lost) play-again popup Cancel', [PAGE_OK, PAGE_OK, (430, 340)], 150)
+	print('\n'.join(out)); sys.exit()
 taps(600, 'main menu Play, campaign 1 (tutorial not done: briefing of mission 1), Play', [(320, 615), (322.5, 712.5), PLAY], 150)
 level(1000, 36, 'mission 1 (popups Intro, ActiveTap, SuccessTap, InfoLifeBar, ActiveSlideVertical)')
 taps(9700, 'results 1: PopUpBilan01 Ok, Stats Ok -> tutorial menu', [OK, PAGE_OK, OK, PAGE_OK, PAGE_OK])
