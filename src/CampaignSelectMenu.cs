@@ -85,7 +85,8 @@ namespace HillsOfGloryPSM
 			pTmpButton.SetName( "StartCampaign1" );
 			pTmpButton.SetLocation( new Vector2( 60.0f, 625.0f ) );
 			pTmpButton.SetSize( new Vector2( 525.0f, 175.0f ) );
-			pTmpButton.SetVisible( false );
+			pTmpButton.SetBackColor( Vector4.Zero );
+			pTmpButton.SetOverColor( Vector4.Zero );
 			pTmpButton.SetCallback( StartCampaign1 );		
 			pTmpButton.SetClickDownCallback( HLightCampaign1 );
 			pTmpButton.SetClickReleaseCallback( ResetCampaign );		
@@ -95,7 +96,8 @@ namespace HillsOfGloryPSM
 			pTmpButton.SetName( "StartCampaign2" );
 			pTmpButton.SetLocation( new Vector2( 60.0f, 420.0f ) );
 			pTmpButton.SetSize( new Vector2( 525.0f, 175.0f ) );
-			pTmpButton.SetVisible( false );
+			pTmpButton.SetBackColor( Vector4.Zero );
+			pTmpButton.SetOverColor( Vector4.Zero );
 			pTmpButton.SetCallback( StartCampaign2 );		
 			pTmpButton.SetClickDownCallback( HLightCampaign2 );
 			pTmpButton.SetClickReleaseCallback( ResetCampaign );
@@ -105,7 +107,8 @@ namespace HillsOfGloryPSM
 			pTmpButton.SetName( "StartCampaign3" );
 			pTmpButton.SetLocation( new Vector2( 60.0f, 210.0f ) );
 			pTmpButton.SetSize( new Vector2( 525.0f, 175.0f ) );
-			pTmpButton.SetVisible( false );
+			pTmpButton.SetBackColor( Vector4.Zero );
+			pTmpButton.SetOverColor( Vector4.Zero );
 			pTmpButton.SetCallback( StartCampaign3 );		
 			pTmpButton.SetClickDownCallback( HLightCampaign3 );
 			pTmpButton.SetClickReleaseCallback( ResetCampaign );

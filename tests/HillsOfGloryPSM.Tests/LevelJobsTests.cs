@@ -196,6 +196,11 @@ namespace HillsOfGloryPSM.Tests
 				TestGame.Until(() => oSoldiers.Count > 0, 1800, "a soldier on the field");
 				HittableObject pSoldier = oSoldiers[0];
 
+				// A spent "+N" score label, hidden, lies over the pause window's Resume: it takes no touch
+				Label pScore = TestGame.Get<Label[]>(TestGame.Get<InGameMenu>(pLevel, "m_pInGameMenu"), "m_pLabelScore")[0];
+				TestGame.Get<InGameMenu>(pLevel, "m_pInGameMenu").ShowScore(TestGame.Centre(pMenu.GetWidgetAtPath("Root.PauseWindow.Resume")) - new Vector2(160.0f, 40.0f), 1, 1);
+				TestGame.Until(() => !pScore.IsVisible(), 300, "the score label spent");
+
 				TestGame.Tap(pMenu.GetWidgetAtPath("Root.IGMenu.Pause"));
 				Assert.Same(pMenu.GetWidgetAtPath("Root.PauseWindow"), Popup(pMenu));
 				Vector2 vAt = pSoldier.GetPosition();

@@ -63,7 +63,7 @@ namespace HillsOfGloryPSM
 		// The last added child is on top
 		internal override Widget GetWidgetAt(Vector2 vPosition)
 		{
-			if (!IsEnabled())
+			if (!IsEnabled() || !IsVisible())
 				return null;
 			for (int i = m_oChildren.Count - 1; i >= 0; i--)
 			{

@@ -123,7 +123,7 @@ namespace HillsOfGloryPSM
 
 		internal override Widget GetWidgetAt(Vector2 vPosition)
 		{
-			if (!IsEnabled())
+			if (!IsEnabled() || !IsVisible())
 				return null;
 			if (m_pPopup != null)
 				return m_pPopup.GetWidgetAt(vPosition);

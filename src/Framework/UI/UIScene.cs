@@ -18,20 +18,15 @@ namespace HillsOfGloryPSM
 	//   Name       name in the path
 	//   Location   "x,y": bottom-left corner relative to the parent, 640x960 portrait space, y up
 	//   Size       "w,h"
-	//   Visible, Enabled   "true"/"false" (default true). Hidden widgets are still touched, disabled ones are not.
+	//   Visible, Enabled   "true"/"false" (default true). Hidden or disabled widgets, and those inside them, are not touched.
 	//   BackColor  "r,g,b,a" in 0..1 (default 1,1,1,1). A widget is drawn as a quad of this colour (textured if Texture is
 	//              given), Labels excepted: give pure containers BackColor="0,0,0,0".
 	//   Texture    texture resource name, through the scene's TextureBank (on a Button: its normal texture)
-	//   PressedTexture (Button), OffTexture (OnOffButton), Sound (Button: tap sound effect name, "" for none)
+	//   PressedTexture (Button), OffTexture (OnOffButton)
 	//   Link       Button: path of a page ("Root.Stats") that a tap shows in its ContainerWithTransition (the menu
 	//              navigation that no stage code makes)
-	//   TextColor, PressedTextColor   "r,g,b,a" (Button, Label)
-	//   Align      Label alignment, AlignMode names without "eAlignMode" joined by '|', e.g. "Center|VerticalCenter"
-	//   Font, FontSize   font resource base name (default KitLocalisation) and size (Button, Label)
 	//   Text       KitLocalisation key (Button, Label)
-	//   Tile, ForegroundTile, OuterRadius, InnerRadius   ConcentricLoadingWidget: background/foreground tile names from
-	//              GetUITileBank() (= the scene's TilesBank, loaded by the level with "LevelTilesBank"), circle radii.
-	// Touches go to the topmost enabled widget under the finger: later siblings are on top; in a ContainerWithTransition
+	// Touches go to the topmost enabled, visible widget under the finger: later siblings are on top; in a ContainerWithTransition
 	// only the shown popup, else the active page, is touched. A decoration lying over a button needs Enabled="false".
 	public class UIScene : ITouchDetector
 	{
@@ -94,7 +89,6 @@ namespace HillsOfGloryPSM
 			Widget pWidget = (Widget)Activator.CreateInstance(oType);
 			Button pButton = pWidget as Button;
 			Label pLabel = pWidget as Label;
-			ConcentricLoadingWidget pLoading = pWidget as ConcentricLoadingWidget;
 
 			pWidget.SetUIScene(this);
 			pWidget.SetName(oElement.GetAttribute("Name"));
@@ -123,14 +117,6 @@ namespace HillsOfGloryPSM
 					pButton.SetPressedTexture(GetTexture(oElement.GetAttribute("PressedTexture")));
 				if (oElement.HasAttribute("OffTexture") && pButton is OnOffButton)
 					(pButton as OnOffButton).SetOffStateTexture(GetTexture(oElement.GetAttribute("OffTexture")));
-				if (oElement.HasAttribute("Sound"))
-					pButton.SetSoundTap(oElement.GetAttribute("Sound"));
-				if (oElement.HasAttribute("TextColor"))
-					pButton.SetTextColor(ParseVector4(oElement.GetAttribute("TextColor")));
-				if (oElement.HasAttribute("PressedTextColor"))
-					pButton.SetPressedTextColor(ParseVector4(oElement.GetAttribute("PressedTextColor")));
-				if (oElement.HasAttribute("Font") || oElement.HasAttribute("FontSize"))
-					pButton.SetFont(GetFontName(oElement), GetFontSize(oElement));
 				if (oElement.HasAttribute("Text"))
 					pButton.SetText(oElement.GetAttribute("Text"));
 				if (oElement.HasAttribute("Link"))
@@ -140,36 +126,8 @@ namespace HillsOfGloryPSM
 				}
 			}
 
-			if (pLabel != null)
-			{
-				if (oElement.HasAttribute("TextColor"))
-					pLabel.SetTextColor(ParseVector4(oElement.GetAttribute("TextColor")));
-				if (oElement.HasAttribute("PressedTextColor"))
-					pLabel.SetPressedTextColor(ParseVector4(oElement.GetAttribute("PressedTextColor")));
-				if (oElement.HasAttribute("Align"))
-				{
-					AlignMode eMode = AlignMode.eAlignModeUnknown;
-					foreach (string sMode in oElement.GetAttribute("Align").Split('|'))
-						eMode |= (AlignMode)Enum.Parse(typeof(AlignMode), "eAlignMode" + sMode.Trim());
-					pLabel.SetMode(eMode);
-				}
-				if (oElement.HasAttribute("Font") || oElement.HasAttribute("FontSize"))
-					pLabel.SetFont(GetFontName(oElement), GetFontSize(oElement));
-				if (oElement.HasAttribute("Text"))
-					pLabel.SetText(oElement.GetAttribute("Text"));
-			}
-
-			if (pLoading != null)
-			{
-				if (oElement.HasAttribute("OuterRadius"))
-					pLoading.SetOuterRadius(ParseFloat(oElement.GetAttribute("OuterRadius")));
-				if (oElement.HasAttribute("InnerRadius"))
-					pLoading.SetInnterRadius(ParseFloat(oElement.GetAttribute("InnerRadius")));
-				if (oElement.HasAttribute("Tile"))
-					pLoading.SetBackgroundTile(oElement.GetAttribute("Tile"));
-				if (oElement.HasAttribute("ForegroundTile"))
-					pLoading.SetForeGroundTile(oElement.GetAttribute("ForegroundTile"));
-			}
+			if (pLabel != null && oElement.HasAttribute("Text"))
+				pLabel.SetText(oElement.GetAttribute("Text"));
 
 			pWidget.Init();
 
@@ -189,16 +147,6 @@ namespace HillsOfGloryPSM
 		private Sce.PlayStation.Core.Graphics.Texture2D GetTexture(string sName)
 		{
 			return m_pScene.GetTextureBank().GetTexture(new ResourceInfo(sName));
-		}
-
-		private static string GetFontName(XmlElement oElement)
-		{
-			return oElement.HasAttribute("Font") ? oElement.GetAttribute("Font") : "KitLocalisation";
-		}
-
-		private static int GetFontSize(XmlElement oElement)
-		{
-			return oElement.HasAttribute("FontSize") ? int.Parse(oElement.GetAttribute("FontSize"), CultureInfo.InvariantCulture) : 30;
 		}
 
 		private static float ParseFloat(string sValue)

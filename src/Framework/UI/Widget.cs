@@ -122,11 +122,10 @@ namespace HillsOfGloryPSM
 			OnMouseDrag(MouseButtons.eMouseButton1, vLastPosition, vNewPosition);
 		}
 
-		// The topmost enabled widget of this subtree under the position. Visibility does not count:
-		// the menus lay hidden buttons over their art as touch zones (CampaignSelectMenu, MissionSelectMenu).
+		// The topmost enabled and visible widget of this subtree under the position
 		internal virtual Widget GetWidgetAt(Vector2 vPosition)
 		{
-			if (m_bEnabled && IsMouseOver(vPosition))
+			if (m_bEnabled && m_bVisible && IsMouseOver(vPosition))
 				return this;
 			return null;
 		}

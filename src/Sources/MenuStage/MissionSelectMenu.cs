@@ -61,7 +61,8 @@ namespace HillsOfGloryPSM
 				pButton.SetName("MissionButton");
 				pButton.SetLocation(new Vector2(40.0f, 10.0f));
 				pButton.SetSize(new Vector2(560.0f, 100.0f));
-				pButton.SetVisible(false);
+				pButton.SetBackColor(Vector4.Zero);
+				pButton.SetOverColor(Vector4.Zero);
 				pButton.SetClickDownCallback(HLightClick);
 				pButton.SetClickReleaseCallback(ResetClick);
 				pButton.SetCallback(MissionClick);
