@@ -4,8 +4,8 @@ using System;
 
 namespace Sce.PlayStation.Core.Audio
 {
-	public enum SoundStatus { Stopped, Playing, Paused }
-	public enum BgmStatus { Stopped, Playing, Paused }
+	public enum SoundStatus { Stopped, Playing }
+	public enum BgmStatus { Stopped }
 
 	public class Sound : IDisposable
 	{

@@ -1,5 +1,5 @@
 // Stand-in for the PSM SDK (Sce.PlayStation.Core.Environment), written from the game's calls.
-// Env PSM_FRAMES=<n>: the host asks to quit after n frames; PSM_LANGUAGE overrides the system language ("en-US").
+// Env PSM_FRAMES=<n>: the host ends the run (exit code 0) after n frames; PSM_LANGUAGE overrides the system language ("en-US").
 using System;
 
 namespace Sce.PlayStation.Core.Environment
@@ -8,12 +8,16 @@ namespace Sce.PlayStation.Core.Environment
 	{
 		private static readonly int s_iMaxFrames = int.TryParse(System.Environment.GetEnvironmentVariable("PSM_FRAMES"), out int n) ? n : -1;
 
-		public static int FrameCount { get; private set; }
-
-		public static bool IsQuitRequested { get { return s_iMaxFrames >= 0 && FrameCount >= s_iMaxFrames; } }
+		// Not in the SDK: the host's frame counter (the touch replay's clock).
+		internal static int FrameCount { get; private set; }
 
 		public static void CheckEvents()
 		{
+			if (s_iMaxFrames >= 0 && FrameCount >= s_iMaxFrames)
+			{
+				Console.WriteLine("Host: run ended after " + FrameCount + " frames");
+				System.Environment.Exit(0);
+			}
 			FrameCount++;
 		}
 	}

@@ -11,7 +11,6 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D.Base
 {
 	public static class Colors
 	{
-		public static readonly Vector4 Black = new Vector4(0f, 0f, 0f, 1f);
 		public static readonly Vector4 White = new Vector4(1f, 1f, 1f, 1f);
 		public static readonly Vector4 Red = new Vector4(1f, 0f, 0f, 1f);
 		public static readonly Vector4 Green = new Vector4(0f, 1f, 0f, 1f);

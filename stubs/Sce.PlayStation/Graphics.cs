@@ -7,11 +7,11 @@ using System.Threading;
 
 namespace Sce.PlayStation.Core.Graphics
 {
-	public enum EnableMode { None, ScissorTest, CullFace, Blend, DepthTest, All }
+	public enum EnableMode { ScissorTest, Blend, DepthTest }
 	public enum BlendFuncMode { Add }
-	public enum BlendFuncFactor { SrcAlpha, OneMinusSrcAlpha, One, Zero }
-	public enum DrawMode { Points, Lines, LineStrip, Triangles, TriangleStrip, TriangleFan }
-	public enum PixelFormat { None, Rgba, Rgba4444, Rgba5551, Alpha, Luminance }
+	public enum BlendFuncFactor { SrcAlpha, OneMinusSrcAlpha }
+	public enum DrawMode { LineStrip, Triangles, TriangleStrip }
+	public enum PixelFormat { Rgba, Rgba4444, Rgba5551, Alpha }
 	public enum VertexFormat { Float2, Float3, Float4 }
 
 	// Not in the SDK: target of an unused alias in src.
@@ -52,15 +52,11 @@ namespace Sce.PlayStation.Core.Graphics
 		public void SetViewport(int x, int y, int w, int h) { }
 		public void SetScissor(int x, int y, int w, int h) { }
 		public void Enable(EnableMode mode) { }
-		public void Enable(EnableMode mode, bool status) { }
 		public void Disable(EnableMode mode) { }
-		public void SetClearColor(float r, float g, float b, float a) { }
-		public void Clear() { }
 		public void SetShaderProgram(ShaderProgram program) { }
 		public void SetTexture(int index, Texture texture) { }
 		public void SetVertexBuffer(int index, VertexBuffer buffer) { }
 		public void DrawArrays(DrawMode mode, int first, int count) { }
-		public void DrawArrays(DrawMode mode, int first, int count, int repeat) { }
 		public void SetBlendFunc(BlendFuncMode mode, BlendFuncFactor src, BlendFuncFactor dst) { }
 		public void Dispose() { }
 	}
@@ -98,8 +94,6 @@ namespace Sce.PlayStation.Core.Graphics
 	public class Texture2D : Texture
 	{
 		// The game's art is not in the repo: a missing file gives a blank 512x512 texture.
-		public Texture2D(string file, bool mipmap) : this(file, mipmap, PixelFormat.Rgba) { }
-
 		public Texture2D(string file, bool mipmap, PixelFormat format)
 		{
 			Width = Height = 512;
@@ -114,7 +108,5 @@ namespace Sce.PlayStation.Core.Graphics
 				Height = (header[20] << 24) | (header[21] << 16) | (header[22] << 8) | header[23];
 			}
 		}
-
-		public Texture2D(int width, int height, bool mipmap, PixelFormat format) { Width = width; Height = height; }
 	}
 }

@@ -2,5 +2,5 @@
 namespace Sce.PlayStation.Core.Imaging
 {
 	public enum FontAlias { System }
-	public enum FontStyle { Regular, Bold, Italic }
+	public enum FontStyle { Regular }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the PSM SDK (Sce.PlayStation.HighLevel.UI), written from the game's calls (the debug console dialog).
-// Plain objects that keep what is set on them; nothing is drawn. Button.Press() raises ButtonAction.
+// Plain objects whose properties keep what is set on them (positions, sizes and fonts are not kept); nothing is drawn. Button.Press() raises ButtonAction.
 using System;
 using System.Collections.Generic;
 using Sce.PlayStation.Core.Imaging;
@@ -8,9 +8,9 @@ namespace Sce.PlayStation.HighLevel.UI
 {
 	public enum LayoutOrientation { Horizontal, Vertical }
 	[Flags]
-	public enum Anchors { None = 0, Top = 1, Bottom = 2, Height = 4, Left = 8, Right = 16, Width = 32 }
-	public enum ButtonStyle { Default, Custom }
-	public enum DialogBackgroundStyle { Default, Custom }
+	public enum Anchors { None = 0 }
+	public enum ButtonStyle { Default }
+	public enum DialogBackgroundStyle { Default }
 
 	public struct UIColor
 	{
@@ -21,11 +21,7 @@ namespace Sce.PlayStation.HighLevel.UI
 
 	public class UIFont
 	{
-		public FontAlias Alias { get; private set; }
-		public int Size { get; private set; }
-		public FontStyle Style { get; private set; }
-
-		public UIFont(FontAlias alias, int size, FontStyle style) { Alias = alias; Size = size; Style = style; }
+		public UIFont(FontAlias alias, int size, FontStyle style) { }
 	}
 
 	public struct NinePatchMargin
@@ -50,15 +46,11 @@ namespace Sce.PlayStation.HighLevel.UI
 	{
 		public string Name { get; set; }
 		public bool Visible { get; set; } = true;
-		public float X { get; private set; }
-		public float Y { get; private set; }
-		public float Width { get; private set; }
-		public float Height { get; private set; }
 		public Anchors Anchors { get; set; }
 		public List<Widget> Children { get; } = new List<Widget>();
 
-		public void SetPosition(float x, float y) { X = x; Y = y; }
-		public void SetSize(float width, float height) { Width = width; Height = height; }
+		public void SetPosition(float x, float y) { }
+		public void SetSize(float width, float height) { }
 		public void AddChildLast(Widget child) { Children.Add(child); }
 	}
 

@@ -66,13 +66,13 @@ namespace HillsOfGloryPSM
 		{
 			if(Initialize())
 			{
-				while(!SystemEvents.IsQuitRequested && Frame())
+				while(Frame())
 				{
 				}
 			}
 			DoTerm();
 			DebugInfo.DebugConsoleMan.Term();
-			SLogger.Log(LogCategory.E_CORE, "Application terminated after " + SystemEvents.FrameCount + " frames");
+			SLogger.Log(LogCategory.E_CORE, "Application terminated");
 		}
 
 		public virtual bool DoInit()
