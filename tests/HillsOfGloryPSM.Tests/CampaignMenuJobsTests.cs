@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Reflection;
-using HillsOfGloryPSM.DataAccess;
 using Xunit;
 
 namespace HillsOfGloryPSM.Tests
@@ -13,20 +11,6 @@ namespace HillsOfGloryPSM.Tests
 		// The powers of the three starting heroes, slot by slot (WWIIEnum.oPowerTypeKey order)
 		private static readonly string[] S_DEFAULT_POWERS = { "Tap_Rifle", "SlideDown_MachineGun", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Napalm", "DoubleSlideDown_Helicopter" };
 
-		private static UserSettings Save
-		{
-			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
-		}
-
-		// The settings written in /Documents/Save.data, read back by a fresh manager
-		private static UserSettings Saved()
-		{
-			UserSettingsManager pManager = new UserSettingsManager();
-			using(FileStream oFile = File.OpenRead("/Documents/Save.data"))
-				pManager.DeserializeUserSettings("Save", oFile);
-			return pManager.GetUserSettings("Save");
-		}
-
 		private static string Text(string sKey)
 		{
 			return AppMain.application.ResourceStringManager.GetString(sKey);
@@ -37,7 +21,7 @@ namespace HillsOfGloryPSM.Tests
 		{
 			TestGame.Start();
 			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1200, "main menu");
-			pSetup(Save);
+			pSetup(TestGame.Save);
 			TestGame.Tap(TestGame.Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath("Root.MainMenu.Play"));
 			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 1200, "campaign menu");
 			return (CampaignMenuStage)TestGame.Stage;
@@ -71,24 +55,24 @@ namespace HillsOfGloryPSM.Tests
 		// The buy page refuses: rank 1 < 2; rank 2 with too few gold and no bulky cash to convert; 1 bulky cash < 2. Nothing is spent.
 		private static void AssertPurchaseRefused(CampaignMenuStage pStage, Window pPresentation, PopUpMenu pPopUp, int iGold)
 		{
-			Save.SetIntSetting("WeakMoney", 1000);
+			TestGame.Save.SetIntSetting("WeakMoney", 1000);
 			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
 			Assert.Equal(Text("RankRequiredTItle"), PopUpTitle(pStage));
 			TestGame.Tap(pPopUp.GetOkButton());
-			Save.SetIntSetting("PlayerLvl", 2);
-			Save.SetIntSetting("WeakMoney", iGold);
+			TestGame.Save.SetIntSetting("PlayerLvl", 2);
+			TestGame.Save.SetIntSetting("WeakMoney", iGold);
 			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
 			Assert.Equal(Text("NotEnoughtGoldCoinsTitle"), PopUpTitle(pStage));
 			TestGame.Tap(pPopUp.GetOkButton());
 			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
 			TestGame.Tap(pPopUp.GetOkButton());
-			Save.SetIntSetting("StrongMoney", 1);
+			TestGame.Save.SetIntSetting("StrongMoney", 1);
 			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyStrong"));
 			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
 			TestGame.Tap(pPopUp.GetOkButton());
 			Assert.Null(PopUpTitle(pStage));
-			Assert.Equal(iGold, Save.GetIntByName("WeakMoney"));
-			Assert.Equal(1, Save.GetIntByName("StrongMoney"));
+			Assert.Equal(iGold, TestGame.Save.GetIntByName("WeakMoney"));
+			Assert.Equal(1, TestGame.Save.GetIntByName("StrongMoney"));
 		}
 
 		private static CampaignMenuStage OpenTeamSelect(Action<UserSettings> pSetup)
@@ -112,18 +96,18 @@ namespace HillsOfGloryPSM.Tests
 			// first time: the briefing of mission 1 in tutorial mode; Back returns to the campaigns
 			TapCampaign(pStage, 1);
 			Assert.Same(pBriefing.GetWindow(), Page(pStage));
-			Assert.Equal(0, Save.GetIntByName("CurrentMission"));
-			Assert.True(Save.GetBoolByName("IsInTuto"));
+			Assert.Equal(0, TestGame.Save.GetIntByName("CurrentMission"));
+			Assert.True(TestGame.Save.GetBoolByName("IsInTuto"));
 			TestGame.Tap(pBriefing.GetMainMenuButton());
 			Assert.Same(pCampaigns.GetWindow(), Page(pStage));
 
 			// tutorial left at mission 2: Cancel restarts it at mission 1
-			Save.SetIntSetting("CurrentMission", 1);
+			TestGame.Save.SetIntSetting("CurrentMission", 1);
 			TapCampaign(pStage, 1);
 			Assert.Equal(Text("PopUpContinueSavedTitle"), PopUpTitle(pStage));
 			TestGame.Tap(pCampaigns.GetPopUpMenu().GetCancelButton());
 			Assert.Null(PopUpTitle(pStage));
-			Assert.Equal(0, Save.GetIntByName("CurrentMission"));
+			Assert.Equal(0, TestGame.Save.GetIntByName("CurrentMission"));
 			Assert.Same(pBriefing.GetWindow(), Page(pStage));
 
 			// Ok continues it, saved (back through the mission list: the stage still holds mission 2); the continued
@@ -131,12 +115,12 @@ namespace HillsOfGloryPSM.Tests
 			TestGame.Tap(pBriefing.GetMainMenuButton());
 			TestGame.Tap(TestGame.Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetMainMenuButton());
 			Assert.Same(pCampaigns.GetWindow(), Page(pStage));
-			Save.SetIntSetting("CurrentMission", 1);
+			TestGame.Save.SetIntSetting("CurrentMission", 1);
 			foreach(string sPower in S_DEFAULT_POWERS)
-				Save.SetIntSetting(sPower + "CurrentLevel", 1);
+				TestGame.Save.SetIntSetting(sPower + "CurrentLevel", 1);
 			TapCampaign(pStage, 1);
 			TestGame.Tap(pCampaigns.GetPopUpMenu().GetOkButton());
-			Assert.True(Saved().GetBoolByName("RestartFromTuto"));
+			Assert.True(TestGame.Saved().GetBoolByName("RestartFromTuto"));
 			Assert.Equal(Text("camp01MissionDescription02"), pBriefing.GetWindow().GetWidgetAtPath<Label>("MissionDesc").GetText());
 
 			// Play skips the team select: the starting powers at level 1, exit PlayTutoMission2
@@ -144,8 +128,8 @@ namespace HillsOfGloryPSM.Tests
 			Assert.IsType<WWIITutoLevelMission2>(((LoadingScreen)TestGame.Stage).NextStage);
 			for(int i = 0; i < 6; i++)
 			{
-				Assert.Equal(S_DEFAULT_POWERS[i], Save.GetStringByName(WWIIEnum.oPowerTypeKey[i] + "Name"));
-				Assert.Equal(1, Save.GetIntByName(WWIIEnum.oPowerTypeKey[i] + "Level"));
+				Assert.Equal(S_DEFAULT_POWERS[i], TestGame.Save.GetStringByName(WWIIEnum.oPowerTypeKey[i] + "Name"));
+				Assert.Equal(1, TestGame.Save.GetIntByName(WWIIEnum.oPowerTypeKey[i] + "Level"));
 			}
 			DisposeLevel<WWIITutoLevelMission2>();
 		}
@@ -161,33 +145,33 @@ namespace HillsOfGloryPSM.Tests
 			TapCampaign(pStage, 2);
 			Assert.Same(pPresentation, Page(pStage));
 			AssertPurchaseRefused(pStage, pPresentation, pPopUp, 39);
-			Assert.False(Save.GetBoolByName("Campaign2Unlocked"));
+			Assert.False(TestGame.Save.GetBoolByName("Campaign2Unlocked"));
 
 			// 45 gold: bought for 40, saved; back on the campaigns it is no longer locked
-			Save.SetIntSetting("WeakMoney", 45);
+			TestGame.Save.SetIntSetting("WeakMoney", 45);
 			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
 			Assert.Equal(Text("BuyCampaignTitle"), PopUpTitle(pStage));
 			TestGame.Tap(pPopUp.GetOkButton());
-			Assert.True(Saved().GetBoolByName("Campaign2Unlocked"));
-			Assert.Equal(5, Saved().GetIntByName("WeakMoney"));
+			Assert.True(TestGame.Saved().GetBoolByName("Campaign2Unlocked"));
+			Assert.Equal(5, TestGame.Saved().GetIntByName("WeakMoney"));
 			TestGame.Tap(pPopUp.GetOkButton());
 			Assert.Same(pCampaigns.GetWindow(), Page(pStage));
 			Assert.False(pCampaigns.GetWindow().GetWidgetAtPath("Campaigns.Locked2").IsVisible());
 
 			// campaign 3 with 5 bulky cash, whatever the rank
-			Save.SetIntSetting("PlayerLvl", 1);
-			Save.SetIntSetting("StrongMoney", 5);
+			TestGame.Save.SetIntSetting("PlayerLvl", 1);
+			TestGame.Save.SetIntSetting("StrongMoney", 5);
 			TestGame.Tap(pCampaigns.GetWindow().GetWidgetAtPath("Campaigns.Buy3"));
 			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyStrong"));
 			TestGame.Tap(pPopUp.GetOkButton());
-			Assert.True(Saved().GetBoolByName("Campaign3Unlocked"));
-			Assert.Equal(0, Saved().GetIntByName("StrongMoney"));
+			Assert.True(TestGame.Saved().GetBoolByName("Campaign3Unlocked"));
+			Assert.Equal(0, TestGame.Saved().GetIntByName("StrongMoney"));
 
 			// a bought campaign opens its missions
 			TestGame.Tap(pPopUp.GetOkButton());
 			TapCampaign(pStage, 3);
 			Assert.Same(TestGame.Get<MissionSelectMenu>(pStage, "m_pMissionSelectMenu").GetWindow(), Page(pStage));
-			Assert.Equal((int)eMissionDefinition.eC3M1, Save.GetIntByName("CurrentMission"));
+			Assert.Equal((int)eMissionDefinition.eC3M1, TestGame.Save.GetIntByName("CurrentMission"));
 		}
 
 		[Fact]
@@ -208,7 +192,7 @@ namespace HillsOfGloryPSM.Tests
 			Assert.Equal(Text("RestartTutorialTitle"), PopUpTitle(pStage));
 			TestGame.Tap(TestGame.Get<CampaignSelectMenu>(pStage, "m_pCampaignSelectMenu").GetPopUpMenu().GetCancelButton());
 			Assert.Same(pList, Page(pStage));
-			Assert.False(Save.GetBoolByName("IsInTuto"));
+			Assert.False(TestGame.Save.GetBoolByName("IsInTuto"));
 			Assert.False(pList.GetWidgetAtPath("MissionSlot5").IsVisible());
 
 			// campaign 2: 6 missions, the completed one stamped
@@ -221,7 +205,7 @@ namespace HillsOfGloryPSM.Tests
 			Assert.False(pList.GetWidgetAtPath("MissionSlot2.SuccessStamp").IsVisible());
 
 			TestGame.Tap(pList.GetWidgetAtPath("MissionSlot3.MissionButton"));
-			Assert.Equal((int)eMissionDefinition.eC2M3, Save.GetIntByName("CurrentMission"));
+			Assert.Equal((int)eMissionDefinition.eC2M3, TestGame.Save.GetIntByName("CurrentMission"));
 			Assert.Same(pBriefing.GetWindow(), Page(pStage));
 			Assert.Equal(Text("camp02MissionDescription03"), pBriefing.GetWindow().GetWidgetAtPath<Label>("MissionDesc").GetText());
 			Assert.True(pBriefing.GetWindow().GetWidgetAtPath("PictoDefense").IsVisible());
@@ -258,29 +242,29 @@ namespace HillsOfGloryPSM.Tests
 			TestGame.Tap(pPopUp.GetOkButton());
 
 			// bought with 200 gold at rank 2, saved; Play turns on
-			Save.SetIntSetting("WeakMoney", 200);
+			TestGame.Save.SetIntSetting("WeakMoney", 200);
 			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot3.Train"));
 			Assert.Same(pPresentation, Page(pStage));
 			TestGame.Tap(pPresentation.GetWidgetAtPath("BuySection.BuyWeak"));
 			Assert.Equal(Text("BuyHeroTitle"), PopUpTitle(pStage));
 			TestGame.Tap(pPopUp.GetOkButton());
-			Assert.True(Saved().GetBoolByName("HeroUnlocked2"));
-			Assert.Equal(0, Saved().GetIntByName("WeakMoney"));
+			Assert.True(TestGame.Saved().GetBoolByName("HeroUnlocked2"));
+			Assert.Equal(0, TestGame.Saved().GetIntByName("WeakMoney"));
 			TestGame.Tap(pPopUp.GetOkButton());
 			TestGame.Tap(pPresentation.GetWidgetAtPath("Back"));
 			Assert.False(pPlay.IsButtonOff());
 
 			// Play: the three heroes' powers and levels, the chosen heroes, exit PlayCampaign
-			Save.SetIntSetting("HeroLvl1", 4);
+			TestGame.Save.SetIntSetting("HeroLvl1", 4);
 			TestGame.Tap(pPlay);
 			Assert.IsType<WWIILevel>(((LoadingScreen)TestGame.Stage).NextStage);
 			int[] aLevels = { 1, 1, 4, 4, 1, 1 };
 			for(int i = 0; i < 6; i++)
 			{
-				Assert.Equal(S_DEFAULT_POWERS[i], Save.GetStringByName(WWIIEnum.oPowerTypeKey[i] + "Name"));
-				Assert.Equal(aLevels[i], Save.GetIntByName(WWIIEnum.oPowerTypeKey[i] + "Level"));
+				Assert.Equal(S_DEFAULT_POWERS[i], TestGame.Save.GetStringByName(WWIIEnum.oPowerTypeKey[i] + "Name"));
+				Assert.Equal(aLevels[i], TestGame.Save.GetIntByName(WWIIEnum.oPowerTypeKey[i] + "Level"));
 			}
-			Assert.Equal(0, Save.GetIntByName("LastSelectedHero3"));
+			Assert.Equal(0, TestGame.Save.GetIntByName("LastSelectedHero3"));
 			DisposeLevel<WWIILevel>();
 		}
 
@@ -297,27 +281,27 @@ namespace HillsOfGloryPSM.Tests
 			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot3.RightArrow"));
 			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot3.Train"));
 			AssertPurchaseRefused(pStage, pPresentation, pPopUp, 100);
-			Assert.False(Save.GetBoolByName("HeroUnlocked2"));
+			Assert.False(TestGame.Save.GetBoolByName("HeroUnlocked2"));
 			TestGame.Tap(pPresentation.GetWidgetAtPath("Back"));
 
 			// training hero 1 from level 1 costs 150 + e^1 → 153 gold: 152 and no bulky cash to convert is refused
 			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot1.RightArrow"));
-			Save.SetIntSetting("WeakMoney", 152);
-			Save.SetIntSetting("StrongMoney", 0);
+			TestGame.Save.SetIntSetting("WeakMoney", 152);
+			TestGame.Save.SetIntSetting("StrongMoney", 0);
 			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot1.Train"));
 			Assert.Equal(Text("NotEnoughtGoldCoinsTitle"), PopUpTitle(pStage));
 			TestGame.Tap(pPopUp.GetOkButton());
 			Assert.Equal(Text("NotEnoughtBulkyCashTitle"), PopUpTitle(pStage));
 			TestGame.Tap(pPopUp.GetOkButton());
-			Assert.Equal(1, Save.GetIntByName("HeroLvl0"));
-			Assert.Equal(152, Save.GetIntByName("WeakMoney"));
+			Assert.Equal(1, TestGame.Save.GetIntByName("HeroLvl0"));
+			Assert.Equal(152, TestGame.Save.GetIntByName("WeakMoney"));
 
-			Save.SetIntSetting("WeakMoney", 153);
+			TestGame.Save.SetIntSetting("WeakMoney", 153);
 			TestGame.Tap(pWindow.GetWidgetAtPath("HeroSlot1.Train"));
 			Assert.Equal(Text("TrainingAskTitle"), PopUpTitle(pStage));
 			TestGame.Tap(pPopUp.GetOkButton());
-			Assert.Equal(2, Saved().GetIntByName("HeroLvl0"));
-			Assert.Equal(0, Saved().GetIntByName("WeakMoney"));
+			Assert.Equal(2, TestGame.Saved().GetIntByName("HeroLvl0"));
+			Assert.Equal(0, TestGame.Saved().GetIntByName("WeakMoney"));
 			Assert.Equal("2", pWindow.GetWidgetAtPath<Label>("HeroSlot1.LvlLabel").GetText());
 		}
 	}

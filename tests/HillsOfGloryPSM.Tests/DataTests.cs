@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Xml;
 using Sce.PlayStation.Core;
 using Xunit;
@@ -16,42 +17,6 @@ namespace HillsOfGloryPSM.Tests
 			return oDoc;
 		}
 
-		// A level as the loading screen starts it: the Save of a player with a team, the sound engine of the main menu.
-		// sLog: what the sound engine and the level logged while loading.
-		private static WWIILevel StartLevel(bool bEndless, int iMission, out string sLog)
-		{
-			HillsOfGlory pGame = TestGame.Start();
-			UserSettings pSave = pGame.UserSettingsMan.CreateUserSettings("Save");
-			string[] oPowers = { "Tap_Rifle", "SlideDown_MachineGun", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Napalm", "DoubleSlideDown_Helicopter" };
-			for(int i = 0; i < 6; i++)
-			{
-				pSave.SetStringSetting(PowerManager.oPowerTypeKey[i] + "Name", oPowers[i]);
-				pSave.SetIntSetting(PowerManager.oPowerTypeKey[i] + "Level", 1);
-			}
-			pSave.SetIntSetting("CurrentMission", iMission);
-
-			TextWriter pConsole = Console.Out;
-			StringWriter oLog = new StringWriter();
-			Console.SetOut(oLog);
-			WWIILevel pLevel;
-			try
-			{
-				pGame.SoundEngine = new SoundEngine();
-				pGame.SoundEngine.Init();
-				pGame.SoundEngine.CurrentMusic = "Musique";
-				pLevel = bEndless ? new WWIIEndlessLevel("WWIIEndlessLevel", pGame.ResourceStringManager, "WWIIEndlessLevel")
-					: new WWIILevel("WWIILevel", pGame.ResourceStringManager, "WWIILevel");
-				pLevel.InitScene();
-				Assert.True(pLevel.Init());
-			}
-			finally
-			{
-				Console.SetOut(pConsole);
-				sLog = oLog.ToString();
-			}
-			return pLevel;
-		}
-
 		// Campaign 2 mission 1 (index 4) and the endless run load with nothing missing from the resource index and every
 		// power loaded; ways, bunker and wave sequence come from their files; the endless sequence loops from StartLoop
 		// once its Jump wave is launched.
@@ -60,8 +25,32 @@ namespace HillsOfGloryPSM.Tests
 		[InlineData(true)]
 		public void Level_LoadsWaysBunkerAndWavesFromItsFiles(bool bEndless)
 		{
+			// A level as the loading screen starts it: the Save of a player with a team, the sound engine of the main menu.
+			// sLog: what the sound engine and the level logged while loading.
+			HillsOfGlory pGame = TestGame.Start();
+			pGame.UserSettingsMan.CreateUserSettings("Save");
+			// ResourceInfo logs each unknown name once per process: the names that earlier tests met are forgotten, so that
+			// every resource missing for this level is logged again
+			HashSet<string> oMissing = (HashSet<string>)typeof(ResourceInfo).GetField("s_oMissing", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			lock(oMissing)
+				oMissing.Clear();
+			TextWriter pConsole = Console.Out;
+			StringWriter oLog = new StringWriter();
+			Console.SetOut(oLog);
+			WWIILevel pLevel;
 			string sLog;
-			WWIILevel pLevel = StartLevel(bEndless, 4, out sLog);
+			try
+			{
+				pGame.SoundEngine = new SoundEngine();
+				pGame.SoundEngine.Init();
+				pGame.SoundEngine.CurrentMusic = "Musique";
+				pLevel = TestGame.StartLevel(bEndless, 4, "Tap_Rifle", "SlideDown_MachineGun", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Napalm", "DoubleSlideDown_Helicopter");
+			}
+			finally
+			{
+				Console.SetOut(pConsole);
+				sLog = oLog.ToString();
+			}
 			try
 			{
 				Assert.DoesNotContain("missing resource", sLog);

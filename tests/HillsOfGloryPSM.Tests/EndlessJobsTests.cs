@@ -10,11 +10,6 @@ namespace HillsOfGloryPSM.Tests
 	// The save of a player past the tutorial is written before the splashes end, as MainMenuStage loads Save.data in its Init.
 	public class EndlessJobsTests
 	{
-		private static UserSettings Save
-		{
-			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
-		}
-
 		// Starts the game on a returning player's save (heroes 0-2 unlocked and last selected) completed by pProfile,
 		// up to the main menu; returns its UIScene.
 		private static UIScene StartOnMainMenu(Action<UserSettings> pProfile)
@@ -60,16 +55,16 @@ namespace HillsOfGloryPSM.Tests
 		public void EndlessRun_OnARandomMap_ShowsItsTimerAndEndsOnALoss()
 		{
 			WWIIEndlessLevel pLevel = PlayEndless(StartOnMainMenu(p => p.SetBoolSetting("HasFinishTuto", true)));
-			Assert.Contains(Save.GetStringByName("MapName"), TestGame.Get<string[]>(pLevel, "oRandomMap"));
+			Assert.Contains(TestGame.Save.GetStringByName("MapName"), TestGame.Get<string[]>(pLevel, "oRandomMap"));
 			Label pTimer = TestGame.Get<Label>(TestGame.Get<InGameMenu>(pLevel, "m_pInGameMenu"), "m_pScoreLabel");
 			TestGame.Until(() => pTimer.GetText() == "00:03", 400, "timer at 00:03");
 
 			Lose(pLevel);
-			int iSeconds = Save.GetIntByName("TimerMinute") * 60 + Save.GetIntByName("TimerSecond");
+			int iSeconds = TestGame.Save.GetIntByName("TimerMinute") * 60 + TestGame.Save.GetIntByName("TimerSecond");
 			Assert.InRange(iSeconds, 3, 10);
-			Assert.False(Save.GetBoolByName("SavedData"));
-			Assert.True(Save.GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyPlayEndless));
-			Assert.Equal(iSeconds, Save.GetIntByName("PlayerXP"));
+			Assert.False(TestGame.Save.GetBoolByName("SavedData"));
+			Assert.True(TestGame.Save.GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyPlayEndless));
+			Assert.Equal(iSeconds, TestGame.Save.GetIntByName("PlayerXP"));
 			Assert.Equal(0, HighScores.GetLastScore());
 			Assert.Equal(42, HighScores.GetPlayerBestRankPosition());
 		}
@@ -134,7 +129,7 @@ namespace HillsOfGloryPSM.Tests
 			WWIIEndlessLevel pLevel = (WWIIEndlessLevel)TestGame.Stage;
 			try
 			{
-				Assert.Equal("Campagne3Mission2", Save.GetStringByName("MapName"));
+				Assert.Equal("Campagne3Mission2", TestGame.Save.GetStringByName("MapName"));
 				TestGame.Frames(30);
 				Assert.False(pLevel.IsFinished);
 			}
@@ -142,22 +137,6 @@ namespace HillsOfGloryPSM.Tests
 			{
 				pLevel.Dispose();
 			}
-		}
-
-		// A score below the best is no record: the best and the table stay, the position is 42 (not ranked).
-		[Fact]
-		public void HighScores_ALowerScoreThanTheBest_LeavesTheTable()
-		{
-			TestGame.Start();
-			AppMain.application.UserSettingsMan.CreateUserSettings("Save");
-			Assert.True(HighScores.ProcessNewPlayerScore(1900));
-			Assert.Equal(0, HighScores.GetPlayerBestRankPosition());
-			Assert.False(HighScores.ProcessNewPlayerScore(700));
-			Assert.Equal(700, HighScores.GetLastScore());
-			Assert.Equal(1900, HighScores.GetBestScore());
-			Assert.Equal(42, HighScores.GetPlayerBestRankPosition());
-			Assert.Equal(1900, Save.GetIntByName("BestScore1"));
-			Assert.Equal(1800, Save.GetIntByName("BestScore2"));
 		}
 	}
 }

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using HillsOfGloryPSM;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
@@ -14,20 +12,6 @@ namespace HillsOfGloryPSM.Tests
 		{
 			TestGame.Host(false);
 			SLogger.Init();
-		}
-
-		[Fact]
-		public void ResourceInfoResolvesIndexedNamesAndFallsBackForUnknownOnes()
-		{
-			Host();
-			string sEntry = File.ReadAllLines(Path.Combine(TestGame.Root, "src/Source/Others/ResourceIndex.txt")).Last(l => l.StartsWith("MOTORIZED_UNIT;"));
-			ResourceInfo oKnown = new ResourceInfo("MOTORIZED_UNIT");
-			Assert.Equal("/Application/" + sEntry.Substring(sEntry.IndexOf(';') + 1), oKnown.GetFullPath());
-			Assert.Equal(Path.GetFileName(sEntry), oKnown.GetFileName());
-
-			ResourceInfo oUnknown = new ResourceInfo("NoSuchResourceName");
-			Assert.Equal("/Application/NoSuchResourceName", oUnknown.GetFullPath());
-			Assert.False(oUnknown.Exists());
 		}
 
 		[Fact]

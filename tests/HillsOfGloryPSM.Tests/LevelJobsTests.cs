@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
-using HillsOfGloryPSM.DataAccess;
 using Sce.PlayStation.Core;
 using Xunit;
 
@@ -13,20 +10,6 @@ namespace HillsOfGloryPSM.Tests
 	// soldier with one tap and DoubleSlide_Nuke everything on the field (PowersSettings/WavesSettings).
 	public class LevelJobsTests
 	{
-		private static UserSettings Save
-		{
-			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
-		}
-
-		// The settings written in /Documents/Save.data, read back by a fresh manager
-		private static UserSettings Saved()
-		{
-			UserSettingsManager pManager = new UserSettingsManager();
-			using(FileStream oFile = File.OpenRead("/Documents/Save.data"))
-				pManager.DeserializeUserSettings("Save", oFile);
-			return pManager.GetUserSettings("Save");
-		}
-
 		private static void StartToMainMenu()
 		{
 			TestGame.Start();
@@ -51,25 +34,6 @@ namespace HillsOfGloryPSM.Tests
 			TestGame.Tap(pTeam.GetValidateButton());
 			TestGame.Until(() => TestGame.Stage is WWIILevel, 1200, "level");
 			return (WWIILevel)TestGame.Stage;
-		}
-
-		// Replaces the main menu by a campaign level of the mission, played by the three heroes (indexes in oHeroTable) as
-		// the team select writes them, as WWIILevelLoadingScreen does
-		private static WWIILevel StartLevel(int iMission, params int[] aHeroes)
-		{
-			Save.SetIntSetting("CurrentMission", iMission);
-			for(int i = 0; i < 6; i++)
-			{
-				Hero oHero = WWIIEnum.oHeroTable[aHeroes[i / 2]];
-				Save.SetStringSetting(WWIIEnum.oPowerTypeKey[i] + "Name", i % 2 == 0 ? oHero.power1 : oHero.power2);
-				Save.SetIntSetting(WWIIEnum.oPowerTypeKey[i] + "Level", 1);
-			}
-			TestGame.Stage.Dispose();
-			WWIILevel pLevel = new WWIILevel("WIILevel", AppMain.application.ResourceStringManager, "WIILevel");
-			pLevel.InitScene();
-			pLevel.Init();
-			typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppMain.application, pLevel);
-			return pLevel;
 		}
 
 		// A level the game did not dispose yet (test failed before its end) is disposed here
@@ -132,13 +96,13 @@ namespace HillsOfGloryPSM.Tests
 		public void CampaignMission_FromTheMainMenu_ScoresKillsWithTheMultiplier_ShowsTrophies_AndSavesTheStatsOnALoss()
 		{
 			StartToMainMenu();
-			Save.SetBoolSetting("HasFinishTuto", true);
-			Save.SetBoolSetting("HeroUnlocked2", true);
-			Save.SetIntSetting("SoldiersKilled", 999);
+			TestGame.Save.SetBoolSetting("HasFinishTuto", true);
+			TestGame.Save.SetBoolSetting("HeroUnlocked2", true);
+			TestGame.Save.SetIntSetting("SoldiersKilled", 999);
 			WWIILevel pLevel = PlayCampaignFromMainMenu();
 			try
 			{
-				Assert.Equal("Tap_Rifle", Save.GetStringByName("PowerGunman1Name"));
+				Assert.Equal("Tap_Rifle", TestGame.Save.GetStringByName("PowerGunman1Name"));
 				TestGame.Frames(90);
 				TapSoldier(pLevel);
 				TestGame.Frames(2);
@@ -175,7 +139,7 @@ namespace HillsOfGloryPSM.Tests
 			{
 				Dispose(pLevel);
 			}
-			UserSettings pSaved = Saved();
+			UserSettings pSaved = TestGame.Saved();
 			Assert.Equal(3, pSaved.GetIntByName("NumberOfDeath"));
 			Assert.Equal(3, pSaved.GetIntByName("TotalPoints"));
 			Assert.Equal(1001, pSaved.GetIntByName("SoldiersKilled"));
@@ -188,7 +152,7 @@ namespace HillsOfGloryPSM.Tests
 		public void PauseMenu_FreezesTheField_Resumes_AndQuitsToTheResultsAsALoss()
 		{
 			StartToMainMenu();
-			WWIILevel pLevel = StartLevel(0, 0, 1, 2);
+			WWIILevel pLevel = TestGame.StartLevel(false, 0, "Tap_Rifle", "SlideDown_MachineGun", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Napalm", "DoubleSlideDown_Helicopter");	// heroes 0, 1, 2
 			try
 			{
 				UIScene pMenu = Menu(pLevel);
@@ -222,8 +186,8 @@ namespace HillsOfGloryPSM.Tests
 				Dispose(pLevel);
 			}
 			Assert.False(TestGame.Get<LevelExitStage>(TestGame.Stage, "m_pLevelExit").IsVictory());
-			Assert.Equal(0, Saved().GetIntByName("CurrentMission"));
-			Assert.False(Saved().GetBoolByName("CompletedMission0"));
+			Assert.Equal(0, TestGame.Saved().GetIntByName("CurrentMission"));
+			Assert.False(TestGame.Saved().GetBoolByName("CompletedMission0"));
 
 			EndGameStage pResults = (EndGameStage)TestGame.Stage;
 			TestGame.Tap(TestGame.Get<StatsMenu>(pResults, "m_pStatsMenu").GetValidateButton());
@@ -238,9 +202,9 @@ namespace HillsOfGloryPSM.Tests
 		public void MissionResults_AfterAWin_PayMoneyAndXP_LevelUp_ShowTrophiesHeroesAndTheCampaignEnd_ThenTheCampaignMenu()
 		{
 			StartToMainMenu();
-			Save.SetBoolSetting("HasFinishTuto", true);
-			Save.SetIntSetting("PlayerXP", 100);
-			WWIILevel pLevel = StartLevel((int)eMissionDefinition.eC1M4, 0, 1, 8);	// hero 8 brings the nuke
+			TestGame.Save.SetBoolSetting("HasFinishTuto", true);
+			TestGame.Save.SetIntSetting("PlayerXP", 100);
+			WWIILevel pLevel = TestGame.StartLevel(false, (int)eMissionDefinition.eC1M4, "Tap_Rifle", "SlideDown_MachineGun", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Electricity", "DoubleSlide_Nuke");	// heroes 0, 1, 8: hero 8 brings the nuke
 			try
 			{
 				// Every wave launched at once (as Next wave does); the nuke, reloaded at once, fired by a double slide
@@ -271,7 +235,7 @@ namespace HillsOfGloryPSM.Tests
 			EndGameStage pResults = (EndGameStage)TestGame.Stage;
 			Assert.True(TestGame.Get<LevelExitStage>(pResults, "m_pLevelExit").IsVictory());
 			int iScore = TestGame.Get<LevelExitStage>(pResults, "m_pLevelExit").GetScore();
-			UserSettings pSaved = Saved();
+			UserSettings pSaved = TestGame.Saved();
 			Assert.Equal(WWIIMoney.MoneyFromScore(iScore) + 100, pSaved.GetIntByName("WeakMoney"));
 			Assert.Equal(4, pSaved.GetIntByName("CurrentMission"));
 			Assert.True(pSaved.GetBoolByName("CompletedMission3"));
@@ -302,7 +266,7 @@ namespace HillsOfGloryPSM.Tests
 
 		private static EndGameStage Results(int iMission, bool bVictory)
 		{
-			Save.SetIntSetting("CurrentMission", iMission);
+			TestGame.Save.SetIntSetting("CurrentMission", iMission);
 			LevelExitStage pExit = new LevelExitStage();
 			pExit.SetVictory(bVictory);
 			EndGameStage pResults = new EndGameStage(AppMain.application.ResourceStringManager, pExit);
@@ -328,11 +292,11 @@ namespace HillsOfGloryPSM.Tests
 			};
 			foreach(object[] aCase in aCases)
 			{
-				Save.SetBoolSetting("HasFinishTuto", (bool)aCase[0]);
+				TestGame.Save.SetBoolSetting("HasFinishTuto", (bool)aCase[0]);
 				EndGameStage pResults = Results((int)(eMissionDefinition)aCase[1], (bool)aCase[2]);
 				pResults.GoToCampaignStage(null);
 				Assert.Equal((string)aCase[3], pResults.GetExitName());
-				Assert.Equal((int)(eMissionDefinition)aCase[4], Save.GetIntByName("CurrentMission"));
+				Assert.Equal((int)(eMissionDefinition)aCase[4], TestGame.Save.GetIntByName("CurrentMission"));
 				pResults.Dispose();
 			}
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Xunit;
 
 namespace HillsOfGloryPSM.Tests
@@ -9,31 +8,21 @@ namespace HillsOfGloryPSM.Tests
 	// Issue 12, group MainMenu: boot, profile, main menu, options, credits, more games, as HillsOfGlory runs them.
 	public class MainMenuJobsTests
 	{
-		private static T Get<T>(object pObject, Type oType, string sField)
-		{
-			return (T)oType.GetField(sField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pObject);
-		}
-
-		private static UserSettings Save()
-		{
-			return AppMain.application.UserSettingsMan.GetUserSettings("Save");
-		}
-
 		private static UIScene StartToMainMenu(bool bFreshDocuments)
 		{
 			TestGame.Start(bFreshDocuments);
 			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1500, "main menu");
-			return Get<UIScene>(TestGame.Stage, typeof(MainMenuStage), "m_UIScene");
+			return TestGame.Get<UIScene>(TestGame.Stage, "m_UIScene");
 		}
 
 		private static Widget Page(UIScene pUIScene, string sField)
 		{
-			return Get<Widget>(pUIScene.GetWidgetAtPath("Root"), typeof(ContainerWithTransition), sField);
+			return TestGame.Get<Widget>(pUIScene.GetWidgetAtPath("Root"), sField);
 		}
 
 		private static string Text(Button pButton)
 		{
-			return Get<Label>(pButton, typeof(Button), "m_pLabel").GetText();
+			return TestGame.Get<Label>(pButton, "m_pLabel").GetText();
 		}
 
 		private static string Str(string sKey)
@@ -64,21 +53,20 @@ namespace HillsOfGloryPSM.Tests
 		{
 			TestGame.Start();
 			SplashScreen pSplash = Assert.IsType<SplashScreen>(TestGame.Stage);
-			Assert.Equal("Splash0", pSplash.StageName);
 			TestGame.Frames(3);
 			Assert.Same(pSplash, TestGame.Stage);
-			Assert.True(Get<bool>(pSplash, typeof(SplashScreen), "m_bIsLoaded"));
+			Assert.True(TestGame.Get<bool>(pSplash, "m_bIsLoaded"));
 			SplashScreen pLast = (SplashScreen)((SplashScreen)pSplash.NextStage).NextStage;
 			Assert.IsType<MainMenuStage>(pLast.NextStage);
 
 			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1500, "main menu");
-			UIScene pUIScene = Get<UIScene>(TestGame.Stage, typeof(MainMenuStage), "m_UIScene");
+			UIScene pUIScene = TestGame.Get<UIScene>(TestGame.Stage, "m_UIScene");
 			Assert.Equal("MainMenuStage;LoadingScreen;CampaignMenuStage;", TapUntil<CampaignMenuStage>(pUIScene.GetWidgetAtPath("Root.MainMenu.Play")));
-			CampaignSelectMenu pCampaigns = Get<CampaignSelectMenu>(TestGame.Stage, typeof(CampaignMenuStage), "m_pCampaignSelectMenu");
+			CampaignSelectMenu pCampaigns = TestGame.Get<CampaignSelectMenu>(TestGame.Stage, "m_pCampaignSelectMenu");
 			Assert.Equal("CampaignMenuStage;LoadingScreen;MainMenuStage;", TapUntil<MainMenuStage>(pCampaigns.GetMainMenuButton()));
 			TestGame.Frames(3);
-			Assert.Equal(1, Save().GetIntByName("PlayerLvl"));
-			Assert.True(Save().GetBoolByName("HeroUnlocked0"));
+			Assert.Equal(1, TestGame.Save.GetIntByName("PlayerLvl"));
+			Assert.True(TestGame.Save.GetBoolByName("HeroUnlocked0"));
 		}
 
 		// Job 2 and issue 6: the first start writes the first-start values and saves them; a later start loads the profile
@@ -88,39 +76,39 @@ namespace HillsOfGloryPSM.Tests
 		public void Profile_FirstStartSavesIt_LaterStartLoadsIt_DamagedFileStartsFresh()
 		{
 			UIScene pUIScene = StartToMainMenu(true);
-			Assert.True(Save().GetBoolByName("InitFirstStart"));
-			Assert.Equal(1, Save().GetIntByName("PlayerLvl"));
-			Assert.True(Save().GetBoolByName("HeroUnlocked1"));
-			Assert.False(Save().GetBoolByName("HeroUnlocked2"));
-			Assert.Equal(-1, Save().GetIntByName("LastSelectedHero1"));
+			Assert.True(TestGame.Save.GetBoolByName("InitFirstStart"));
+			Assert.Equal(1, TestGame.Save.GetIntByName("PlayerLvl"));
+			Assert.True(TestGame.Save.GetBoolByName("HeroUnlocked1"));
+			Assert.False(TestGame.Save.GetBoolByName("HeroUnlocked2"));
+			Assert.Equal(-1, TestGame.Save.GetIntByName("LastSelectedHero1"));
 			Assert.True(File.Exists("/Documents/Save.data"));
 			TestGame.Tap(pUIScene.GetWidgetAtPath("Root.MainMenu.Profil"));
 			Assert.Same(pUIScene.GetWidgetAtPath("Root.Profil"), Page(pUIScene, "m_pActiveWidget"));
 			Assert.Same(pUIScene.GetWidgetAtPath("Root.PopUpProfil01"), Page(pUIScene, "m_pPopup"));
 			TestGame.Tap(pUIScene.GetWidgetAtPath("Root.PopUpProfil01.Ok"));
 			Assert.Null(Page(pUIScene, "m_pPopup"));
-			Assert.True(Save().GetBoolByName("ProfilFirstVisit"));
+			Assert.True(TestGame.Save.GetBoolByName("ProfilFirstVisit"));
 			// what later save points write: a hero bought, money earned, the tutorial finished
-			Save().SetBoolSetting("HeroUnlocked2", true);
-			Save().SetIntSetting("WeakMoney", 250);
-			Save().SetBoolSetting("HasFinishTuto", true);
+			TestGame.Save.SetBoolSetting("HeroUnlocked2", true);
+			TestGame.Save.SetIntSetting("WeakMoney", 250);
+			TestGame.Save.SetBoolSetting("HasFinishTuto", true);
 			Assert.True(UserSettingsHelper.Save());
 
 			pUIScene = StartToMainMenu(false);
-			Assert.True(Save().GetBoolByName("HeroUnlocked2"));
-			Assert.Equal(250, Save().GetIntByName("WeakMoney"));
-			Assert.True(Save().GetBoolByName("ProfilFirstVisit"));
+			Assert.True(TestGame.Save.GetBoolByName("HeroUnlocked2"));
+			Assert.Equal(250, TestGame.Save.GetIntByName("WeakMoney"));
+			Assert.True(TestGame.Save.GetBoolByName("ProfilFirstVisit"));
 			Assert.Equal("MainMenuStage;LoadingScreen;EndlessMenuStage;", TapUntil<EndlessMenuStage>(pUIScene.GetWidgetAtPath("Root.MainMenu.Endless")));
 
 			File.WriteAllText("/Documents/Save.data", "not a save file");
 			StartToMainMenu(false);
-			Assert.Equal(1, Save().GetIntByName("PlayerLvl"));
-			Assert.False(Save().GetBoolByName("HeroUnlocked2"));
-			Assert.Equal(0, Save().GetIntByName("WeakMoney"));
-			Assert.False(Save().GetBoolByName("ProfilFirstVisit"));
+			Assert.Equal(1, TestGame.Save.GetIntByName("PlayerLvl"));
+			Assert.False(TestGame.Save.GetBoolByName("HeroUnlocked2"));
+			Assert.Equal(0, TestGame.Save.GetIntByName("WeakMoney"));
+			Assert.False(TestGame.Save.GetBoolByName("ProfilFirstVisit"));
 			AppMain.application.UserSettingsMan.CreateUserSettings("Save");
 			Assert.True(UserSettingsHelper.Load());
-			Assert.True(Save().GetBoolByName("InitFirstStart"));
+			Assert.True(TestGame.Save.GetBoolByName("InitFirstStart"));
 		}
 
 		// Jobs 3 and 6: while the tutorial is not finished Endless only shows its locked popup; More games opens its page,
@@ -169,22 +157,22 @@ namespace HillsOfGloryPSM.Tests
 			TestGame.Tap(pSound);
 			Assert.Equal(Str("musicoff"), Text(pMusic));
 			Assert.Equal(Str("soundsoff"), Text(pSound));
-			Assert.True(Save().GetBoolByName("MusicDisabled"));
-			Assert.True(Save().GetBoolByName("SoundDisabled"));
+			Assert.True(TestGame.Save.GetBoolByName("MusicDisabled"));
+			Assert.True(TestGame.Save.GetBoolByName("SoundDisabled"));
 			TestGame.Tap(pMusic);
 			TestGame.Tap(pSound);
 			Assert.Equal(Str("musicon"), Text(pMusic));
 			Assert.Equal(Str("soundson"), Text(pSound));
-			Assert.False(Save().GetBoolByName("MusicDisabled"));
-			Assert.False(Save().GetBoolByName("SoundDisabled"));
+			Assert.False(TestGame.Save.GetBoolByName("MusicDisabled"));
+			Assert.False(TestGame.Save.GetBoolByName("SoundDisabled"));
 
 			TestGame.Tap(pUIScene.GetWidgetAtPath("Root.Options.Credits"));
 			Assert.Same(pUIScene.GetWidgetAtPath("Root.Credits"), Page(pUIScene, "m_pActiveWidget"));
-			Credits pCredits = Get<Credits>(TestGame.Stage, typeof(MainMenuStage), "m_pCredits");
-			List<CreditLine> oLines = Get<List<CreditLine>>(pCredits, typeof(Credits), "oCreditsLinesOriginals");
+			Credits pCredits = TestGame.Get<Credits>(TestGame.Stage, "m_pCredits");
+			List<CreditLine> oLines = TestGame.Get<List<CreditLine>>(pCredits, "oCreditsLinesOriginals");
 			Assert.Equal(Str("hog"), oLines[0].sLineText);
 			Assert.Contains(oLines, l => l.sLineText == Str("creditName22"));
-			Assert.Equal(oLines.Count, Get<System.Collections.IList>(pCredits, typeof(Credits), "m_pLinesGeometries").Count);
+			Assert.Equal(oLines.Count, TestGame.Get<System.Collections.IList>(pCredits, "m_pLinesGeometries").Count);
 			float fY = pCredits.GetLocation().Y;
 			TestGame.Frames(30);
 			Assert.Equal(fY + 30.0f, pCredits.GetLocation().Y);

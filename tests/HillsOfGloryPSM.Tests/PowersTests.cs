@@ -1,53 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Reflection;
 using System.Text;
 using Sce.PlayStation.Core;
 using Xunit;
 
 namespace HillsOfGloryPSM.Tests
 {
-	// One power of each gesture family, fired in a level by a touch script through GestureManager and PowerManager.
+	// One power of each gesture family, fired in a level by a touch script through GestureManager and PowerManager
+	// (the tap's Tap_Rifle and the double slide's DoubleSlide_Nuke: in LevelJobsTests' missions).
 	// Assumes: the splash screens lead to MainMenuStage (which creates the sound engine), Campagne1Mission1 (CurrentMission 0)
 	// sends soldiers, and PowersSettings/LevelTilesBank hold the powers, tiles and animations the powers use.
 	public class PowersTests
 	{
 		private static readonly string[] s_tTeam = { "Tap_Rifle", "SlideDown_Tesla", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Napalm", "DoubleSlide_Nuke" };
 
-		private class PowersLevel : WWIILevel
-		{
-			public PowersLevel() : base("WIILevel", AppMain.application.ResourceStringManager, "WIILevel")
-			{
-			}
-
-			public PowerManager Powers { get { return m_pPowerManager; } }
-			public WWIIMap Map { get { return m_pWWIIMap; } }
-		}
-
-		// Starts the game, and once on the main menu replaces it by a level played with s_tTeam, as WWIILevelLoadingScreen does.
-		private static PowersLevel StartLevel()
-		{
-			TestGame.Start();
-			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1200, "main menu");
-			UserSettings pSave = AppMain.application.UserSettingsMan.GetUserSettings("Save");
-			for(int i = 0; i < 6; i++)
-			{
-				pSave.SetStringSetting(PowerManager.oPowerTypeKey[i] + "Name", s_tTeam[i]);
-				pSave.SetIntSetting(PowerManager.oPowerTypeKey[i] + "Level", 1);
-			}
-			TestGame.Stage.Dispose();
-			PowersLevel pLevel = new PowersLevel();
-			pLevel.InitScene();
-			pLevel.Init();
-			typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppMain.application, pLevel);
-			return pLevel;
-		}
-
 		// Stops the first soldier to come at vAt and returns it.
-		private static CharacterController Soldier(PowersLevel pLevel, Vector2 vAt)
+		private static CharacterController Soldier(WWIILevel pLevel, Vector2 vAt)
 		{
-			List<HittableObject> oSoldiers = pLevel.Map.GetCharactersManager().GetOnScreenCharacters()[0];
+			List<HittableObject> oSoldiers = TestGame.Get<WWIIMap>(pLevel, "m_pWWIIMap").GetCharactersManager().GetOnScreenCharacters()[0];
 			TestGame.Until(() => oSoldiers.Count > 0, 3600, "a soldier on the field");
 			CharacterController pSoldier = (CharacterController)oSoldiers[0];
 			pSoldier.Stop();
@@ -65,10 +36,13 @@ namespace HillsOfGloryPSM.Tests
 		// the soldier within iMaxFrames and be reloading at that moment.
 		private static void FireAndCheckDamage(PowerType ePower, string sPowerName, Vector2 vSoldierAt, Func<Vector2, string> pScript, int iMaxFrames)
 		{
-			PowersLevel pLevel = StartLevel();
+			// Once on the main menu, a level played with s_tTeam replaces it, as WWIILevelLoadingScreen does
+			TestGame.Start();
+			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1200, "main menu");
+			WWIILevel pLevel = TestGame.StartLevel(false, 0, s_tTeam);
 			try
 			{
-				AbstractPower pPower = pLevel.Powers.GetPowerByType(ePower);
+				AbstractPower pPower = TestGame.Get<PowerManager>(pLevel, "m_pPowerManager").GetPowerByType(ePower);
 				Assert.Equal(sPowerName, pPower.GetName());
 				CharacterController pSoldier = Soldier(pLevel, vSoldierAt);
 				float fHitPoint = pSoldier.GetHitPoint();
@@ -82,13 +56,6 @@ namespace HillsOfGloryPSM.Tests
 			{
 				pLevel.Dispose();
 			}
-		}
-
-		[Fact]
-		public void Tap_Rifle_DamagesTheTappedSoldier()
-		{
-			FireAndCheckDamage(PowerType.E_POWER_GUNMAN_FIRST, "Tap_Rifle", new Vector2(320, 400),
-				v => TestGame.Finger(0, v, v, 3, 0), 120);
 		}
 
 		[Fact]
@@ -117,13 +84,6 @@ namespace HillsOfGloryPSM.Tests
 		{
 			FireAndCheckDamage(PowerType.E_POWER_LOGISTICIAN_FIRST, "Pinch_Napalm", new Vector2(320, 400),
 				v => TestGame.Finger(0, v - new Vector2(40, 0), v - new Vector2(140, 0), 8, 0) + TestGame.Finger(1, v + new Vector2(40, 0), v + new Vector2(140, 0), 8, 0), 200);
-		}
-
-		[Fact]
-		public void DoubleSlide_Nuke_DamagesASoldierAnywhere()
-		{
-			FireAndCheckDamage(PowerType.E_POWER_LOGISTICIAN_SECOND, "DoubleSlide_Nuke", new Vector2(150, 250),
-				v => TestGame.Finger(0, new Vector2(250, 700), new Vector2(250, 350), 8, 0) + TestGame.Finger(1, new Vector2(390, 700), new Vector2(390, 350), 8, 0), 400);
 		}
 	}
 }

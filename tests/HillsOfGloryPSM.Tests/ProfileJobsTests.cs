@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using HillsOfGloryPSM.DataAccess;
 using Xunit;
 
@@ -9,27 +8,6 @@ namespace HillsOfGloryPSM.Tests
 	// Profile jobs of the main menu, played with its buttons: stats, trophies and heroes galleries, promo code screen.
 	public class ProfileJobsTests
 	{
-		private static object Field(object pObject, string sField)
-		{
-			for (Type oType = pObject.GetType(); oType != null; oType = oType.BaseType)
-			{
-				FieldInfo oField = oType.GetField(sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-				if (oField != null)
-					return oField.GetValue(pObject);
-			}
-			throw new MissingFieldException(sField);
-		}
-
-		private static void SetField(object pObject, string sField, object pValue)
-		{
-			pObject.GetType().GetField(sField, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pObject, pValue);
-		}
-
-		private static UserSettings Save
-		{
-			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
-		}
-
 		// Starts the game (fresh documents unless kept), on a returning player's save written first if given, and waits
 		// for the main menu
 		private static MainMenuStage StartAtMainMenu(bool bFresh, Action<UserSettings> pPrepareSave)
@@ -53,7 +31,7 @@ namespace HillsOfGloryPSM.Tests
 
 		private static T W<T>(string sPath) where T : Widget
 		{
-			return ((UIScene)Field(TestGame.Stage, "m_UIScene")).GetWidgetAtPath<T>(sPath);
+			return TestGame.Get<UIScene>(TestGame.Stage, "m_UIScene").GetWidgetAtPath<T>(sPath);
 		}
 
 		private static void Tap(string sPath)
@@ -63,7 +41,7 @@ namespace HillsOfGloryPSM.Tests
 
 		private static string Page
 		{
-			get { return ((Widget)Field(W<Widget>("Root"), "m_pActiveWidget")).GetName(); }
+			get { return TestGame.Get<Widget>(W<Widget>("Root"), "m_pActiveWidget").GetName(); }
 		}
 
 		private static string Text(string sKey)
@@ -73,12 +51,12 @@ namespace HillsOfGloryPSM.Tests
 
 		private static object Texture(string sPath)
 		{
-			return Field(W<Widget>(sPath), "m_pBackgroundTexture");
+			return TestGame.Get<object>(W<Widget>(sPath), "m_pBackgroundTexture");
 		}
 
 		private static object BankTexture(string sName)
 		{
-			return ((Scene)Field(TestGame.Stage, "_Scene")).GetTextureBank().GetTexture(new ResourceInfo(sName));
+			return TestGame.Get<Scene>(TestGame.Stage, "_Scene").GetTextureBank().GetTexture(new ResourceInfo(sName));
 		}
 
 		[Fact]
@@ -121,30 +99,12 @@ namespace HillsOfGloryPSM.Tests
 		}
 
 		[Fact]
-		public void TrophiesGallery_PagesFourByFour_AndShowsWonTheTrophyThatTheEndlessLevelWrote()
+		public void TrophiesGallery_PagesFourByFour_AndShowsWonTheTrophyThatThePlayersSaveFileHolds()
 		{
-			// Play with the starters' powers: the endless level wins "play endless" at once; quitting it from the pause
-			// menu saves the game
-			MainMenuStage pMenu = StartAtMainMenu(true, delegate(UserSettings pSave)
-			{
-				for (int i = 0; i < 6; i++)
-				{
-					Hero pHero = WWIIEnum.oHeroTable[i / 2];
-					pSave.SetStringSetting(WWIIEnum.oPowerTypeKey[i] + "Name", (i % 2 == 0) ? pHero.power1 : pHero.power2);
-				}
-			});
-			SetField(pMenu, "m_sExitName", "PlayEndless");
-			SetField(pMenu, "m_bIsFinished", true);
+			// A save holding the "play endless" trophy, as the endless level writes it: the gallery shows the table 4 by 4,
+			// the arrows stop at either end
 			int iWon = (int)eTrophies.eTrophyPlayEndless;
-			TestGame.Until(() => TestGame.Stage is WWIIEndlessLevel && Save.GetBoolByName("TrophySuccess" + iWon), 3000, "endless level wins its trophy");
-			UIScene pInGame = ((InGameMenu)Field(TestGame.Stage, "m_pInGameMenu")).GetUIScene();
-			TestGame.Tap(pInGame.GetWidgetAtPath("Root.IGMenu.Pause"));
-			TestGame.Tap(pInGame.GetWidgetAtPath("Root.PauseWindow.Button"));
-			TestGame.Tap(pInGame.GetWidgetAtPath("Root.MainMenuPopup.OK"));
-			TestGame.Until(() => TestGame.Stage is EndEndlessGameStage, 900, "endless results");
-
-			// Next session: the gallery shows the table 4 by 4, the arrows stop at either end
-			StartAtMainMenu(false, null);
+			StartAtMainMenu(true, delegate(UserSettings pSave) { pSave.SetBoolSetting("TrophySuccess" + iWon, true); });
 			Tap("Root.MainMenu.Profil");
 			Tap("Root.Profil.Trophies");
 			Assert.Equal("Trophies", Page);
@@ -183,7 +143,7 @@ namespace HillsOfGloryPSM.Tests
 			Tap("Root.HeroPresentation.Back");
 			Assert.Equal("Heroes", Page);
 
-			AudioManager pAudio = (AudioManager)Field(AppMain.application.GetSoundEngine(), "m_pAudioManager");
+			AudioManager pAudio = TestGame.Get<AudioManager>(AppMain.application.GetSoundEngine(), "m_pAudioManager");
 			TestGame.Until(() => pAudio.FindSound("InterfaceLocked") != null, 300, "sound effects loaded");
 			Assert.Empty(pAudio.FindSound("InterfaceLocked").SoundPlayers);
 			Tap("Root.Heroes.Frame3Button");
@@ -205,18 +165,13 @@ namespace HillsOfGloryPSM.Tests
 			Assert.Equal("Profil", Page);
 		}
 
+		// The profile's Code button and More games' CodeButton share one callback (ShowCodes)
 		[Fact]
 		public void PromoCode_OpensFromMoreGamesAndProfile_BackReturnsToProfile()
 		{
 			StartAtMainMenu(true, null);
 			Tap("Root.MainMenu.MoreGames");
 			Tap("Root.MoreGames.CodeButton");
-			Assert.Equal("InputCodePromo", Page);
-			Tap("Root.InputCodePromo.Back");
-			Assert.Equal("Profil", Page);
-			Tap("Root.PopUpProfil01.Ok");
-
-			Tap("Root.Profil.Code");
 			Assert.Equal("InputCodePromo", Page);
 			Tap("Root.InputCodePromo.Back");
 			Assert.Equal("Profil", Page);

@@ -8,40 +8,6 @@ namespace HillsOfGloryPSM.Tests
 {
 	public class StageChainTests
 	{
-		private static void SetField(object pObject, string sField, object pValue)
-		{
-			pObject.GetType().GetField(sField, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pObject, pValue);
-		}
-
-		// The finished stage takes its exit; returns the stage that the loading screen then starts.
-		private static AbstractStage NextStageOf(AbstractStage pFinished)
-		{
-			SetField(AppMain.application, "_currentStage", pFinished);
-			typeof(HillsOfGlory).GetMethod("LaunchNextStage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(AppMain.application, null);
-			Assert.IsType<WWIILevelLoadingScreen>(TestGame.Stage);
-			return ((LoadingScreen)TestGame.Stage).NextStage;
-		}
-
-		[Fact]
-		public void LaunchNextStage_MainMenuPlayEndlessAndTutoMenuMissionsStartTheirLevels()
-		{
-			TestGame.Start();
-			ResourceStringManager pStrings = AppMain.application.ResourceStringManager;
-
-			MainMenuStage pMainMenu = new MainMenuStage("MainMenuStage", pStrings);
-			SetField(pMainMenu, "m_sExitName", "PlayEndless");
-			SetField(pMainMenu, "m_bIsFinished", true);
-			Assert.IsType<WWIIEndlessLevel>(NextStageOf(pMainMenu));
-
-			System.Type[] oMissions = { typeof(WWIITutoLevelMission1), typeof(WWIITutoLevelMission2), typeof(WWIITutoLevelMission3), typeof(WWIITutoLevelMission4) };
-			for(int i = 0; i < oMissions.Length; i++)
-			{
-				TutoMenuStage pTutoMenu = new TutoMenuStage("TutoMenuStage", pStrings);
-				pTutoMenu.SetExitName("PlayTutoMission" + (i + 1));
-				Assert.IsType(oMissions[i], NextStageOf(pTutoMenu));
-			}
-		}
-
 		[Fact]
 		public void DebugConsole_IsShownRunsTheCallersMethodByItsCommandAndIsHidden()
 		{

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using HillsOfGloryPSM;
+using HillsOfGloryPSM.DataAccess;
 using Sce.PlayStation.Core;
 using Xunit;
 
@@ -86,6 +87,40 @@ namespace HillsOfGloryPSM.Tests
 		public static AbstractStage Stage
 		{
 			get { return (AbstractStage)typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppMain.application); }
+		}
+
+		public static UserSettings Save
+		{
+			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
+		}
+
+		// The settings written in /Documents/Save.data, read back by a fresh manager
+		public static UserSettings Saved()
+		{
+			UserSettingsManager pManager = new UserSettingsManager();
+			using(FileStream oFile = File.OpenRead("/Documents/Save.data"))
+				pManager.DeserializeUserSettings("Save", oFile);
+			return pManager.GetUserSettings("Save");
+		}
+
+		// Replaces the current stage by a level as WWIILevelLoadingScreen starts it after the exit PlayCampaign (PlayEndless
+		// if bEndless): mission iMission, played with the six powers (WWIIEnum.oPowerTypeKey order) at level 1, written in
+		// Save as the team select writes them.
+		public static WWIILevel StartLevel(bool bEndless, int iMission, params string[] aPowers)
+		{
+			Save.SetIntSetting("CurrentMission", iMission);
+			for(int i = 0; i < 6; i++)
+			{
+				Save.SetStringSetting(WWIIEnum.oPowerTypeKey[i] + "Name", aPowers[i]);
+				Save.SetIntSetting(WWIIEnum.oPowerTypeKey[i] + "Level", 1);
+			}
+			Stage.Dispose();
+			WWIILevel pLevel = bEndless ? new WWIIEndlessLevel("WWIIEndlessLevel", AppMain.application.ResourceStringManager, "WWIIEndlessLevel")
+				: new WWIILevel("WIILevel", AppMain.application.ResourceStringManager, "WIILevel");
+			pLevel.InitScene();
+			Assert.True(pLevel.Init());
+			typeof(HillsOfGlory).GetField("_currentStage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppMain.application, pLevel);
+			return pLevel;
 		}
 
 		// Touch script point (pixels of the 960 x 544 screen) of a point of the UI's portrait space (y up):

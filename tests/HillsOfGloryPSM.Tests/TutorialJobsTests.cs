@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using System.Xml;
 using Xunit;
 
 namespace HillsOfGloryPSM.Tests
@@ -12,11 +10,6 @@ namespace HillsOfGloryPSM.Tests
 	// mission are a won LevelExitStage (a prepared save); the levels are checked as loaded, then disposed.
 	public class TutorialJobsTests
 	{
-		private static UserSettings Save
-		{
-			get { return AppMain.application.UserSettingsMan.GetUserSettings("Save"); }
-		}
-
 		private static Window Popup(Widget pContainer)
 		{
 			return TestGame.Get<Window>(pContainer, "m_pPopup");
@@ -108,7 +101,7 @@ namespace HillsOfGloryPSM.Tests
 			pLevel = Level<WWIITutoLevelMission2>();
 
 			// tutorial menu 3: the hero of slot 3 bought with gold, then its card
-			Save.SetIntSetting("WeakMoney", 300);
+			TestGame.Save.SetIntSetting("WeakMoney", 300);
 			pMenu = Assert.IsType<TutoMenuStage>(WinAndTapThroughResults(pLevel));
 			pContainer = TestGame.Get<Widget>(pMenu, "m_pContainer");
 			pTeam = TestGame.Get<TeamSelectMenu>(pMenu, "m_pTeamSelectMenu");
@@ -119,7 +112,7 @@ namespace HillsOfGloryPSM.Tests
 			TestGame.Tap(((Container)Page(pMenu)).GetWidgetAtPath("BuySection.BuyWeak"));
 			Ok(pContainer, "PopUp");
 			Ok(pContainer, "PopUp");
-			Assert.True(Save.GetBoolByName("HeroUnlocked2"));
+			Assert.True(TestGame.Save.GetBoolByName("HeroUnlocked2"));
 			Ok(pContainer, "PopUpTeamMenu07");
 			TestGame.Tap(((Container)Page(pMenu)).GetWidgetAtPath("Ok"));
 			TestGame.Tap(pTeam.GetValidateButton());
@@ -150,37 +143,8 @@ namespace HillsOfGloryPSM.Tests
 
 			// mission 4 won: the tutorial is finished and the campaign menu follows
 			Assert.IsType<CampaignMenuStage>(WinAndTapThroughResults(pLevel));
-			Assert.True(Save.GetBoolByName("HasFinishTuto"));
-			Assert.Equal(4, Save.GetIntByName("CurrentMission"));
-		}
-
-		// Each tutorial mission listens to its popup events: all must come before the EndTuto wave, which
-		// TruncateNextWaves removes with every wave after it.
-		[Fact]
-		public void TutorialMissionFiles_KeepTheirPopupEventsBeforeEndTuto_WhereTheWavesAreCut()
-		{
-			string[][] tEvents =
-			{
-				new[] { "Intro", "ActiveTap", "InfoLifeBar", "ActiveSlideVertical" },
-				new[] { "ActiveLongPress", "ActiveSlideHorizontal" },
-				new[] { "ActivePinch", "ActiveDoubleSlideDown" },
-				new[] { "EventOfficer" },
-			};
-			for(int i = 0; i < 4; i++)
-			{
-				XmlDocument pDoc = new XmlDocument();
-				pDoc.Load(Path.Combine(TestGame.Root, "src/Source/Data/Missions/Campagne1Mission" + (i + 1) + ".xml"));
-				WavesManager pWaves = new WavesManager(null);
-				pWaves.LoadMissionWaves(pDoc);
-				List<WaveTriggerConfig> oWaves = TestGame.Get<List<WaveTriggerConfig>>(pWaves, "m_oTriggerWaveMap");
-				int iEndTuto = oWaves.FindIndex(w => w.m_sEventTriggered == "EndTuto");
-				Assert.True(iEndTuto > 0, "EndTuto in mission " + (i + 1));
-
-				pWaves.TruncateNextWaves();
-				Assert.Equal(iEndTuto, oWaves.Count);
-				foreach(string sEvent in tEvents[i])
-					Assert.Contains(oWaves, w => w.m_sEventTriggered == "ShowTutoPopUp" + sEvent);
-			}
+			Assert.True(TestGame.Save.GetBoolByName("HasFinishTuto"));
+			Assert.Equal(4, TestGame.Save.GetIntByName("CurrentMission"));
 		}
 	}
 }

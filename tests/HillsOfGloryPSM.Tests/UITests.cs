@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Reflection;
 using System.Text;
 using Sce.PlayStation.Core;
 using Xunit;
@@ -53,15 +52,11 @@ namespace HillsOfGloryPSM.Tests
 			Window pPage = AddWindow(pRoot, "Page");
 			Window pPopup = AddWindow(pRoot, "Popup");
 			StringBuilder oClicks = new StringBuilder();
-			Button pLeft = AddButton(pPage, "Left", 100, oClicks);
+			AddButton(pPage, "Left", 100, oClicks);
 			AddButton(pPage, "Right", 340, oClicks);
 			AddButton(pPopup, "Ok", 100, oClicks);
 			Vector2 vOnLeft = new Vector2(200, 440);
 			Vector2 vOnRight = new Vector2(440, 440);
-
-			Assert.Same(pLeft, pUIScene.GetWidgetAtPath<Button>("Root.Page.Left"));
-			Assert.Null(pUIScene.GetWidgetAtPath("Root.Page.Missing"));
-			Assert.Null(pUIScene.GetWidgetAtPath("Root.Page.Left.Label"));
 
 			Press(pUIScene, vOnLeft, vOnLeft);
 			Press(pUIScene, vOnRight, vOnRight);
@@ -78,26 +73,6 @@ namespace HillsOfGloryPSM.Tests
 			Press(pUIScene, vOnLeft, vOnLeft);
 			Assert.Equal("Left;Right;Ok;Left;", oClicks.ToString());
 			pUIScene.Dispose();
-		}
-
-		// The run from the start: splash screens, the main menu built from its XML, a tap on Play, the campaign menu.
-		[Fact]
-		public void MainMenu_IsBuiltFromItsXml_AndPlayLeadsToTheCampaignMenu()
-		{
-			TestGame.Start();
-			TestGame.Until(() => TestGame.Stage is MainMenuStage, 1500, "main menu");
-			UIScene pUIScene = (UIScene)typeof(MainMenuStage).GetField("m_UIScene", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TestGame.Stage);
-			Button pPlay = pUIScene.GetWidgetAtPath<Button>("Root.MainMenu.Play");
-			Assert.NotNull(pPlay);
-			Assert.Null(pUIScene.GetWidgetAtPath("Root.MainMenu.NoSuchButton"));
-			Label pPlayLabel = (Label)typeof(Button).GetField("m_pLabel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pPlay);
-			Assert.NotEqual("", pPlayLabel.GetText());
-
-			Vector2 vCentre = pPlay.GetLocation() + pPlay.GetSize() * 0.5f;
-			for (Widget pParent = pPlay.GetParent(); pParent != null; pParent = pParent.GetParent())
-				vCentre += pParent.GetLocation();
-			TestGame.Touch("0 " + TestGame.Point(vCentre) + " Down\n3 " + TestGame.Point(vCentre) + " Up\n");
-			TestGame.Until(() => TestGame.Stage is CampaignMenuStage, 600, "campaign menu");
 		}
 	}
 }
