@@ -8,9 +8,8 @@ namespace HillsOfGloryPSM.Tests
 	// Profile jobs of the main menu, played with its buttons: stats, trophies and heroes galleries, promo code screen.
 	public class ProfileJobsTests
 	{
-		// Starts the game (fresh documents unless kept), on a returning player's save written first if given, and waits
-		// for the main menu
-		private static MainMenuStage StartAtMainMenu(bool bFresh, Action<UserSettings> pPrepareSave)
+		// Starts the game on fresh documents, on a returning player's save written first if given, and waits for the main menu
+		private static MainMenuStage StartAtMainMenu(Action<UserSettings> pPrepareSave)
 		{
 			if (pPrepareSave != null)
 			{
@@ -24,7 +23,7 @@ namespace HillsOfGloryPSM.Tests
 				using (FileStream oFile = File.Create("/Documents/Save.data"))
 					pManager.SerializeUserSettings("Save", oFile);
 			}
-			TestGame.Start(bFresh && pPrepareSave == null);
+			TestGame.Start(pPrepareSave == null);
 			TestGame.Until(() => TestGame.Stage is MainMenuStage, 900, "main menu");
 			return (MainMenuStage)TestGame.Stage;
 		}
@@ -62,7 +61,7 @@ namespace HillsOfGloryPSM.Tests
 		[Fact]
 		public void ProfileStats_ShowMoneyRankXPGaugeAndBestScoreOfTheSave()
 		{
-			StartAtMainMenu(true, delegate(UserSettings pSave)
+			StartAtMainMenu(delegate(UserSettings pSave)
 			{
 				pSave.SetIntSetting("WeakMoney", 1234);
 				pSave.SetIntSetting("StrongMoney", 7);
@@ -104,7 +103,7 @@ namespace HillsOfGloryPSM.Tests
 			// A save holding the "play endless" trophy, as the endless level writes it: the gallery shows the table 4 by 4,
 			// the arrows stop at either end
 			int iWon = (int)eTrophies.eTrophyPlayEndless;
-			StartAtMainMenu(true, delegate(UserSettings pSave) { pSave.SetBoolSetting("TrophySuccess" + iWon, true); });
+			StartAtMainMenu(delegate(UserSettings pSave) { pSave.SetBoolSetting("TrophySuccess" + iWon, true); });
 			Tap("Root.MainMenu.Profil");
 			Tap("Root.Profil.Trophies");
 			Assert.Equal("Trophies", Page);
@@ -128,7 +127,7 @@ namespace HillsOfGloryPSM.Tests
 		[Fact]
 		public void HeroesGallery_UnlockedHeroOpensItsCard_LockedOnePlaysInterfaceLocked()
 		{
-			StartAtMainMenu(true, null);
+			StartAtMainMenu(null);
 			Tap("Root.MainMenu.Profil");
 			Tap("Root.PopUpProfil01.Ok");
 			Tap("Root.Profil.Heroes");
@@ -169,7 +168,7 @@ namespace HillsOfGloryPSM.Tests
 		[Fact]
 		public void PromoCode_OpensFromMoreGamesAndProfile_BackReturnsToProfile()
 		{
-			StartAtMainMenu(true, null);
+			StartAtMainMenu(null);
 			Tap("Root.MainMenu.MoreGames");
 			Tap("Root.MoreGames.CodeButton");
 			Assert.Equal("InputCodePromo", Page);
