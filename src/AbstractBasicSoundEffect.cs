@@ -88,6 +88,7 @@ namespace HillsOfGloryPSM
 				if (player != null)
 				{
 					player.Stop ();
+					player.Dispose ();
 					player = null;
 				}
 
