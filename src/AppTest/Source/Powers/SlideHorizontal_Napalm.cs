@@ -360,7 +360,7 @@ namespace HillsOfGloryPSM
 		{
 			if (GetCurrentLevel() <= 30)
 				m_iRoundTripCount = 1;
-		    if (GetCurrentLevel() <= 32)
+		    else if (GetCurrentLevel() <= 32)
 		        m_iRoundTripCount = 2;
 		    else if (GetCurrentLevel() <= 37)
 		        m_iRoundTripCount = 3;
@@ -402,7 +402,7 @@ namespace HillsOfGloryPSM
 			}
 			else if (m_fCurrentParametricValue >= 1.0f && !m_bShowNapalm)
 			{
-				if (m_iRoundTripCount == 0)
+				if (m_iRoundTripCount > 0)
 				{
 					m_pCurve = null;
 					m_pLine = null;
