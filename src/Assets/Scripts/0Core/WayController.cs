@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.HighLevel.GameEngine2D;
@@ -42,9 +43,9 @@ namespace HillsOfGloryPSM
 			{
 				WayPoint hWayPoint = new WayPoint ();
 				
-				hWayPoint.m_vCenter.X = float.Parse ((pWayPoint.Attributes["PositionX"]).Value);
-				hWayPoint.m_vCenter.Y = float.Parse ((pWayPoint.Attributes["PositionY"]).Value);
-				hWayPoint.m_fRadius = float.Parse ((pWayPoint.Attributes["RadiusArea"]).Value);
+				hWayPoint.m_vCenter.X = float.Parse ((pWayPoint.Attributes["PositionX"]).Value, CultureInfo.InvariantCulture);
+				hWayPoint.m_vCenter.Y = float.Parse ((pWayPoint.Attributes["PositionY"]).Value, CultureInfo.InvariantCulture);
+				hWayPoint.m_fRadius = float.Parse ((pWayPoint.Attributes["RadiusArea"]).Value, CultureInfo.InvariantCulture);
 				hWayPoint.m_iShootingType = 0;
 
 				hWayPoint.m_iShootingType = int.Parse ((pWayPoint.Attributes["ShootingType"]).Value);
