@@ -104,7 +104,7 @@ namespace HillsOfGloryPSM
 		
 		public override void ShowFeedBack (AbstractGesture pGesture)
 		{
-			if (Loaded () && m_bShowingFeedBack)
+			if (Loaded () && !m_bShowingFeedBack)
 				StartFeedBack (pGesture);
 		}
 		
