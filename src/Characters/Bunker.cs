@@ -7,6 +7,7 @@ using Sce.PlayStation.HighLevel.UI;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using Sce.PlayStation.Core.Input;
 using System.Xml;
+using System.Globalization;
 namespace HillsOfGloryPSM
 {
     public class QuadZone
@@ -141,8 +142,8 @@ namespace HillsOfGloryPSM
                 m_sBunkerTileName = ((XmlNode)attributesInList["resource"]).Value;
                 m_pBunkerTile = m_pScene.GetTilesBank().CreateTilesByIdentifier(m_sBunkerTileName, false) as BaseAnimatedTile;
 
-                fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value);
-                fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value);
+                fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value, CultureInfo.InvariantCulture);
+                fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value, CultureInfo.InvariantCulture);
                 Vector3 vPos = new Vector3(fPosX, fPosY, 0f);
                 m_pBunkerTile.SetPosition(vPos);
                 Vector3 vCenterPos = vPos + new Vector3(m_pBunkerTile.GetSize() * 0.5f, 0f);
@@ -157,8 +158,8 @@ namespace HillsOfGloryPSM
             foreach (XmlNode pAntennaNode in xmlNodesBunker)
             {
                 attributesInList = pAntennaNode.Attributes;
-                fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value);
-                fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value);
+                fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value, CultureInfo.InvariantCulture);
+                fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value, CultureInfo.InvariantCulture);
             }
             m_vAntennaPosition = new Vector2(fPosX, fPosY);
 
@@ -173,8 +174,8 @@ namespace HillsOfGloryPSM
                     if (pPoint.Name == "Point")
                     {
                         attributesInList = pPoint.Attributes;
-                        fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value);
-                        fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value);
+                        fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value, CultureInfo.InvariantCulture);
+                        fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value, CultureInfo.InvariantCulture);
 
                         Vector2 vPos = new Vector2(fPosX, fPosY);
 
@@ -200,8 +201,8 @@ namespace HillsOfGloryPSM
                     if (pPoint.Name == "Point")
                     {
                         attributesInList = pPoint.Attributes;
-                        fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value);
-                        fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value);
+                        fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value, CultureInfo.InvariantCulture);
+                        fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value, CultureInfo.InvariantCulture);
 
                         Vector2 vPos = new Vector2(fPosX, fPosY);
 
