@@ -40,6 +40,13 @@ namespace HillsOfGloryPSM
             m_bIsFreezed = false;
             m_bIsFreezedByBonus = false;
             m_oFileToLoad = new ResourceInfo(sPathFileToLoad);
+            m_oTime = new TimeManager();
+
+            m_oUnitTypeMapping["Soldier"] = EHittable.E_HITTABLE_FIRST;
+            m_oUnitTypeMapping["Officer"] = EHittable.E_HITTABLE_FIRST;
+            m_oUnitTypeMapping["Tank"] = EHittable.E_HITTABLE_CHAR_TANK;
+            m_oUnitTypeMapping["Truck"] = EHittable.E_HITTABLE_CHAR_TRUCK;
+
             Init();
         }
 
