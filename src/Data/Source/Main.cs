@@ -98,27 +98,57 @@ namespace HillsOfGloryPSM
 				}
 				else if(_currentStage.GetExitName() == "TutoMenu")
 				{	
-					_currentStage.Dispose();
+					AbstractStage tmpAbstractStage = _currentStage;
+					TutoMenuStage pTutoMenu = new TutoMenuStage("TutoMenuStage", m_ResourceStringManager);
+	
+					_currentStage = new LoadingScreen("Loading", tmpAbstractStage, pTutoMenu);
+					_currentStage.InitScene();
+					_currentStage.Init();
 				}
 				else if(_currentStage.GetExitName() == "PlayTutoMission1")
 				{
-					_currentStage.Dispose();
+					AbstractStage tmpAbstractStage = _currentStage;
+					WWIITutoLevelMission1 pTmpLevel = new WWIITutoLevelMission1("WIILevel", m_ResourceStringManager, "WIILevel");
+
+					_currentStage = new WWIILevelLoadingScreen("Loading", tmpAbstractStage, pTmpLevel);
+					_currentStage.InitScene();
+					_currentStage.Init();
 				}
 				else if(_currentStage.GetExitName() == "PlayTutoMission2")
 				{
-					_currentStage.Dispose();
+					AbstractStage tmpAbstractStage = _currentStage;
+					WWIITutoLevelMission2 pTmpLevel = new WWIITutoLevelMission2("WIILevel", m_ResourceStringManager, "WIILevel");
+
+					_currentStage = new WWIILevelLoadingScreen("Loading", tmpAbstractStage, pTmpLevel);
+					_currentStage.InitScene();
+					_currentStage.Init();
 				}
 				else if(_currentStage.GetExitName() == "PlayTutoMission3")
 				{
-					_currentStage.Dispose();
+					AbstractStage tmpAbstractStage = _currentStage;
+					WWIITutoLevelMission3 pTmpLevel = new WWIITutoLevelMission3("WIILevel", m_ResourceStringManager, "WIILevel");
+
+					_currentStage = new WWIILevelLoadingScreen("Loading", tmpAbstractStage, pTmpLevel);
+					_currentStage.InitScene();
+					_currentStage.Init();
 				}
 				else if(_currentStage.GetExitName() == "PlayTutoMission4")
 				{
-					_currentStage.Dispose();
+					AbstractStage tmpAbstractStage = _currentStage;
+					WWIITutoLevelMission4 pTmpLevel = new WWIITutoLevelMission4("WIILevel", m_ResourceStringManager, "WIILevel");
+
+					_currentStage = new WWIILevelLoadingScreen("Loading", tmpAbstractStage, pTmpLevel);
+					_currentStage.InitScene();
+					_currentStage.Init();
 				}
 				else if(_currentStage.GetExitName() == "PlayCampaign")
 				{
-					_currentStage.Dispose();
+					AbstractStage tmpAbstractStage = _currentStage;
+					WWIILevel pTmpLevel = new WWIILevel("WIILevel", m_ResourceStringManager, "WIILevel");
+
+					_currentStage = new WWIILevelLoadingScreen("Loading", tmpAbstractStage, pTmpLevel);
+					_currentStage.InitScene();
+					_currentStage.Init();
 				}
 				else if(_currentStage.GetExitName() == "PlayEndless")
 				{
