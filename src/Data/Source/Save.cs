@@ -99,13 +99,13 @@ namespace HillsOfGloryPSM
 
 		public static bool LoadDefaultSession()
 		{
-			return LoadUserSettingsFromXml(SAVED_USER_SETTINGS_NAME, DEFAULT_SESSION_FILE_PATH);
+			return LoadUserSettingsFromXml(SESSION_USER_SETTINGS_NAME, DEFAULT_SESSION_FILE_PATH);
 					
 		}
 
 		public static bool SaveDefaultSession()
 		{
-			return SaveUserSettingsToXml(SAVED_USER_SETTINGS_NAME, DEFAULT_SESSION_FILE_PATH);
+			return SaveUserSettingsToXml(SESSION_USER_SETTINGS_NAME, DEFAULT_SESSION_FILE_PATH);
 		}
 
 		public static bool SaveDefaultSave()
