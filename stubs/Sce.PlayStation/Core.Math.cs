@@ -7,7 +7,7 @@ namespace Sce.PlayStation.Core
 	{
 		public float X, Y;
 		public static readonly Vector2 Zero = new Vector2(0f, 0f);
-		public static readonly Vector2 Ones = new Vector2(1f, 1f);
+		public static readonly Vector2 One = new Vector2(1f, 1f);
 		public static readonly Vector2 UnitY = new Vector2(0f, 1f);
 
 		public Vector2(float x, float y) { X = x; Y = y; }

@@ -220,7 +220,7 @@ namespace HillsOfGloryPSM
 
 		private void HandleTouch(InputTouchData oTouch)
 		{
-			Vector2 vPosition = AppMain.application.Graphic.FromScreen(new Vector2(oTouch.X, oTouch.Y) + Vector2.Ones * 0.5f);
+			Vector2 vPosition = AppMain.application.Graphic.FromScreen(new Vector2(oTouch.X, oTouch.Y) + Vector2.One * 0.5f);
 			Widget pWidget = m_pPressedWidget;
 			switch (oTouch.Status)
 			{

@@ -27,7 +27,7 @@ namespace HillsOfGloryPSM
 			m_vLocation				= Vector2.Zero;
 			m_vSize					= Vector2.Zero;
 			m_UVTopLeftCorner		= Vector2.Zero;
-			m_UVBottomRightCorner	= Vector2.Ones;
+			m_UVBottomRightCorner	= Vector2.One;
 			m_BackColor				= Vector4.One;
 			m_DisplayBackground		= true;
 			m_bVisible				= true;

@@ -193,7 +193,7 @@ namespace HillsOfGloryPSM
 		public void TouchBeginCallBack( Vector2 vPosition )
 		{
 
-			vPosition = AppMain.application.Graphic.FromScreen( new Vector2(vPosition.X,vPosition.Y)+Vector2.Ones*0.5f  );
+			vPosition = AppMain.application.Graphic.FromScreen( new Vector2(vPosition.X,vPosition.Y)+Vector2.One*0.5f  );
 			m_bFinger1Recording = true;
 			if( m_oTime.GetTimeElapsedInSeconds() > 0.01f )
 			{
@@ -207,8 +207,8 @@ namespace HillsOfGloryPSM
 
 		public void TouchMoveCallBack( Vector2 vOldPosition, Vector2 vNewPosition )
 		{
-			vOldPosition = AppMain.application.Graphic.FromScreen( new Vector2(vOldPosition.X,vOldPosition.Y)+Vector2.Ones*0.5f  );
-			vNewPosition = AppMain.application.Graphic.FromScreen( new Vector2(vNewPosition.X,vNewPosition.Y)+Vector2.Ones*0.5f  );
+			vOldPosition = AppMain.application.Graphic.FromScreen( new Vector2(vOldPosition.X,vOldPosition.Y)+Vector2.One*0.5f  );
+			vNewPosition = AppMain.application.Graphic.FromScreen( new Vector2(vNewPosition.X,vNewPosition.Y)+Vector2.One*0.5f  );
 			if( m_bFinger1Recording )
 			{
 				if( m_oTime.GetTimeElapsedInSeconds() > 0.01f )
@@ -223,7 +223,7 @@ namespace HillsOfGloryPSM
 
 		public void TouchEndCallBack( Vector2 vPosition )
 		{
-			vPosition = AppMain.application.Graphic.FromScreen( new Vector2(vPosition.X,vPosition.Y)+Vector2.Ones*0.5f  );
+			vPosition = AppMain.application.Graphic.FromScreen( new Vector2(vPosition.X,vPosition.Y)+Vector2.One*0.5f  );
 			if( m_bFinger1Recording )
 			{
 				if( m_oTime.GetTimeElapsedInSeconds() > 0.01f )
@@ -240,8 +240,8 @@ namespace HillsOfGloryPSM
 
 		public void PinchBeginCallBack( Vector2 vPosition1, Vector2 vPosition2 )
 		{
-			vPosition1 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition1.X,vPosition1.Y)+Vector2.Ones*0.5f  );
-			vPosition2 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition2.X,vPosition2.Y)+Vector2.Ones*0.5f  );
+			vPosition1 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition1.X,vPosition1.Y)+Vector2.One*0.5f  );
+			vPosition2 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition2.X,vPosition2.Y)+Vector2.One*0.5f  );
 			m_vFinger1Record.Clear();
 			m_vFinger2Record.Clear();
 			m_bFinger1Recording = true;
@@ -262,8 +262,8 @@ namespace HillsOfGloryPSM
 
 		void PinchMoveCallBack( Vector2 vPosition1, Vector2 vPosition2 )
 		{
-			vPosition1 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition1.X,vPosition1.Y)+Vector2.Ones*0.5f  );
-			vPosition2 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition2.X,vPosition2.Y)+Vector2.Ones*0.5f  );
+			vPosition1 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition1.X,vPosition1.Y)+Vector2.One*0.5f  );
+			vPosition2 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition2.X,vPosition2.Y)+Vector2.One*0.5f  );
 			if( m_bFinger2Recording )
 			{
 				if( m_oTime.GetTimeElapsedInSeconds() > 0.01f )
@@ -281,8 +281,8 @@ namespace HillsOfGloryPSM
 
 		public void PinchEndCallBack( Vector2 vPosition1, Vector2 vPosition2 )
 		{
-			vPosition1 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition1.X,vPosition1.Y)+Vector2.Ones*0.5f  );
-			vPosition2 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition2.X,vPosition2.Y)+Vector2.Ones*0.5f  );
+			vPosition1 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition1.X,vPosition1.Y)+Vector2.One*0.5f  );
+			vPosition2 = AppMain.application.Graphic.FromScreen( new Vector2(vPosition2.X,vPosition2.Y)+Vector2.One*0.5f  );
 			if( m_bFinger2Recording )
 			{
 
