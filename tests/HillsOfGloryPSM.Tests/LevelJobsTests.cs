@@ -148,6 +148,31 @@ namespace HillsOfGloryPSM.Tests
 			Assert.Equal(0, pSaved.GetIntByName("CurrentMission"));
 		}
 
+		// The played-time trophy (240 minutes in all) is shown and saved under the key the trophy gallery reads; a
+		// later level does not show it again
+		[Fact]
+		public void CampaignMission_SavesTheTimePlayedTrophy_AndDoesNotShowItAgainInTheNextLevel()
+		{
+			StartToMainMenu();
+			TestGame.Save.SetIntSetting("TotalPlayedTime", 240);
+			string sKey = "TrophySuccess" + (int)eTrophies.eTrophyTimePlayed;
+			WWIILevel pLevel = null;
+			try
+			{
+				for(int i = 0; i < 2; i++)
+				{
+					pLevel = TestGame.StartLevel(false, 0, "Tap_Rifle", "SlideDown_MachineGun", "LongPress_Frag", "SlideHorizontal_Mortar", "Pinch_Napalm", "DoubleSlideDown_Helicopter");
+					TestGame.Frames(30);
+					Assert.Equal(i == 0, TestGame.Get<Label>(TestGame.Get<TrophiesFeedBack>(pLevel, "m_oTrophiesFeedBack"), "m_pLabel").IsVisible());
+					Assert.True(TestGame.Save.GetBoolByName(sKey));
+				}
+			}
+			finally
+			{
+				Dispose(pLevel);
+			}
+		}
+
 		[Fact]
 		public void PauseMenu_FreezesTheField_Resumes_AndQuitsToTheResultsAsALoss()
 		{

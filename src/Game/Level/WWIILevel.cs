@@ -323,6 +323,7 @@ namespace HillsOfGloryPSM {
 
             m_sUnlockedAchivementsInPreviousSessions.TimeEndless = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyTimeEndless);
             m_sUnlockedAchivementsInPreviousSessions.ScoreEndless = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyScoreEndless);
+            m_sUnlockedAchivementsInPreviousSessions.TimePlayed = AppMain.application.UserSettingsMan.GetUserSettings("Save").GetBoolByName("TrophySuccess" + (int)eTrophies.eTrophyTimePlayed);
         }
 
         protected virtual void UpdateAchivements()
@@ -333,7 +334,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyTimePlayed);
                 m_sUnlockedAchivementsInThisSession.TimePlayed = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("Trophies.TROPHYSuccess" + eTrophies.eTrophyTimePlayed, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyTimePlayed, true);
             }
 
             if (!m_sUnlockedAchivementsInPreviousSessions.SoldiersKills &&
@@ -342,7 +343,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillSoldiers);
                 m_sUnlockedAchivementsInThisSession.SoldiersKills = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("Trophies.TROPHYSuccess" + eTrophies.eTrophyKillSoldiers, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyKillSoldiers, true);
             }
 
             if (!m_sUnlockedAchivementsInPreviousSessions.TanksKills &&
@@ -351,7 +352,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillTanks);
                 m_sUnlockedAchivementsInThisSession.TanksKills = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("Trophies.TROPHYSuccess" + eTrophies.eTrophyKillTanks, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyKillTanks, true);
             }
 
             if (!m_sUnlockedAchivementsInPreviousSessions.VTBKills &&
@@ -360,7 +361,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillVTB);
                 m_sUnlockedAchivementsInThisSession.VTBKills = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("Trophies.TROPHYSuccess" + eTrophies.eTrophyKillVTB, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyKillVTB, true);
             }
 
             if (!m_sUnlockedAchivementsInPreviousSessions.OfficerKills &&
@@ -369,7 +370,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillOfficers);
                 m_sUnlockedAchivementsInThisSession.OfficerKills = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("Trophies.TROPHYSuccess" + eTrophies.eTrophyKillOfficers, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyKillOfficers, true);
             }
 
             if (!m_sUnlockedAchivementsInPreviousSessions.SSKills &&
@@ -378,7 +379,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillSS);
                 m_sUnlockedAchivementsInThisSession.SSKills = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("Trophies.TROPHYSuccess" + eTrophies.eTrophyKillSS, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyKillSS, true);
             }
 
             if (!m_sUnlockedAchivementsInPreviousSessions.FlameKills &&
@@ -387,7 +388,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyFlame);
                 m_sUnlockedAchivementsInThisSession.FlameKills = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("Trophies.TROPHYSuccess" + eTrophies.eTrophyFlame, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyFlame, true);
             }
 
             if (!m_sUnlockedAchivementsInPreviousSessions.ElectricityKills &&
@@ -396,7 +397,7 @@ namespace HillsOfGloryPSM {
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyElectricity);
                 m_sUnlockedAchivementsInThisSession.ElectricityKills = true;
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("Trophies.TROPHYSuccess" + eTrophies.eTrophyElectricity, true);
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").SetBoolSetting("TrophySuccess" + (int)eTrophies.eTrophyElectricity, true);
             }
         }
 
