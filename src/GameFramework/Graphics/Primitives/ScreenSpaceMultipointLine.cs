@@ -68,6 +68,8 @@ namespace HillsOfGloryPSM
 			}
 			else
 			{
+				if( vertices != null )
+					vertices.Dispose();
 				vertices = new VertexBuffer(lineVertexCount, VertexFormat.Float3);
 				float[] vertArray = new float[lineVertexCount*3];
 				for(int i = 0; i < lineVertexCount; ++i)
