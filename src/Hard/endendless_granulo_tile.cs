@@ -131,13 +131,13 @@ namespace HillsOfGloryPSM {
 
   		int iCursorX = 0;
   		if( (m_eMode & CreditsAlignMode.CreditAlignModeCenter) == CreditsAlignMode.CreditAlignModeCenter){
-  			iCursorX = (int)(GetLocation().X + (GetSize().X-ComputeStringWidth(sLine))/2);
+  			iCursorX = (int)((GetSize().X-ComputeStringWidth(sLine))/2);
   	  }
   	  else if((m_eMode & CreditsAlignMode.CreditAlignModeRight) == CreditsAlignMode.CreditAlignModeRight){
-  			iCursorX = (int)GetSize().X + (int)GetLocation().X - ComputeStringWidth(sLine);
+  			iCursorX = (int)GetSize().X - ComputeStringWidth(sLine);
   	  }
   	  else
-  		  iCursorX	= (int)GetLocation().X;
+  		  iCursorX	= 0;
 
   		for (int j=0;j<sLine.Length;j++)
   	  {
@@ -155,7 +155,7 @@ namespace HillsOfGloryPSM {
 
   	string Formatstrcat(string sText) //gerer le retour a la ligne
   	{
-  		int iY = (int)GetLocation().X;
+  		int iY = 0;
       int first_part;
 
   		for(int i=0; i<sText.Length;)
@@ -165,7 +165,7 @@ namespace HillsOfGloryPSM {
   			if(pTmp != null){
   				iY += pTmp.GetAdvanceH() + 0;
   			}else if(sText[i] == '\n'){
-  				iY = (int)GetLocation().X;
+  				iY = 0;
   			}else if(sText[i] == 6){
   				Glyph pSpace = m_pFont.GetGlyphByID(' ');
   				iY += pSpace.GetAdvanceH() + 0;
@@ -200,7 +200,7 @@ namespace HillsOfGloryPSM {
     			for(int j=first_part; j<sSepare.Length; j++)
             sText += sSepare[j];
 
-          iY = (int)GetLocation().X;
+          iY = 0;
   			}
   			else
   				i++;
