@@ -105,7 +105,7 @@ namespace HillsOfGloryPSM.Debug
 			{
 				Button button = _buttonList[i];
 				button.SetPosition( (10.0f + (line*(x + 30.0f)) ), (10.0f + (col*(y + 30.0f)) ) );
-				if(line > i_Column)
+				if(line >= i_Column - 1)
 				{
 					if( col <= i_Lines )
 					{
