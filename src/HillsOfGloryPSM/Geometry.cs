@@ -71,11 +71,14 @@ namespace HillsOfGloryPSM
 		
 		public static void ExecuteDelayedUpdates()
 		{
-			int count = DelayedUpdate.Count > 50 ? 50 : DelayedUpdate.Count;
-			for(int i = 0; i < count; ++i)
+			lock(DelayedUpdate)
 			{
-				DelayedUpdate[0].UpdatePtr();
-				DelayedUpdate.RemoveAt(0);
+				int count = DelayedUpdate.Count > 50 ? 50 : DelayedUpdate.Count;
+				for(int i = 0; i < count; ++i)
+				{
+					DelayedUpdate[0].UpdatePtr();
+					DelayedUpdate.RemoveAt(0);
+				}
 			}
 		}
 		
@@ -83,7 +86,10 @@ namespace HillsOfGloryPSM
 		{
 			if(Thread.CurrentThread.Name == "LoadingThread")
 			{
-				DelayedUpdate.Add(this);
+				lock(DelayedUpdate)
+				{
+					DelayedUpdate.Add(this);
+				}
 				return;
 			}
 			
