@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 
 namespace HillsOfGloryPSM
 {
@@ -26,7 +27,7 @@ namespace HillsOfGloryPSM
                 String sPath = textReader.GetAttribute("path");
                 String sVolume = textReader.GetAttribute("volume");
                 String sPause = textReader.GetAttribute("pause");
-                AppMain.application.GetSoundEngine().AddMusic(sName, sPath, float.Parse(sVolume),float.Parse(sPause));
+                AppMain.application.GetSoundEngine().AddMusic(sName, sPath, float.Parse(sVolume, CultureInfo.InvariantCulture),float.Parse(sPause, CultureInfo.InvariantCulture));
             } while (textReader.ReadToNextSibling("Music"));
 
             textReader.ReadToFollowing("Effects");
@@ -47,7 +48,7 @@ namespace HillsOfGloryPSM
                 {
                     nb = int.Parse(sNb);
                 }
-                AppMain.application.GetSoundEngine().AddSound(sName, sPath, float.Parse(sVolume), nb);
+                AppMain.application.GetSoundEngine().AddSound(sName, sPath, float.Parse(sVolume, CultureInfo.InvariantCulture), nb);
             } while (textReader.ReadToNextSibling("Music"));
 
             textReader.Close();
