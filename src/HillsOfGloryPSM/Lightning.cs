@@ -311,7 +311,18 @@ namespace HillsOfGloryPSM
 
         public void SetStep(int iValue)
         {
+            bool bMultitextured = this.m_pMainBolt != null && this.m_pMainBolt.s_pGeometry.Multitextured;
             this.m_iStep = iValue;
+            this.CreateGeometry();
+            if (bMultitextured)
+            {
+                this.m_pMainBolt.s_pGeometry.Multitextured = true;
+                foreach (LightningInfo pInfo in this.m_vLightInfo)
+                {
+                    if (pInfo.s_pGeometry != null)
+                        pInfo.s_pGeometry.Multitextured = true;
+                }
+            }
         }
 
         public int GetWidth()
@@ -513,6 +524,11 @@ namespace HillsOfGloryPSM
                     pInfo.s_pGeometry.Dispose();
             }
             this.m_vLightInfo.Clear();
+            if (this.m_pMainBolt != null && this.m_pMainBolt.s_pGeometry != null)
+            {
+                this.m_pMainBolt.s_pGeometry.Dispose();
+            }
+            this.m_pMainBolt = null;
         }
 
         public virtual void Display()
