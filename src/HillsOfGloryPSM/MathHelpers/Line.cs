@@ -23,7 +23,7 @@ namespace HillsOfGloryPSM
 
         public Line(Vector2 vPoint, float fRotation)
         {
-            m_fCoeffA = (float)Math.Cos(fRotation);
+            m_fCoeffA = (float)Math.Tan(fRotation);
             m_fCoeffB = vPoint.Y - m_fCoeffA * vPoint.X;
         }
 
@@ -37,7 +37,7 @@ namespace HillsOfGloryPSM
 
         public float GetRotation()
         {
-            return (float) Math.Acos(GetUnitDirectorVector().X);
+            return (float) Math.Atan(m_fCoeffA);
         }
 
         public void SetRotation(float fAngle)
