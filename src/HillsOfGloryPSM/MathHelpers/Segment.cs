@@ -14,7 +14,7 @@ namespace HillsOfGloryPSM
         {
             m_vStartPoint = v1;
             m_vEndPoint = v2;
-            m_vCenter = (m_vEndPoint-m_vStartPoint)*0.5f;
+            m_vCenter = (m_vEndPoint+m_vStartPoint)*0.5f;
             m_fHalfLenght = (m_vEndPoint-m_vStartPoint).Length() * 0.5f;
         }
 
@@ -22,7 +22,7 @@ namespace HillsOfGloryPSM
         {
             m_vStartPoint = new Vector3(iX1, oLine.GetYValueFromX(iX1), 0);
             m_vEndPoint = new Vector3(iX2, oLine.GetYValueFromX(iX2), 0);
-            m_vCenter =  (m_vEndPoint - m_vStartPoint) * 0.5f;
+            m_vCenter =  (m_vEndPoint + m_vStartPoint) * 0.5f;
             m_fHalfLenght = (m_vEndPoint - m_vStartPoint).Length() * 0.5f;
 
         }
