@@ -207,21 +207,21 @@ namespace HillsOfGloryPSM
 													subreader.MoveToElement();
 													os = Vector2.Zero;
 													if(e_attributes.ContainsKey("UVX"))
-														uv.X = float.Parse(e_attributes["UVX"]);
+														uv.X = float.Parse(e_attributes["UVX"], provider);
 													if(e_attributes.ContainsKey("UVY"))
-														uv.Y = float.Parse(e_attributes["UVY"]);
+														uv.Y = float.Parse(e_attributes["UVY"], provider);
 													if(e_attributes.ContainsKey("SizeX"))
-														s.X = float.Parse(e_attributes["SizeX"]);
+														s.X = float.Parse(e_attributes["SizeX"], provider);
 													if(e_attributes.ContainsKey("SizeY"))
-														s.Y = float.Parse(e_attributes["SizeY"]);
+														s.Y = float.Parse(e_attributes["SizeY"], provider);
 													if(e_attributes.ContainsKey("UVSizeX"))
-														uvs.X = float.Parse(e_attributes["UVSizeX"]);
+														uvs.X = float.Parse(e_attributes["UVSizeX"], provider);
 													if(e_attributes.ContainsKey("UVSizeY"))
-														uvs.Y = float.Parse(e_attributes["UVSizeY"]);
+														uvs.Y = float.Parse(e_attributes["UVSizeY"], provider);
 													if(e_attributes.ContainsKey("OffsetX"))
-														os.X = float.Parse(e_attributes["OffsetX"]);
+														os.X = float.Parse(e_attributes["OffsetX"], provider);
 													if(e_attributes.ContainsKey("OffsetY"))
-														os.Y = float.Parse(e_attributes["OffsetY"]);
+														os.Y = float.Parse(e_attributes["OffsetY"], provider);
 													int flipX = 0;
 													if(e_attributes.ContainsKey("FlipX"))
 														flipX = int.Parse(e_attributes["FlipX"]);	
@@ -255,21 +255,21 @@ namespace HillsOfGloryPSM
 										Vector2 uvs_t = new Vector2();
 										Vector2 os_t = new Vector2();
 										if(tileEntryAttributes.ContainsKey("UVX"))
-											uv_t.X = float.Parse(tileEntryAttributes["UVX"]);
+											uv_t.X = float.Parse(tileEntryAttributes["UVX"], provider);
 										if(tileEntryAttributes.ContainsKey("UVY"))
-											uv_t.Y = float.Parse(tileEntryAttributes["UVY"]);
+											uv_t.Y = float.Parse(tileEntryAttributes["UVY"], provider);
 										if(tileEntryAttributes.ContainsKey("SizeX"))
-											s_t.X = float.Parse(tileEntryAttributes["SizeX"]);
+											s_t.X = float.Parse(tileEntryAttributes["SizeX"], provider);
 										if(tileEntryAttributes.ContainsKey("SizeY"))
-											s_t.Y = float.Parse(tileEntryAttributes["SizeY"]);
+											s_t.Y = float.Parse(tileEntryAttributes["SizeY"], provider);
 										if(tileEntryAttributes.ContainsKey("UVSizeX"))
-											uvs_t.X = float.Parse(tileEntryAttributes["UVSizeX"]);
+											uvs_t.X = float.Parse(tileEntryAttributes["UVSizeX"], provider);
 										if(tileEntryAttributes.ContainsKey("UVSizeY"))
-											uvs_t.Y = float.Parse(tileEntryAttributes["UVSizeY"]);
+											uvs_t.Y = float.Parse(tileEntryAttributes["UVSizeY"], provider);
 										if(tileEntryAttributes.ContainsKey("OffsetX"))
-											os_t.X = float.Parse(tileEntryAttributes["OffsetX"]);
+											os_t.X = float.Parse(tileEntryAttributes["OffsetX"], provider);
 										if(tileEntryAttributes.ContainsKey("OffsetY"))
-											os_t.Y = float.Parse(tileEntryAttributes["OffsetY"]);
+											os_t.Y = float.Parse(tileEntryAttributes["OffsetY"], provider);
 										int flipX = 0;
 										if(tileEntryAttributes.ContainsKey("FlipX"))
 											flipX = int.Parse(tileEntryAttributes["FlipX"]);	
@@ -283,7 +283,7 @@ namespace HillsOfGloryPSM
 								
 								if(tile != null)
 								{
-									tile.ZRotationPivot = new Vector2(float.Parse(attributes["ZRotationCenterX"]), float.Parse(attributes["ZRotationCenterY"]));
+									tile.ZRotationPivot = new Vector2(float.Parse(attributes["ZRotationCenterX"], provider), float.Parse(attributes["ZRotationCenterY"], provider));
 									tile.Name = attributes["Name"];
 									if(!_tiles.ContainsKey(tile.Name))
 										_tiles.Add(tile.Name, tile);
