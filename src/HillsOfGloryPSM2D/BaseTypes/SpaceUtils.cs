@@ -34,7 +34,7 @@ namespace HillsOfGloryPSM {
         }
         //from screen space to pixel space
         public static Vector2 FromScreenSpaceToPixelSpace( float x, float y ) {
-            return new Vector2( x + 0.5f*ScreenWidth, y + 0.5f*ScreenHeight );
+            return new Vector2( ( x + 1.0f )*0.5f*ScreenWidth, ( y + 1.0f )*0.5f*ScreenHeight );
         }
         //from screen space to pixel space
         public static Vector2 FromScreenSpaceToPixelSpace( Vector2 screenSpacePos ) {
