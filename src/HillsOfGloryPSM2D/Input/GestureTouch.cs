@@ -107,6 +107,10 @@ namespace HillsOfGloryPSM.Input {
             else if ( touchData.Count == 0 ) {
                 EndPinchSlide( _tempFinger1X, _tempFinger1Y, _tempFinger2X, _tempFinger2Y );
             }
+            // one finger still down, keep the pinch until all are released
+            else if ( touchData.Count < 2 ) {
+                return;
+            }
             // compute pinch slide
             else {
                 InputTouchData f1InputData = touchData[ 0 ];
