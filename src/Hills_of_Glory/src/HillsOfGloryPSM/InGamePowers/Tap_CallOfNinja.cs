@@ -287,6 +287,7 @@ namespace HillsOfGloryPSM
 					bool bFinished = pExp.m_bIsFinished;
 					if(bFinished){
 						m_pScene.GetRenderer().UnregisterDisplayable(pExp.pTile, eRenderingPoolOperationType.ePoolOperationsOpaque);
+						m_pScene.GetTilesBank().ReleaseReservedTile(pExp.pTile);
 						pFinished.Add (pExp);
 					}
 				}
