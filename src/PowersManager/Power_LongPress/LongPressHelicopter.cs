@@ -120,6 +120,7 @@ namespace HillsOfGloryPSM
 		
 		protected override void OnStrike()
 		{
+			m_vStartPosition = m_vTargetGroundPosition;
 			AbstractImpactTile pImpactTile = m_pWWIIMap.GetExplosionsManager().StartImpact( ConfPowers.S_LONGPRESS_HELICOPTER_TILENAME_IMPACT, m_vStartPosition, false );
 			
 			{
