@@ -45,7 +45,7 @@ namespace HillsOfGloryPSM
             	System.Random rnd = new System.Random();
                 m_pWalkingBehavior = new SimpleHitWalkingBehavior(pCharacter, this);
                 m_oTimeManager = new TimeManager();
-                m_fMaxWalkingTime = rnd.Next(0,1)/5;
+                m_fMaxWalkingTime = (float)rnd.NextDouble()/5;
             }
             else
             {
