@@ -56,6 +56,10 @@ namespace HillsOfGloryPSM {
 
         public bool IsBackgroundMusicStopped()
         {
+            if (m_CurrentMusic == null)
+            {
+                return true;
+            }
             if (m_CurrentMusic.Equals("Ambiance"))
             {
                 switch (m_AmbiancePlayed)
@@ -151,7 +155,7 @@ namespace HillsOfGloryPSM {
 
         public void StopMusic()
         {
-            if (!IsBackgroundMusicDisabled())
+            if (!IsBackgroundMusicDisabled() && m_CurrentMusic != null)
             {
                 if (m_CurrentMusic.Equals("Ambiance"))
                 {
