@@ -153,7 +153,7 @@ public class StaticTile : BaseTile
 		
 		if (!_tileEntry.XFlip)
 		{
-			tmpVec4		= texMat * new Vector4(0.0f, ratioh, 0.0f, 1.0f);
+			tmpVec4		= texMat * new Vector4(0.0f, 1.0f, 0.0f, 1.0f);
 			vertex1	= new VertexEntry(
 					modelMat.TransformPoint(Vector3.Zero),
 					new Vector2(tmpVec4.X, tmpVec4.Y)
@@ -171,7 +171,7 @@ public class StaticTile : BaseTile
 					new Vector2(tmpVec4.X, tmpVec4.Y)
 					);
 
-			tmpVec4		= texMat * new Vector4(ratiow, ratioh, 0.0f, 1.0f);
+			tmpVec4		= texMat * new Vector4(ratiow, 1.0f, 0.0f, 1.0f);
 			vertex4	= new VertexEntry(
 					modelMat.TransformPoint(new Vector3(currentSize.X * ratiow, 0.0f, 0.0f)),
 					new Vector2(tmpVec4.X, tmpVec4.Y)
@@ -184,7 +184,7 @@ public class StaticTile : BaseTile
 		}
 		else
 		{
-			tmpVec4		= texMat * new Vector4(ratiow, ratioh, 0.0f, 1.0f);
+			tmpVec4		= texMat * new Vector4(ratiow, 1.0f, 0.0f, 1.0f);
 			vertex4	= new VertexEntry(
 					modelMat.TransformPoint(Vector3.Zero),
 					new Vector2(tmpVec4.X, tmpVec4.Y)
@@ -202,7 +202,7 @@ public class StaticTile : BaseTile
 					new Vector2(tmpVec4.X, tmpVec4.Y)
 					);
 
-			tmpVec4		= texMat * new Vector4(0.0f, ratioh, 0.0f, 1.0f);
+			tmpVec4		= texMat * new Vector4(0.0f, 1.0f, 0.0f, 1.0f);
 			vertex1	= new VertexEntry(
 					modelMat.TransformPoint(new Vector3(currentSize.X * ratiow, 0, 0)),
 					new Vector2(tmpVec4.X, tmpVec4.Y)
