@@ -412,7 +412,7 @@ namespace HillsOfGloryPSM
 			
 			if (!bFlipX)
 			{
-			   t = mat * new Vector4(0f, scaleY, 0f, 1f);
+			   t = mat * new Vector4(0f, 1.0f, 0f, 1f);
 			   v1 = new VertexEntry((transformMatrix * new Vector4(0f, 0f, 0f, 1f)).Xyz, new Vector2(t.X, t.Y));
 			
 			   t = mat * new Vector4(0f, 1.0f - scaleY, 0f, 1f);
@@ -421,7 +421,7 @@ namespace HillsOfGloryPSM
 			   t = mat * new Vector4(scaleX, 1.0f - scaleY, 0f, 1f);
 			   v3 = new VertexEntry((transformMatrix * new Vector4(vEntrySize.X * scaleX, vEntrySize.Y * scaleY, 0f, 1f)).Xyz, new Vector2(t.X, t.Y));
 			
-			   t = mat * new Vector4(scaleX, scaleY, 0f, 1f);
+			   t = mat * new Vector4(scaleX, 1.0f, 0f, 1f);
 			   v4 = new VertexEntry((transformMatrix * new Vector4(vEntrySize.X * scaleX, 0f, 0f, 1f)).Xyz, new Vector2(t.X, t.Y));
 	
 				geometry.AddVertex(v1);
@@ -431,7 +431,7 @@ namespace HillsOfGloryPSM
 			}
 			else
 			{
-			   t = mat * new Vector4(scaleX, scaleY, 0f, 1f);
+			   t = mat * new Vector4(scaleX, 1.0f, 0f, 1f);
 			   v1 = new VertexEntry((transformMatrix * new Vector4(0f, 0f, 0f, 1f)).Xyz, new Vector2(t.X, t.Y));
 			
 			   t = mat * new Vector4(scaleX, 1.0f - scaleY, 0f, 1f);
@@ -440,7 +440,7 @@ namespace HillsOfGloryPSM
 			   t = mat * new Vector4(0f, 1.0f - scaleY, 0f, 1f);
 			   v3 = new VertexEntry((transformMatrix * new Vector4(vEntrySize.X * scaleX, vEntrySize.Y * scaleY, 0f, 1f)).Xyz, new Vector2(t.X, t.Y));
 			
-			   t = mat * new Vector4(0f, scaleY, 0f, 1f);
+			   t = mat * new Vector4(0f, 1.0f, 0f, 1f);
 			   v4 = new VertexEntry((transformMatrix * new Vector4(vEntrySize.X * scaleX, 0f, 0f, 1f)).Xyz, new Vector2(t.X, t.Y));
 				
 				geometry.AddVertex(v1);
