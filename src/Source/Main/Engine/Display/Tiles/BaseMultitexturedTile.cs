@@ -64,10 +64,10 @@ namespace HillsOfGloryPSM
 		   	
 			Matrix4 transformMatrix = Matrix4.Identity;
 			
-			transformMatrix = Matrix4.Translation(m_vPosition) * transformMatrix;
-			transformMatrix = Matrix4.Translation(new Vector3(size / 2.0f, 0.0f)) * transformMatrix;
-			transformMatrix = Matrix4.RotationZ((m_fZAngle * 3.1415927f) / 180.0f) * transformMatrix;
-			transformMatrix = Matrix4.Translation(new Vector3(-size / 2.0f, 0.0f)) * transformMatrix;						
+			transformMatrix = transformMatrix * Matrix4.Translation(m_vPosition);
+			transformMatrix = transformMatrix * Matrix4.Translation(new Vector3(size / 2.0f, 0.0f));
+			transformMatrix = transformMatrix * Matrix4.RotationZ((m_fZAngle * 3.1415927f) / 180.0f);
+			transformMatrix = transformMatrix * Matrix4.Translation(new Vector3(-size / 2.0f, 0.0f));						
 			
 		   	t = mat * new Vector4(0, 1, 0, 1);
 		   	VertexEntry v1 = new VertexEntry(transformMatrix.TransformPoint(Vector3.Zero), new Vector2(t.X, t.Y));
