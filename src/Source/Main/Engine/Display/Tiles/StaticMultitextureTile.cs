@@ -26,7 +26,7 @@ namespace HillsOfGloryPSM
 		
 		public StaticMultitextureTile(StaticMultitextureTile copy) : base(copy)
 		{
-			_geometry = copy._geometry;
+			_geometry = new MultitexturedTileBase();
 
 			Compose(copy._geometry.tile1, copy._geometry.tile2);
 		}
