@@ -14,7 +14,10 @@ namespace HillsOfGloryPSM
         public override void Dispose()
         {
             m_pImpactTile.Dispose();
-            m_pRightImpactTile.Dispose();
+            if (m_pRightImpactTile != null)
+            {
+                m_pRightImpactTile.Dispose();
+            }
             base.Dispose();
         }
 
