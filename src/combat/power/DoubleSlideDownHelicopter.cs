@@ -251,6 +251,11 @@ namespace HillsOfGloryPSM
 				m_vTargetPosition = new Vector2(m_pCurve.GetPointAtParametricValue(m_fTargetParametricValue).X,
 											m_pCurve.GetPointAtParametricValue(m_fTargetParametricValue).Y);
 				m_pTarget = null;
+				
+				if (m_pSoundMachineGun != null)
+				{
+					m_pSoundMachineGun.Stop(false);
+				}
 			}
 			
 			// Choose target
