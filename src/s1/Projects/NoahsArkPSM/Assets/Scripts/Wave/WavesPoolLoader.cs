@@ -41,6 +41,7 @@ namespace HillsOfGloryPSM
                     iNumber = int.Parse(pUnitNode.Attributes["Number"].Value);
                     pUnitGroupConfig.m_iNumber = iNumber >= 0 ? iNumber : 0;
 
+                    iNumber = 0;
                     if (pUnitNode.Attributes["WayDifficulty"] != null)
                         iNumber = int.Parse(pUnitNode.Attributes["WayDifficulty"].Value);
                     pUnitGroupConfig.m_iWayDifficulty = iNumber >= 0 ? iNumber : 0;
