@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
@@ -382,8 +383,8 @@ namespace HillsOfGloryPSM
                 float fBoxSizeX = 0.0f;
                 float fBoxSizeY = 0.0f;
                 
-                float.TryParse(pAreaOfEffectElement.Attributes["SizeX"].Value, out fBoxSizeX);
-                float.TryParse(pAreaOfEffectElement.Attributes["SizeY"].Value, out fBoxSizeY);
+                float.TryParse(pAreaOfEffectElement.Attributes["SizeX"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fBoxSizeX);
+                float.TryParse(pAreaOfEffectElement.Attributes["SizeY"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fBoxSizeY);
 
                 pBoxArea.SetBoxSize(new Vector2(fBoxSizeX, fBoxSizeY));
                 m_pPowerAreaEffectModel = pBoxArea;
@@ -392,8 +393,8 @@ namespace HillsOfGloryPSM
             {
                 float fRadius = 0.0f, fAttenuation = 0.0f;
 
-                float.TryParse(pAreaOfEffectElement.Attributes["Radius"].Value, out fRadius);
-                float.TryParse(pAreaOfEffectElement.Attributes["DPSPercentageOnCircle"].Value, out fAttenuation);
+                float.TryParse(pAreaOfEffectElement.Attributes["Radius"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fRadius);
+                float.TryParse(pAreaOfEffectElement.Attributes["DPSPercentageOnCircle"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fAttenuation);
 
                 m_pPowerAreaEffectModel = new CircleAttenuatedAreaEffect(fRadius, fAttenuation * 0.01f);
             }
@@ -413,9 +414,9 @@ namespace HillsOfGloryPSM
             float fArmoured = 0.0f;
             float fSemiArmoured = 0.0f;
             float fInfantery = 0.0f;
-            float.TryParse(pArmorResistanceElement.Attributes["Armoured"].Value, out fArmoured);
-            float.TryParse(pArmorResistanceElement.Attributes["SemiArmoured"].Value, out fSemiArmoured);
-            float.TryParse(pArmorResistanceElement.Attributes["Infantery"].Value, out fInfantery);
+            float.TryParse(pArmorResistanceElement.Attributes["Armoured"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fArmoured);
+            float.TryParse(pArmorResistanceElement.Attributes["SemiArmoured"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fSemiArmoured);
+            float.TryParse(pArmorResistanceElement.Attributes["Infantery"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fInfantery);
 
             m_oArmorResistance.m_fArmouredRatio = fArmoured / 100.0f;
             m_oArmorResistance.m_fSemiArmouredRatio = fSemiArmoured / 100.0f;
@@ -434,7 +435,7 @@ namespace HillsOfGloryPSM
 
         public virtual bool LoadPowerLevelsParam(XmlNode pLevelsElem)
         {
-            float.TryParse(pLevelsElem.Attributes["DPSIncrease"].Value,  out m_pLevelParameters.m_fDPSIncrease);
+            float.TryParse(pLevelsElem.Attributes["DPSIncrease"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out m_pLevelParameters.m_fDPSIncrease);
             XmlNodeList pLevels = pLevelsElem.SelectNodes("Level");
             m_pLevelParameters.m_oDescForeachLvL.Capacity = pLevels.Count;
 
@@ -442,9 +443,9 @@ namespace HillsOfGloryPSM
             {
                 LevelDescription oLevelDesc = new LevelDescription();
 
-                float.TryParse(pLevel.Attributes["DPS"].Value, out oLevelDesc.m_fDamage);
-                float.TryParse(pLevel.Attributes["Duration"].Value, out oLevelDesc.m_fDuration);
-                float.TryParse(pLevel.Attributes["ReloadTime"].Value, out oLevelDesc.m_fReloadTime);
+                float.TryParse(pLevel.Attributes["DPS"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out oLevelDesc.m_fDamage);
+                float.TryParse(pLevel.Attributes["Duration"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out oLevelDesc.m_fDuration);
+                float.TryParse(pLevel.Attributes["ReloadTime"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out oLevelDesc.m_fReloadTime);
 
                 m_pLevelParameters.m_oDescForeachLvL.Add(oLevelDesc);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Xml;
@@ -19,11 +20,12 @@ namespace HillsOfGloryPSM.Tests
 
 		// Campaign 2 mission 1 (index 4) and the endless run load with nothing missing from the resource index and every
 		// power loaded; ways, bunker and wave sequence come from their files; the endless sequence loops from StartLoop
-		// once its Jump wave is launched.
+		// once its Jump wave is launched. The data files' decimals are read alike on a device whose culture writes them with a comma.
 		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void Level_LoadsWaysBunkerAndWavesFromItsFiles(bool bEndless)
+		[InlineData(false, "en-US")]
+		[InlineData(true, "en-US")]
+		[InlineData(false, "fr-FR")]
+		public void Level_LoadsWaysBunkerAndWavesFromItsFiles(bool bEndless, string sCulture)
 		{
 			// A level as the loading screen starts it: the Save of a player with a team, the sound engine of the main menu.
 			// sLog: what the sound engine and the level logged while loading.
@@ -39,6 +41,8 @@ namespace HillsOfGloryPSM.Tests
 			Console.SetOut(oLog);
 			WWIILevel pLevel;
 			string sLog;
+			CultureInfo oCulture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo(sCulture);
 			try
 			{
 				pGame.SoundEngine = new SoundEngine();
@@ -48,6 +52,7 @@ namespace HillsOfGloryPSM.Tests
 			}
 			finally
 			{
+				CultureInfo.CurrentCulture = oCulture;
 				Console.SetOut(pConsole);
 				sLog = oLog.ToString();
 			}

@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 
 namespace HillsOfGloryPSM
@@ -29,7 +30,7 @@ namespace HillsOfGloryPSM
                 {
                     pWaveConfig.m_sWaveType = pWaveNode.Attributes["WaveType"].Value;
                 }
-                pWaveConfig.m_fDuration = float.Parse(pWaveNode.Attributes["Duration"].Value);
+                pWaveConfig.m_fDuration = float.Parse(pWaveNode.Attributes["Duration"].Value, CultureInfo.InvariantCulture);
 
                 foreach (XmlNode pUnitNode in pWaveNode.SelectNodes("UnitGroup"))
                 {
@@ -52,7 +53,7 @@ namespace HillsOfGloryPSM
                     }
                     else
                     {
-                        pUnitGroupConfig.m_fDelay = float.Parse(pUnitNode.Attributes["Delay"].Value);
+                        pUnitGroupConfig.m_fDelay = float.Parse(pUnitNode.Attributes["Delay"].Value, CultureInfo.InvariantCulture);
                     }
 
                     if (pUnitNode.Attributes["Duration"] == null)
@@ -61,7 +62,7 @@ namespace HillsOfGloryPSM
                     }
                     else
                     {
-                        pUnitGroupConfig.m_fDuration = float.Parse(pUnitNode.Attributes["Duration"].Value);
+                        pUnitGroupConfig.m_fDuration = float.Parse(pUnitNode.Attributes["Duration"].Value, CultureInfo.InvariantCulture);
                     }
 
                     pUnitGroupConfig.m_sUnitType = pUnitNode.Attributes["UnitType"].Value;

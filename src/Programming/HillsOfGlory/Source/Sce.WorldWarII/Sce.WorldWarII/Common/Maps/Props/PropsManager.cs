@@ -4,6 +4,7 @@ using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Imaging;
 using System.Xml;
+using System.Globalization;
 
 namespace HillsOfGloryPSM
 {
@@ -108,8 +109,8 @@ namespace HillsOfGloryPSM
 			{
 				XmlAttributeCollection xmlProperties = xmlProp.Attributes;
 
-				oDesc.vPosition.X =	float.Parse(xmlProperties["pos_x"].Value);
-				oDesc.vPosition.Y =	float.Parse(xmlProperties["pos_y"].Value);
+				oDesc.vPosition.X =	float.Parse(xmlProperties["pos_x"].Value, CultureInfo.InvariantCulture);
+				oDesc.vPosition.Y =	float.Parse(xmlProperties["pos_y"].Value, CultureInfo.InvariantCulture);
 				
 				oDesc.iNumStates = int.Parse(xmlProperties["nb_states"].Value);
 
@@ -131,11 +132,11 @@ namespace HillsOfGloryPSM
 				// Optional arguments
 				if (xmlProperties["rot_z"] != null)
 				{
-					oDesc.fZAngleRad = float.Parse(xmlProperties["rot_z"].Value);
+					oDesc.fZAngleRad = float.Parse(xmlProperties["rot_z"].Value, CultureInfo.InvariantCulture);
 					oDesc.fZAngleRad *= MathExtension.ConvertDegToRad;
 				}
 
-				oDesc.fFramerateMultiplier = float.Parse(xmlProperties["framerate_multiplier"].Value);
+				oDesc.fFramerateMultiplier = float.Parse(xmlProperties["framerate_multiplier"].Value, CultureInfo.InvariantCulture);
 
 				// Other optional arguments:
 				oDesc.fOpacity = 1.0f;
@@ -144,17 +145,17 @@ namespace HillsOfGloryPSM
 
 				if (xmlProperties["opacity"] != null)
 				{
-					oDesc.fOpacity = float.Parse(xmlProperties["opacity"].Value);
+					oDesc.fOpacity = float.Parse(xmlProperties["opacity"].Value, CultureInfo.InvariantCulture);
 				}
 
 				if (xmlProperties["scale"] != null)
 				{
-					oDesc.fScale = float.Parse(xmlProperties["scale"].Value);
+					oDesc.fScale = float.Parse(xmlProperties["scale"].Value, CultureInfo.InvariantCulture);
 				}
 
 				if (xmlProperties["rotation"] != null)
 				{
-					oDesc.fRotation = float.Parse(xmlProperties["rotation"].Value);
+					oDesc.fRotation = float.Parse(xmlProperties["rotation"].Value, CultureInfo.InvariantCulture);
 				}
 
 				m_vProps[(int)oDesc.eType].Add(new PropController(oDesc));
