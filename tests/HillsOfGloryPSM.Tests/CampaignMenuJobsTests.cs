@@ -4,7 +4,7 @@ using Xunit;
 
 namespace HillsOfGloryPSM.Tests
 {
-	// Jobs 10-12 (campaign select and purchase, mission select and briefing, team select, hero shop and training):
+	// Campaign select and purchase, mission select and briefing, team select, hero shop and training:
 	// CampaignMenuStage and its menus, reached from the main menu's Play and left by its exits, as HillsOfGlory joins them.
 	public class CampaignMenuJobsTests
 	{

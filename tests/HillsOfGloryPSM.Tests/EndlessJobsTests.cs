@@ -6,7 +6,7 @@ using Xunit;
 namespace HillsOfGloryPSM.Tests
 {
 	// Endless jobs from the program's start: the run on a random map ending on a loss, its results and high scores,
-	// and the main menu's "continue saved game" popup (issue 11).
+	// and the main menu's "continue saved game" popup.
 	// The save of a player past the tutorial is written before the splashes end, as MainMenuStage loads Save.data in its Init.
 	public class EndlessJobsTests
 	{
@@ -105,7 +105,7 @@ namespace HillsOfGloryPSM.Tests
 			TestGame.Until(() => TestGame.Stage is EndlessMenuStage, 900, "endless menu");
 		}
 
-		// Issue 11: with a saved endless game, Endless asks to continue; Ok starts the endless level on the saved map.
+		// With a saved endless game, Endless asks to continue; Ok starts the endless level on the saved map.
 		// Campaign3Unlocked alone unlocks Endless. The save holds what the saved game's level wrote (powers and their levels).
 		[Fact]
 		public void ContinueSavedGamePopup_Ok_StartsTheEndlessLevelOnTheSavedMap()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace HillsOfGloryPSM.Tests
 {
-	// Jobs 13, 15, 16 (campaign mission, pause menu, mission results): WWIILevel, its InGameMenu, then EndGameStage,
+	// Campaign mission, pause menu, mission results: WWIILevel, its InGameMenu, then EndGameStage,
 	// joined by HillsOfGlory. Assumes Campagne1Mission1 (CurrentMission 0) sends soldiers first, Tap_Rifle kills a
 	// soldier with one tap and DoubleSlide_Nuke everything on the field (PowersSettings/WavesSettings).
 	public class LevelJobsTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace HillsOfGloryPSM.Tests
 {
-	// Issue 12, group MainMenu: boot, profile, main menu, options, credits, more games, as HillsOfGlory runs them.
+	// Boot, profile, main menu, options, credits, more games, as HillsOfGlory runs them.
 	public class MainMenuJobsTests
 	{
 		private static UIScene StartToMainMenu(bool bFreshDocuments)
@@ -46,7 +46,7 @@ namespace HillsOfGloryPSM.Tests
 			return sSeen;
 		}
 
-		// Issue 2 and job 1: started as Main does, the first splash runs; the splashes hand on to the main menu, and a
+		// Started as Main does, the first splash runs; the splashes hand on to the main menu, and a
 		// loading screen hands back to it from the campaign menu with the first-start profile intact.
 		[Fact]
 		public void Start_RunsTheFirstSplash_SplashesAndLoadingScreenHandOnToTheMainMenu()
@@ -69,7 +69,7 @@ namespace HillsOfGloryPSM.Tests
 			Assert.True(TestGame.Save.GetBoolByName("HeroUnlocked0"));
 		}
 
-		// Job 2 and issue 6: the first start writes the first-start values and saves them; a later start loads the profile
+		// The first start writes the first-start values and saves them; a later start loads the profile
 		// without writing them again (the Profil first-visit popup and the Endless lock follow it); a damaged
 		// Save.data starts a fresh profile, saved over it.
 		[Fact]
@@ -111,7 +111,7 @@ namespace HillsOfGloryPSM.Tests
 			Assert.True(TestGame.Save.GetBoolByName("InitFirstStart"));
 		}
 
-		// Jobs 3 and 6: while the tutorial is not finished Endless only shows its locked popup; More games opens its page,
+		// While the tutorial is not finished Endless only shows its locked popup; More games opens its page,
 		// whose Facebook button asks the host to open the studio's page.
 		[Fact]
 		public void MainMenu_LockedEndlessShowsItsPopup_MoreGamesFacebookOpensTheStudioPage()
@@ -139,7 +139,7 @@ namespace HillsOfGloryPSM.Tests
 			Assert.Contains("Shell: open https://studio.example/pages/social", oOut.ToString());
 		}
 
-		// Jobs 4 and 5. The main menu's Options button opens Root.Options: music and sound toggle their labels and
+		// The main menu's Options button opens Root.Options: music and sound toggle their labels and
 		// Save's MusicDisabled/SoundDisabled; Credits shows the credits, which scroll up a pixel a frame and start
 		// again from below after 3000.
 		[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace HillsOfGloryPSM.Tests
 {
-	// Jobs 17-18 (tutorial menu, tutorial missions 1-4): the missions follow each other through EndGameStage's
+	// Tutorial menu, tutorial missions 1-4: the missions follow each other through EndGameStage's
 	// exit TutoMenu and TutoMenuStage's exits PlayTutoMission1-4, as HillsOfGlory joins them. The results of each
 	// mission are a won LevelExitStage (a prepared save); the levels are checked as loaded, then disposed.
 	public class TutorialJobsTests

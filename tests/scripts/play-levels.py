@@ -1,4 +1,4 @@
-# Writes the touch script of the tutorial chain (jobs 17-18) run from the start on a fresh profile, to stdout:
+# Writes the touch script of the tutorial chain run from the start on a fresh profile, to stdout:
 #   python3 tests/scripts/play-levels.py > /tmp/tutorial-chain.txt
 #   rm -rf .documents; PSM_FRAMES=43800 PSM_TOUCH=/tmp/tutorial-chain.txt sh host.sh dotnet run --project src
 # Main menu Play -> campaign 1 -> briefing Play -> mission 1; then for each mission: results -> tutorial menu
