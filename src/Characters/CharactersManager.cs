@@ -85,7 +85,7 @@ namespace HillsOfGloryPSM
             UpdateAliveCharacters();
         }
 
-        private static int CompareDinosByLength( HittableObject x, HittableObject  y)
+        private static int CompareCharacters( HittableObject x, HittableObject  y)
         {
             if (x == null) {
                if (y == null) {

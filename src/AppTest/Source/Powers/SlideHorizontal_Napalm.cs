@@ -436,10 +436,10 @@ namespace HillsOfGloryPSM
 			{
 				m_vPosition = m_vStartPosition + m_fPowerCurrentTime * m_vVelocity;
 
-				Vector3 vFoo = new Vector3();
+				Vector3 vPlanePosition = new Vector3();
 				Vector3 vTangent = new Vector3();
-				m_pCurve.GetPointAndTangentAtParametricValue(ref vFoo, ref vTangent, m_fCurrentParametricValue);
-				m_pPlane.SetPosition(vFoo);
+				m_pCurve.GetPointAndTangentAtParametricValue(ref vPlanePosition, ref vTangent, m_fCurrentParametricValue);
+				m_pPlane.SetPosition(vPlanePosition);
 
 				Vector2 vTangent2D = new Vector2(vTangent.X, vTangent.Y);
 				float fRot = 0;
@@ -455,13 +455,13 @@ namespace HillsOfGloryPSM
 				}
 				m_pPlane.SetZAxisRotation((float)Math.Atan2(vTangent2D.Y, vTangent2D.X));
 
-				Vector2 pFoo = new Vector2(vFoo.X, m_pLine.GetYValueFromX(vFoo.X));
+				Vector2 vShadowPosition = new Vector2(vPlanePosition.X, m_pLine.GetYValueFromX(vPlanePosition.X));
 
-				m_pPlaneShadow.SetPosition(new Vector3(pFoo, 0));
+				m_pPlaneShadow.SetPosition(new Vector3(vShadowPosition, 0));
 				if (m_bFromLeft)
-					m_pPowerAreaEffectModel.SetCenterPosition(pFoo - new Vector2(100, 0));
+					m_pPowerAreaEffectModel.SetCenterPosition(vShadowPosition - new Vector2(100, 0));
 				else
-					m_pPowerAreaEffectModel.SetCenterPosition(pFoo + new Vector2(100, 0));
+					m_pPowerAreaEffectModel.SetCenterPosition(vShadowPosition + new Vector2(100, 0));
 
 				if (!m_bShowNapalm && !m_bNapalmAnimPlayed && m_fCurrentParametricValue > 0.4f)
 				{
