@@ -399,9 +399,9 @@ namespace HillsOfGloryPSM
 							bHasBeenUnlocked = true;
 						break;
 					case eTrophies.eTrophyHighLvlTeam:
-						if(m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char1Power1Id]+"Level") >= 20 &&
-							m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char2Power1Id]+"Level") >= 20 &&
-							m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char3Power1Id]+"Level") >= 20)
+						if(m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char1Power1Id]+"Level") >= Trophies.TROPHY_REQUIRED_LEVEL &&
+							m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char2Power1Id]+"Level") >= Trophies.TROPHY_REQUIRED_LEVEL &&
+							m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[(int)eHeroPowerSlot.Char3Power1Id]+"Level") >= Trophies.TROPHY_REQUIRED_LEVEL)
 							bHasBeenUnlocked = true;
 						break;
 					case eTrophies.eTrophyGraduate:

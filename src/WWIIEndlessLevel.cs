@@ -86,7 +86,7 @@ namespace HillsOfGloryPSM {
 
             if (!m_sUnlockedAchivementsInPreviousSessions.TimeEndless &&
                 !m_sUnlockedAchivementsInThisSession.TimeEndless &&
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").GetIntByName("EndlessPlayedTime") + m_iCurrentScoreM >= 20)
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").GetIntByName("EndlessPlayedTime") + m_iCurrentScoreM >= Trophies.TROPHY_REQUIRED_ENDLESS_TIME)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyTimeEndless);
                 m_sUnlockedAchivementsInThisSession.TimeEndless = true;
@@ -95,7 +95,7 @@ namespace HillsOfGloryPSM {
 
             if (!m_sUnlockedAchivementsInPreviousSessions.ScoreEndless &&
                 !m_sUnlockedAchivementsInThisSession.ScoreEndless &&
-                m_iScore >= 1500)
+                m_iScore >= Trophies.TROPHY_REQUIRED_ENDLESS_SCORE)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyScoreEndless);
                 m_sUnlockedAchivementsInThisSession.ScoreEndless = true;

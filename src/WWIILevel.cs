@@ -330,7 +330,7 @@ namespace HillsOfGloryPSM {
         {
             if (!m_sUnlockedAchivementsInPreviousSessions.TimePlayed &&
                 !m_sUnlockedAchivementsInThisSession.TimePlayed &&
-                AppMain.application.UserSettingsMan.GetUserSettings("Save").GetIntByName("TotalPlayedTime") + m_iCurrentScoreM >= 240)
+                AppMain.application.UserSettingsMan.GetUserSettings("Save").GetIntByName("TotalPlayedTime") + m_iCurrentScoreM >= Trophies.TROPHY_REQUIRED_TIME)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyTimePlayed);
                 m_sUnlockedAchivementsInThisSession.TimePlayed = true;
@@ -339,7 +339,7 @@ namespace HillsOfGloryPSM {
 
             if (!m_sUnlockedAchivementsInPreviousSessions.SoldiersKills &&
                 !m_sUnlockedAchivementsInThisSession.SoldiersKills &&
-                m_iSoldiersKilled >= 1000)
+                m_iSoldiersKilled >= Trophies.TROPHY_REQUIRED_SOLDIER_KILL)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillSoldiers);
                 m_sUnlockedAchivementsInThisSession.SoldiersKills = true;
@@ -348,7 +348,7 @@ namespace HillsOfGloryPSM {
 
             if (!m_sUnlockedAchivementsInPreviousSessions.TanksKills &&
                 !m_sUnlockedAchivementsInThisSession.TanksKills &&
-                m_iTanksKilled >= 50)
+                m_iTanksKilled >= Trophies.TROPHY_REQUIRED_TANK_KILL)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillTanks);
                 m_sUnlockedAchivementsInThisSession.TanksKills = true;
@@ -357,7 +357,7 @@ namespace HillsOfGloryPSM {
 
             if (!m_sUnlockedAchivementsInPreviousSessions.VTBKills &&
                 !m_sUnlockedAchivementsInThisSession.VTBKills &&
-                m_iVTBKilled >= 20)
+                m_iVTBKilled >= Trophies.TROPHY_REQUIRED_VTB_KILL)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillVTB);
                 m_sUnlockedAchivementsInThisSession.VTBKills = true;
@@ -366,7 +366,7 @@ namespace HillsOfGloryPSM {
 
             if (!m_sUnlockedAchivementsInPreviousSessions.OfficerKills &&
                 !m_sUnlockedAchivementsInThisSession.OfficerKills &&
-                m_iOfficersKilled >= 750)
+                m_iOfficersKilled >= Trophies.TROPHY_REQUIRED_OFFICER_KILL)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillOfficers);
                 m_sUnlockedAchivementsInThisSession.OfficerKills = true;
@@ -375,7 +375,7 @@ namespace HillsOfGloryPSM {
 
             if (!m_sUnlockedAchivementsInPreviousSessions.SSKills &&
                 !m_sUnlockedAchivementsInThisSession.SSKills &&
-                m_iSSKilled >= 1000)
+                m_iSSKilled >= Trophies.TROPHY_REQUIRED_SUPER_SOLDIER_KILL)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyKillSS);
                 m_sUnlockedAchivementsInThisSession.SSKills = true;
@@ -384,7 +384,7 @@ namespace HillsOfGloryPSM {
 
             if (!m_sUnlockedAchivementsInPreviousSessions.FlameKills &&
                 !m_sUnlockedAchivementsInThisSession.FlameKills &&
-                m_iFlameKills >= 500)
+                m_iFlameKills >= Trophies.TROPHY_REQUIRED_SOLDIER_BURN)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyFlame);
                 m_sUnlockedAchivementsInThisSession.FlameKills = true;
@@ -393,7 +393,7 @@ namespace HillsOfGloryPSM {
 
             if (!m_sUnlockedAchivementsInPreviousSessions.ElectricityKills &&
                 !m_sUnlockedAchivementsInThisSession.ElectricityKills &&
-                m_iElectricityKills >= 1000)
+                m_iElectricityKills >= Trophies.TROPHY_REQUIRED_SOLDIER_ELECTRIC)
             {
                 m_oTrophiesFeedBack.ShowAchievement(eTrophies.eTrophyElectricity);
                 m_sUnlockedAchivementsInThisSession.ElectricityKills = true;
