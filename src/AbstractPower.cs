@@ -871,8 +871,8 @@ namespace HillsOfGloryPSM
                     case DamageType.E_DAMAGE_TYPE_CONTINUOUS:
                         m_bHasStruck = true;
                         m_fCurrentTickTime = m_oDeltaTime.GetTimeElapsedInSeconds();
-                        float fUpdateTime = m_pDamage.GetValue() * m_fCurrentTickTime;
-                        Hit(fUpdateTime);
+                        float fTickDamage = m_pDamage.GetValue() * m_fCurrentTickTime;
+                        Hit(fTickDamage);
                         break;
                 }
 

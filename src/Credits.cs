@@ -226,8 +226,8 @@ namespace HillsOfGloryPSM {
 
   		var pFontInfo = m_pFont.GetFontInfo();
 
-  		int m_iCarac = pFontInfo.m_iGlyphMaxHeight;
-  		if(m_iCarac == 0)
+  		int iLineSpace = pFontInfo.m_iGlyphMaxHeight;
+  		if(iLineSpace == 0)
   			return;
 
   		for(int j=0; j<oCreditsLinesFormated.Count; j++)
@@ -239,7 +239,7 @@ namespace HillsOfGloryPSM {
   			}
   		}
 
-  		iCursorY = (int)GetSize().Y - m_iCarac;
+  		iCursorY = (int)GetSize().Y - iLineSpace;
 
   		for(int j=0; j<oCreditsLinesFormated.Count; j++)
   		{
@@ -252,14 +252,14 @@ namespace HillsOfGloryPSM {
   				if(oCreditsLinesFormated[j].sLineText[iLineID] == '\n')
   				{
   					AddLineToMesh(oCurrentGeom, oCreditsLinesFormated[j].sLineText.Substring(iPrevIndex, (int)(iLineID - iPrevIndex)), iCursorY);
-  					iCursorY -= m_iCarac;
+  					iCursorY -= iLineSpace;
   					iPrevIndex = iLineID + 1;
   				}
   				iLineID++;
   			}
 
   			AddLineToMesh(oCurrentGeom, oCreditsLinesFormated[j].sLineText.Substring(iPrevIndex, (int)(iLineID - iPrevIndex)), iCursorY);
-  			iCursorY -= m_iCarac;
+  			iCursorY -= iLineSpace;
 
   			oCurrentGeom.UpdatePtr();
   			m_pLinesGeometries.Add(oCurrentGeom);

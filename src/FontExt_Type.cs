@@ -46,9 +46,9 @@ namespace HillsOfGloryPSM
 				return false;
 
 			FontDescriptionReader fdr	= new FontDescriptionReader();
-			bool lol					= fdr.Read(kHeader, this);
+			bool bRead					= fdr.Read(kHeader, this);
 
-			return lol;
+			return bRead;
 		}
 		
 		public Glyph GetGlyphByID(char c)

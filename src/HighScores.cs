@@ -108,9 +108,9 @@ namespace HillsOfGloryPSM
 			{
 				bool bAddPlayerScore = (playerScore[iPlayerIndex] >= iFriendScore[iFriendIndex]);
 				bool bAddDefaultScore = (playerScore[iPlayerIndex] >= arrayScore[iArrayIndex]);
-				int iAddStuff = ((PlayerAdd) ? 1 : 0) + iFriendScoreNumber - iFriendIndex;
+				int iEntriesToPlace = ((PlayerAdd) ? 1 : 0) + iFriendScoreNumber - iFriendIndex;
 
-				bool bForceAdd = ((10 - i) < iAddStuff);
+				bool bForceAdd = ((10 - i) < iEntriesToPlace);
 				bool bForceAdd2 = (iFriendScore[iFriendIndex] >= arrayScore[iArrayIndex]) ? true : bForceAdd;
 				if (bAddPlayerScore && bAddDefaultScore)
 				{

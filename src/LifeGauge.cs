@@ -157,9 +157,9 @@ namespace HillsOfGloryPSM
         
         public void ResizeLifeGauge(float fPercentage)
         {
-            float fWallet = fPercentage * m_vLifeGaugeInitialSize.X;
+            float fGaugeWidth = fPercentage * m_vLifeGaugeInitialSize.X;
             
-            m_pLifeGauge.SetSize(new Vector2(fWallet, m_vLifeGaugeInitialSize.Y));
+            m_pLifeGauge.SetSize(new Vector2(fGaugeWidth, m_vLifeGaugeInitialSize.Y));
 
             m_pLifeGauge.SetColor(V_END_COLOR + fPercentage * (V_INITIAL_COLOR - V_END_COLOR));
             
@@ -168,9 +168,9 @@ namespace HillsOfGloryPSM
         
         public void ResizeDamageGauge(float fPercentage)
         {
-            float fWallet = fPercentage * m_vDamageGaugeInitialSize.X;
+            float fGaugeWidth = fPercentage * m_vDamageGaugeInitialSize.X;
             
-            m_pDamageGauge.SetSize(new Vector2(fWallet, m_vDamageGaugeInitialSize.Y));
+            m_pDamageGauge.SetSize(new Vector2(fGaugeWidth, m_vDamageGaugeInitialSize.Y));
 
             m_fDamageGaugePercentage = fPercentage;
         }

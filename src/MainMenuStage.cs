@@ -864,8 +864,8 @@ namespace HillsOfGloryPSM
             Label pLabelGold = m_UIScene.GetWidgetAtPath<Label>("Root.Stats.WeakMoneyLabel");
             pLabelGold.SetText(AppMain.application.UserSettingsMan.GetUserSettings("Save").GetIntByName("WeakMoney").ToString());
 
-            Label pLabelUranium = m_UIScene.GetWidgetAtPath<Label>("Root.Stats.StrongMoneyLabel");
-            pLabelUranium.SetText(AppMain.application.UserSettingsMan.GetUserSettings("Save").GetIntByName("StrongMoney").ToString());
+            Label pLabelStrongMoney = m_UIScene.GetWidgetAtPath<Label>("Root.Stats.StrongMoneyLabel");
+            pLabelStrongMoney.SetText(AppMain.application.UserSettingsMan.GetUserSettings("Save").GetIntByName("StrongMoney").ToString());
         }
         //--(/BULKY)-----------
 

@@ -50,8 +50,8 @@ namespace HillsOfGloryPSM
 		public void SetMissionDescription(eMissionDefinition eMission)
 		{
 			Label pLabelDesc = m_pWindow.GetWidgetAtPath<Label>("MissionDesc");
-			string sIndent = WWIIEnum.oMissionTable[Convert.ToInt32(eMission)].description_id;
-			pLabelDesc.SetText(sIndent);
+			string sDescriptionId = WWIIEnum.oMissionTable[Convert.ToInt32(eMission)].description_id;
+			pLabelDesc.SetText(sDescriptionId);
 
 			switch (WWIIEnum.oMissionTable[Convert.ToInt32(eMission)].type)
 			{

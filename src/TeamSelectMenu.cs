@@ -203,12 +203,12 @@ namespace HillsOfGloryPSM
 
 		public virtual void SelectedRow(Widget pSender)
 		{
-			string ctt = pSender.GetParent().GetName();
-			if(ctt=="HeroSlot1")
+			string sSlotName = pSender.GetParent().GetName();
+			if(sSlotName=="HeroSlot1")
 				m_iSelectedSlot = 0;
-			else if(ctt=="HeroSlot2")
+			else if(sSlotName=="HeroSlot2")
 				m_iSelectedSlot = 1;
-			else if(ctt=="HeroSlot3")
+			else if(sSlotName=="HeroSlot3")
 				m_iSelectedSlot = 2;
 		}
 		

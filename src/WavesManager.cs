@@ -278,31 +278,31 @@ namespace HillsOfGloryPSM
 
         public void LoadWaveFile(ResourceInfo oWaveFileInfo)
         {
-            XmlDocument hErrorDoc = new XmlDocument();
-            hErrorDoc.Load(oWaveFileInfo.GetFullPath());
+            XmlDocument oDoc = new XmlDocument();
+            oDoc.Load(oWaveFileInfo.GetFullPath());
 
             StandardWavesPoolLoader pPoolLoader = new StandardWavesPoolLoader(m_oWaveConfigMap, m_oWaveConfigById);
-            pPoolLoader.LoadWavesPool(hErrorDoc);
+            pPoolLoader.LoadWavesPool(oDoc);
 
             SpawnWavesPoolLoader pSpawnPoolLoader = new SpawnWavesPoolLoader(m_oSpawnWaveConfigMap, m_oWaveConfigById);
-            pSpawnPoolLoader.LoadWavesPool(hErrorDoc);
+            pSpawnPoolLoader.LoadWavesPool(oDoc);
         }
 
         public void LoadMissionWays(ResourceInfo oLevelFileInfo)
         {
             CleanLevel();
 
-            XmlDocument hErrorDoc = new XmlDocument();
-            hErrorDoc.Load(oLevelFileInfo.GetFullPath());
+            XmlDocument oDoc = new XmlDocument();
+            oDoc.Load(oLevelFileInfo.GetFullPath());
 
-            LoadMissionWays((XmlNode)hErrorDoc);
+            LoadMissionWays(oDoc);
         }
 
         public void LoadMissionWaveSequence(ResourceInfo oLevelFileInfo)
         {
-            XmlDocument hErrorDoc = new XmlDocument();
-            hErrorDoc.Load(oLevelFileInfo.GetFullPath());
-            LoadMissionWaves(hErrorDoc);
+            XmlDocument oDoc = new XmlDocument();
+            oDoc.Load(oLevelFileInfo.GetFullPath());
+            LoadMissionWaves(oDoc);
             ListenEvent("Jump", new CallBackWaveEvent(Jump));
 
             m_oCurrentWave = 0;
