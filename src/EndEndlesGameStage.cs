@@ -66,17 +66,17 @@ public class EndEndlessGameStage : AbstractStage {
 		string sGrade = ((iGrade < 10) ? "0":"") + iGrade.ToString();
     m_oResourceStringManager.SetVariableValue("playerRank","playerRank"+sGrade);
 
-		m_oResourceStringManager.SetVariableValue("trophyRequiredLevel",20.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredTime",240.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredEndlessScore",1500.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredEndlessTime",20.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredTankKill",50.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredSoldierKill",1000.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredOfficerKill",750.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredSuperSoldierKill",1000.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredVtbKill",20.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredSoldierBurn",500.ToString());
-		m_oResourceStringManager.SetVariableValue("trophyRequiredSoldierElectric",1000.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredLevel",Trophies.TROPHY_REQUIRED_LEVEL.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredTime",Trophies.TROPHY_REQUIRED_TIME.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredEndlessScore",Trophies.TROPHY_REQUIRED_ENDLESS_SCORE.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredEndlessTime",Trophies.TROPHY_REQUIRED_ENDLESS_TIME.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredTankKill",Trophies.TROPHY_REQUIRED_TANK_KILL.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredSoldierKill",Trophies.TROPHY_REQUIRED_SOLDIER_KILL.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredOfficerKill",Trophies.TROPHY_REQUIRED_OFFICER_KILL.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredSuperSoldierKill",Trophies.TROPHY_REQUIRED_SUPER_SOLDIER_KILL.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredVtbKill",Trophies.TROPHY_REQUIRED_VTB_KILL.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredSoldierBurn",Trophies.TROPHY_REQUIRED_SOLDIER_BURN.ToString());
+		m_oResourceStringManager.SetVariableValue("trophyRequiredSoldierElectric",Trophies.TROPHY_REQUIRED_SOLDIER_ELECTRIC.ToString());
 
 		m_oInitMenus = eMenuEnum.eNothing;
 		m_oStartWithMenu = eMenuEnum.eNothing;
@@ -308,9 +308,9 @@ public class EndEndlessGameStage : AbstractStage {
         break;
 
       case eTrophies.eTrophyHighLvlTeam:
-        if(m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[0]+"Level")>=20 &&
-          m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[2]+"Level")>=20 &&
-          m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[4]+"Level")>=20)
+        if(m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[0]+"Level")>=Trophies.TROPHY_REQUIRED_LEVEL &&
+          m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[2]+"Level")>=Trophies.TROPHY_REQUIRED_LEVEL &&
+          m_pDict.GetIntByName(WWIIEnum.oPowerTypeKey[4]+"Level")>=Trophies.TROPHY_REQUIRED_LEVEL)
           bSuccess = true;
         break;
 

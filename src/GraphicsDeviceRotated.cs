@@ -28,7 +28,7 @@ namespace HillsOfGloryPSM
 
 		public override Vector2 GetDeviceDefaultOffset()
 		{
-			return new Vector2((int)(_graphicsContextUsed.Screen.Height - 640) / 2 , (int)(_graphicsContextUsed.Screen.Width - 960) / 2);
+			return new Vector2((int)(_graphicsContextUsed.Screen.Height - Renderer.DisplayWidth) / 2 , (int)(_graphicsContextUsed.Screen.Width - Renderer.DisplayHeight) / 2);
 		}
 		
 		public override Vector2 FromScreen(Vector2 oVector)

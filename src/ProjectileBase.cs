@@ -231,7 +231,7 @@ namespace HillsOfGloryPSM
 			}
 			else
 			{
-				BasicTransition toInvisible = new FloatLerpTransition(1.0f, 0.0f, m_pTile.SetScale, 1.0f);
+				BasicTransition toInvisible = new FloatLerpTransition(F_SHRINK_ANIM_SCALE_INIT, 0.0f, m_pTile.SetScale, F_SHRINK_ANIM_DURATION);
 				toInvisible.SetOnTransitionCompleteCallBack(OnTransitionEnd);
 				toInvisible.Start();
 				m_pWWIIMap.GetScene().GetTransitionManager().RegisterTransition(toInvisible);
