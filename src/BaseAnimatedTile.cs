@@ -156,7 +156,7 @@ namespace HillsOfGloryPSM
 
 			m_iCurrentFrame = 0;
 			
-			m_fFrameRate  = (float)m_iDefaultFramerate;
+			m_fFrameRate  = m_iDefaultFramerate;
 			SetAutoTrigger();
 			m_fPlayedDurationLimit = 0;
 			m_oAnimTime = new TimeManager();
@@ -405,7 +405,7 @@ namespace HillsOfGloryPSM
 			
 			transformMatrix *= Matrix4.Translation(new Vector3(-m_vZRotationCenter, 0.0f));
 			
-			transformMatrix *= Matrix4.Scale(new Vector3((float)m_fScale, (float)m_fScale, (float)m_fScale));
+			transformMatrix *= Matrix4.Scale(new Vector3(m_fScale, m_fScale, m_fScale));
 			transformMatrix *= Matrix4.Translation(new Vector3(vOffset, 0.0f));
 			
 			VertexEntry v1, v2, v3, v4;

@@ -139,16 +139,16 @@ namespace HillsOfGloryPSM
             foreach (XmlNode pBunkerNode in xmlNodesBunker)
             {
                 attributesInList = pBunkerNode.Attributes;
-                m_sBunkerTileName = ((XmlNode)attributesInList["resource"]).Value;
+                m_sBunkerTileName = attributesInList["resource"].Value;
                 m_pBunkerTile = m_pScene.GetTilesBank().CreateTilesByIdentifier(m_sBunkerTileName, false) as BaseAnimatedTile;
 
-                fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value, CultureInfo.InvariantCulture);
-                fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value, CultureInfo.InvariantCulture);
+                fPosX = float.Parse(attributesInList["PositionX"].Value, CultureInfo.InvariantCulture);
+                fPosY = float.Parse(attributesInList["PositionY"].Value, CultureInfo.InvariantCulture);
                 Vector3 vPos = new Vector3(fPosX, fPosY, 0f);
                 m_pBunkerTile.SetPosition(vPos);
                 Vector3 vCenterPos = vPos + new Vector3(m_pBunkerTile.GetSize() * 0.5f, 0f);
                 m_vCenterPosition = new Vector2(vCenterPos.X, vCenterPos.Y);
-                m_iMaxHitPoint = int.Parse(((XmlNode)attributesInList["hp_max"]).Value);
+                m_iMaxHitPoint = int.Parse(attributesInList["hp_max"].Value);
                 m_iCurrentHitPoint = m_iMaxHitPoint;
 
                 DisplayRightState();
@@ -158,8 +158,8 @@ namespace HillsOfGloryPSM
             foreach (XmlNode pAntennaNode in xmlNodesBunker)
             {
                 attributesInList = pAntennaNode.Attributes;
-                fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value, CultureInfo.InvariantCulture);
-                fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value, CultureInfo.InvariantCulture);
+                fPosX = float.Parse(attributesInList["PositionX"].Value, CultureInfo.InvariantCulture);
+                fPosY = float.Parse(attributesInList["PositionY"].Value, CultureInfo.InvariantCulture);
             }
             m_vAntennaPosition = new Vector2(fPosX, fPosY);
 
@@ -174,8 +174,8 @@ namespace HillsOfGloryPSM
                     if (pPoint.Name == "Point")
                     {
                         attributesInList = pPoint.Attributes;
-                        fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value, CultureInfo.InvariantCulture);
-                        fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value, CultureInfo.InvariantCulture);
+                        fPosX = float.Parse(attributesInList["PositionX"].Value, CultureInfo.InvariantCulture);
+                        fPosY = float.Parse(attributesInList["PositionY"].Value, CultureInfo.InvariantCulture);
 
                         Vector2 vPos = new Vector2(fPosX, fPosY);
 
@@ -201,8 +201,8 @@ namespace HillsOfGloryPSM
                     if (pPoint.Name == "Point")
                     {
                         attributesInList = pPoint.Attributes;
-                        fPosX = float.Parse(((XmlNode)attributesInList["PositionX"]).Value, CultureInfo.InvariantCulture);
-                        fPosY = float.Parse(((XmlNode)attributesInList["PositionY"]).Value, CultureInfo.InvariantCulture);
+                        fPosX = float.Parse(attributesInList["PositionX"].Value, CultureInfo.InvariantCulture);
+                        fPosY = float.Parse(attributesInList["PositionY"].Value, CultureInfo.InvariantCulture);
 
                         Vector2 vPos = new Vector2(fPosX, fPosY);
 

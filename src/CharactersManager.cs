@@ -181,8 +181,7 @@ namespace HillsOfGloryPSM
 
             switch(pUnitType.m_eUnitType) {
                 case EHittable.E_HITTABLE_FIRST:
-                    UnitTypeConfig pSoldierType = pUnitType as UnitTypeConfig;
-                    pController = new SoldierController(m_pWWIIMap, m_pTilesBank, pSoldierType);
+                    pController = new SoldierController(m_pWWIIMap, m_pTilesBank, pUnitType);
                     break;
                 case EHittable.E_HITTABLE_CHAR_TANK:
                     TankTypeConfig pTankType = pUnitType as TankTypeConfig; 
@@ -276,7 +275,7 @@ namespace HillsOfGloryPSM
 
             foreach (XmlNode pUnitTypeNode in xmlNodesElem)
             {
-                var sUnitType = ((XmlNode)pUnitTypeNode.Attributes["Type"]).Value;
+                var sUnitType = pUnitTypeNode.Attributes["Type"].Value;
                 EHittable eSoldierType = GetUnitTypeFromString(sUnitType);
 
                 UnitClassPropertiesDesc pClassPropertiesDesc = new UnitClassPropertiesDesc();
@@ -288,7 +287,7 @@ namespace HillsOfGloryPSM
                     float fCurrentDamage = 0f;
                     if (pDamage.Attributes["hp_ratio_min"] != null)
                     {
-                        fCurrentDamage = float.Parse(((XmlNode)pDamage.Attributes["hp_ratio_min"]).Value, CultureInfo.InvariantCulture.NumberFormat);
+                        fCurrentDamage = float.Parse(pDamage.Attributes["hp_ratio_min"].Value, CultureInfo.InvariantCulture.NumberFormat);
                         pClassPropertiesDesc.vDamagesThreshold.Add(fCurrentDamage);
                     }
                 }
@@ -299,7 +298,7 @@ namespace HillsOfGloryPSM
                     float fCurrentAngle = 0f;
                     if (pDamage.Attributes["angle_min"] != null)
                     {
-                        fCurrentAngle = float.Parse(((XmlNode)pDamage.Attributes["angle_min"]).Value, CultureInfo.InvariantCulture.NumberFormat);
+                        fCurrentAngle = float.Parse(pDamage.Attributes["angle_min"].Value, CultureInfo.InvariantCulture.NumberFormat);
                         pClassPropertiesDesc.vAnglesThresholdDeg.Add(fCurrentAngle);
                     }
                 }
@@ -318,7 +317,7 @@ namespace HillsOfGloryPSM
                          float fCurrentAngle = 0f;
                          if (pDamage.Attributes["angle_min"] != null)
                          {
-                             fCurrentAngle = float.Parse(((XmlNode)pDamage.Attributes["angle_min"]).Value, CultureInfo.InvariantCulture.NumberFormat);
+                             fCurrentAngle = float.Parse(pDamage.Attributes["angle_min"].Value, CultureInfo.InvariantCulture.NumberFormat);
                              pClassPropertiesDesc.vAnglesThresholdDeg.Add(fCurrentAngle);
                          }
                      }
@@ -345,9 +344,9 @@ namespace HillsOfGloryPSM
                         if (xmlNodesTank.Count > 0)
                         {
                             XmlNode pTankNode = xmlNodesTank[0];
-                            (pConfig as TankTypeConfig).m_vTurretOffset.X = float.Parse(((XmlNode)pTankNode.Attributes["offset_x"]).Value, CultureInfo.InvariantCulture.NumberFormat);
-                            (pConfig as TankTypeConfig).m_vTurretOffset.Y = float.Parse(((XmlNode)pTankNode.Attributes["offset_y"]).Value, CultureInfo.InvariantCulture.NumberFormat);
-                            String sTurretTileID = ((XmlNode)pTankNode.Attributes["turret_tileID"]).Value;
+                            (pConfig as TankTypeConfig).m_vTurretOffset.X = float.Parse(pTankNode.Attributes["offset_x"].Value, CultureInfo.InvariantCulture.NumberFormat);
+                            (pConfig as TankTypeConfig).m_vTurretOffset.Y = float.Parse(pTankNode.Attributes["offset_y"].Value, CultureInfo.InvariantCulture.NumberFormat);
+                            String sTurretTileID = pTankNode.Attributes["turret_tileID"].Value;
                             if (sTurretTileID != null)
                             {
                                 (pConfig as TankTypeConfig).m_sTurretTileID = sTurretTileID;
@@ -372,25 +371,25 @@ namespace HillsOfGloryPSM
 
                     if (pDataNode.Attributes["speed"] != null)
                     {
-                        pConfig.m_fSpeed = float.Parse(((XmlNode)pDataNode.Attributes["speed"]).Value, CultureInfo.InvariantCulture.NumberFormat);
+                        pConfig.m_fSpeed = float.Parse(pDataNode.Attributes["speed"].Value, CultureInfo.InvariantCulture.NumberFormat);
                     }
 
                     if (pDataNode.Attributes["lastSpotShootFrequency"] != null)
                     {
-                        pConfig.m_fLastSpotShootFrequency = float.Parse(((XmlNode)pDataNode.Attributes["lastSpotShootFrequency"]).Value, CultureInfo.InvariantCulture.NumberFormat);
+                        pConfig.m_fLastSpotShootFrequency = float.Parse(pDataNode.Attributes["lastSpotShootFrequency"].Value, CultureInfo.InvariantCulture.NumberFormat);
                     }
 
                     if (pDataNode.Attributes["hp"] != null)
                     {
-                        pConfig.m_iHitPoint = int.Parse(((XmlNode)pDataNode.Attributes["hp"]).Value);
+                        pConfig.m_iHitPoint = int.Parse(pDataNode.Attributes["hp"].Value);
                     }
 
                     if (pDataNode.Attributes["shootDamage"] != null)
                     {
-                        pConfig.m_iShootDamage = int.Parse(((XmlNode)pDataNode.Attributes["shootDamage"]).Value);
+                        pConfig.m_iShootDamage = int.Parse(pDataNode.Attributes["shootDamage"].Value);
                     }
 
-                    pConfig.m_sTileID = ((XmlNode)pDataNode.Attributes["tileID"]).Value;
+                    pConfig.m_sTileID = pDataNode.Attributes["tileID"].Value;
 
                     if (!m_pAnimatedTileProviders.ContainsKey(pConfig.m_sTileID))
                     {
@@ -398,9 +397,9 @@ namespace HillsOfGloryPSM
                         m_pTilesBank.ReserveTilesByIdentifier(pConfig.m_sTileID, 100, true);
                     }
 
-                    pConfig.m_sSoundID = ((XmlNode)pDataNode.Attributes["soundID"]).Value;
+                    pConfig.m_sSoundID = pDataNode.Attributes["soundID"].Value;
                     pConfig.m_eUnitType = eSoldierType;
-                    String sConfigName = ((XmlNode)pDataNode.Attributes["name"]).Value;
+                    String sConfigName = pDataNode.Attributes["name"].Value;
 
                     pConfig.m_sName = sConfigName;
 

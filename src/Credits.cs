@@ -251,14 +251,14 @@ namespace HillsOfGloryPSM {
   			{
   				if(oCreditsLinesFormated[j].sLineText[iLineID] == '\n')
   				{
-  					AddLineToMesh(oCurrentGeom, oCreditsLinesFormated[j].sLineText.Substring(iPrevIndex, (int)(iLineID - iPrevIndex)), iCursorY);
+  					AddLineToMesh(oCurrentGeom, oCreditsLinesFormated[j].sLineText.Substring(iPrevIndex, iLineID - iPrevIndex), iCursorY);
   					iCursorY -= iLineSpace;
   					iPrevIndex = iLineID + 1;
   				}
   				iLineID++;
   			}
 
-  			AddLineToMesh(oCurrentGeom, oCreditsLinesFormated[j].sLineText.Substring(iPrevIndex, (int)(iLineID - iPrevIndex)), iCursorY);
+  			AddLineToMesh(oCurrentGeom, oCreditsLinesFormated[j].sLineText.Substring(iPrevIndex, iLineID - iPrevIndex), iCursorY);
   			iCursorY -= iLineSpace;
 
   			oCurrentGeom.UpdatePtr();

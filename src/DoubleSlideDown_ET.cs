@@ -135,7 +135,7 @@ namespace HillsOfGloryPSM
 			base.OnUpdateRunning ();
 
 			if (( base.IsFinished() || m_iKilledSoldiers > m_iMaxSoldierKilled)&& m_oETAction == ETAction.eETWaiting ){
-				m_vDirection = new Vector2(1.0f,0.0f) * (float) ConfPowers.F_DOUBLESLIDE_ET_SPEED;
+				m_vDirection = new Vector2(1.0f,0.0f) * ConfPowers.F_DOUBLESLIDE_ET_SPEED;
 				m_oETAction = ETAction.eETLeaving;
 				m_fStartDisappearsTime = m_fPowerCurrentTime;
 				m_pTarget = null;
@@ -179,7 +179,7 @@ namespace HillsOfGloryPSM
 				
 				m_vDirection = vTargetPosition - new Vector2(m_vPosition.X,m_vPosition.Y);
 				m_vDirection = m_vDirection.Normalize();
-				m_vDirection *= (float) ConfPowers.F_DOUBLESLIDE_ET_SPEED;
+				m_vDirection *= ConfPowers.F_DOUBLESLIDE_ET_SPEED;
 				m_vPosition = new Vector3(new Vector2(m_vPosition.X,m_vPosition.Y),0.0f) + new Vector3(m_vDirection,0.0f) * m_oDeltaTime.GetTimeElapsedInSeconds();
 				m_vPosition.Z = -m_vPosition.Y;
 				m_pETTile.SetPosition(m_vPosition);
@@ -213,7 +213,7 @@ namespace HillsOfGloryPSM
 			{
 				if( m_fPowerCurrentTime - m_fStartAppearsTime < 1 )
 				{
-					m_pETTileLaser.SetColor(new Vector4(1.0f,1.0f,1.0f, (float) (m_fPowerCurrentTime - m_fStartAppearsTime) ));
+					m_pETTileLaser.SetColor(new Vector4(1.0f,1.0f,1.0f, m_fPowerCurrentTime - m_fStartAppearsTime ));
 				}
 				else
 				{
@@ -228,7 +228,7 @@ namespace HillsOfGloryPSM
 			{
 				if( m_fPowerCurrentTime - m_fStartDisappearsTime < 1 )
 				{
-					m_pETTileLaser.SetColor(new Vector4(1.0f,1.0f,1.0f, 1.0f - (float) (m_fPowerCurrentTime - m_fStartDisappearsTime) ));
+					m_pETTileLaser.SetColor(new Vector4(1.0f,1.0f,1.0f, 1.0f - (m_fPowerCurrentTime - m_fStartDisappearsTime) ));
 				}
 				else
 				{

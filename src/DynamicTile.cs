@@ -47,10 +47,10 @@ namespace HillsOfGloryPSM
 			_transformMatrix = Matrix4.Translation(m_vPosition);
 			
 			_transformMatrix = Matrix4.Translation(new Vector3(m_vZRotationCenter, 0.0f)) * _transformMatrix;
-			_transformMatrix = Matrix4.RotationZ((float)m_fZAngle) * _transformMatrix;
+			_transformMatrix = Matrix4.RotationZ(m_fZAngle) * _transformMatrix;
 			_transformMatrix = Matrix4.Translation(new Vector3(-m_vZRotationCenter, 0.0f)) * _transformMatrix;
 			
-			_transformMatrix = Matrix4.Scale(new Vector3((float)m_fScale, (float)m_fScale, (float)m_fScale)) * _transformMatrix;
+			_transformMatrix = Matrix4.Scale(new Vector3(m_fScale, m_fScale, m_fScale)) * _transformMatrix;
 		}
 		
 		public override BaseTile Clone()

@@ -141,7 +141,7 @@ namespace HillsOfGloryPSM
 				pGlyph = m_pFont.GetGlyphByID(sLine[i]);
 				if (pGlyph != null)
 				{
-					m_pFont.AddGlyphToGeometry(m_pTextMesh, pGlyph, new Vector3((float)iCursorX, (float)iCursorY, 0.0f) );
+					m_pFont.AddGlyphToGeometry(m_pTextMesh, pGlyph, new Vector3(iCursorX, iCursorY, 0.0f) );
 					iCursorX += pGlyph.GetAdvanceH();
 				}
 				else if (sLine[i] == 6)
@@ -230,7 +230,7 @@ namespace HillsOfGloryPSM
 			if (iLineSpace == 0)
 				return;
 
-			m_iLinePerPages	= (int)((float)GetSize().Y / (float)iLineSpace);
+			m_iLinePerPages	= (int)(GetSize().Y / iLineSpace);
 			if (m_iLinePerPages == 0)
 				m_iLinePerPages = 1;
 			Paginate();

@@ -174,8 +174,8 @@ namespace HillsOfGloryPSM
                 int iSeed = this.m_tRandomNumber[Lightning.m_iIndice] % this.m_iWidth;
                 iSeed += this.m_iCenterOffset-this.m_iBoltWidth -this.m_iWidth/2;
                 vCoordinates.X = iSeed * this.m_vAlongRandomVector.X;
-                vCoordinates.X += this.m_vStart.X + i * ((float)this.m_vDistance.X / this.m_iStep);
-                vCoordinates.Y = this.m_vStart.Y + i * ((float)this.m_vDistance.Y / this.m_iStep);
+                vCoordinates.X += this.m_vStart.X + i * (this.m_vDistance.X / this.m_iStep);
+                vCoordinates.Y = this.m_vStart.Y + i * (this.m_vDistance.Y / this.m_iStep);
                 vCoordinates.Y += iSeed * this.m_vAlongRandomVector.Y;
                 vCoordinates.Z = this.m_vStart.Z;
 
@@ -187,8 +187,8 @@ namespace HillsOfGloryPSM
                 iSeed += this.m_iBoltWidth + this.m_iCenterOffset;
                 iSeed -= this.m_iWidth/2;
                 vCoordinates.X = iSeed * this.m_vAlongRandomVector.X;
-                vCoordinates.X += this.m_vStart.X + i * ((float)this.m_vDistance.X / this.m_iStep);
-                vCoordinates.Y = this.m_vStart.Y + i * ((float)this.m_vDistance.Y / this.m_iStep);
+                vCoordinates.X += this.m_vStart.X + i * (this.m_vDistance.X / this.m_iStep);
+                vCoordinates.Y = this.m_vStart.Y + i * (this.m_vDistance.Y / this.m_iStep);
                 vCoordinates.Y += iSeed * this.m_vAlongRandomVector.Y;
                 vCoordinates.Z = this.m_vStart.Z;
 
@@ -253,8 +253,8 @@ namespace HillsOfGloryPSM
                 int iSeed = this.m_tRandomNumber[Lightning.m_iIndice] % this.m_iWidth;
                 iSeed += this.m_iCenterOffset - this.m_iSubBoltWidth -this.m_iWidth/2;
                 vPosition.X = iSeed * pInfo.s_vAlongRandomVector.X;
-                vPosition.X += vBegin.X + i * ((float)vDistance.X / this.m_iSubStep);
-                vPosition.Y = vBegin.Y + i * ((float)vDistance.Y / this.m_iSubStep);
+                vPosition.X += vBegin.X + i * (vDistance.X / this.m_iSubStep);
+                vPosition.Y = vBegin.Y + i * (vDistance.Y / this.m_iSubStep);
                 vPosition.Y += iSeed * pInfo.s_vAlongRandomVector.Y;
 
                 ushort iIndex1 = pGeometry.AddVertex(new VertexEntry(new Vector3(vPosition.X,vPosition.Y,vPosition.Z), new Vector2(0, vUV.X)));
@@ -263,8 +263,8 @@ namespace HillsOfGloryPSM
                 iSeed += this.m_iSubBoltWidth + this.m_iCenterOffset;
                 iSeed -= this.m_iWidth/2;
                 vPosition.X = iSeed * pInfo.s_vAlongRandomVector.X;
-                vPosition.X += vBegin.X + i * ((float)vDistance.X / this.m_iSubStep);
-                vPosition.Y = vBegin.Y + i * ((float)vDistance.Y / this.m_iSubStep);
+                vPosition.X += vBegin.X + i * (vDistance.X / this.m_iSubStep);
+                vPosition.Y = vBegin.Y + i * (vDistance.Y / this.m_iSubStep);
                 vPosition.Y += iSeed * pInfo.s_vAlongRandomVector.Y;
 
                 ushort iIndex2 = pGeometry.AddVertex(new VertexEntry(new Vector3(vPosition.X, vPosition.Y, vPosition.Z), new Vector2(1, vUV.Y)));
@@ -467,8 +467,8 @@ namespace HillsOfGloryPSM
 		    			}
 
 		    			Vector2 vPos = new Vector2();
-		    			vPos.X = this.m_vStart.X + iSeed * ((float)this.m_vDistance.X / this.m_iStep);
-		    			vPos.Y = this.m_vStart.Y + iSeed * ((float)this.m_vDistance.Y / this.m_iStep);
+		    			vPos.X = this.m_vStart.X + iSeed * (this.m_vDistance.X / this.m_iStep);
+		    			vPos.Y = this.m_vStart.Y + iSeed * (this.m_vDistance.Y / this.m_iStep);
 
 		    			Vector2 vDist;
 		    			vDist.X = this.m_vPositions[idPosition].X - vPos.X;
@@ -510,8 +510,7 @@ namespace HillsOfGloryPSM
             this.m_vPositions = vVector;
             foreach (float d in vTimeToLast)
             {
-                float fTmp = d;
-                this.m_vTimeToLast.Add(fTmp);
+                this.m_vTimeToLast.Add(d);
             }
             this.Redistribuate();
         }
@@ -595,7 +594,7 @@ namespace HillsOfGloryPSM
                     ++iIndex;
                     Vector3 vCoordinates = new Vector3();
 
-                    vCoordinates.X = this.m_vStart.X + i * ((float)this.m_vDistance.X / this.m_iStep);
+                    vCoordinates.X = this.m_vStart.X + i * (this.m_vDistance.X / this.m_iStep);
                     vCoordinates.Z = this.m_vStart.Z;
                     vCoords.X = vCoordinates.X;
                     int iSeed = this.m_tRandomNumber[Lightning.m_iIndice] % this.m_iWidth;
@@ -605,7 +604,7 @@ namespace HillsOfGloryPSM
 
                     vCoords.X +=  iSeed2* this.m_vAlongRandomVector.X;
             		
-                    vCoordinates.Y = this.m_vStart.Y + i * ((float)this.m_vDistance.Y / this.m_iStep);
+                    vCoordinates.Y = this.m_vStart.Y + i * (this.m_vDistance.Y / this.m_iStep);
                     vCoords.Y = vCoordinates.Y;
                     vCoordinates.Y += iSeed * this.m_vAlongRandomVector.Y;
                     vCoords.Y +=  iSeed2* this.m_vAlongRandomVector.Y;
@@ -617,7 +616,7 @@ namespace HillsOfGloryPSM
                     ++iIndex;
             		
                     vCoordinates = new Vector3();
-                    vCoordinates.X = this.m_vStart.X + i * ((float)this.m_vDistance.X / this.m_iStep);
+                    vCoordinates.X = this.m_vStart.X + i * (this.m_vDistance.X / this.m_iStep);
 
                     vCoordinates.Z = this.m_vStart.Z;
                     vCoords.Z = vCoordinates.X;
@@ -627,7 +626,7 @@ namespace HillsOfGloryPSM
                     vCoordinates.X += iSeed * this.m_vAlongRandomVector.X;
                     vCoords.Z +=  iSeed1* this.m_vAlongRandomVector.X;
 
-                    vCoordinates.Y = this.m_vStart.Y + i * ((float)this.m_vDistance.Y / this.m_iStep);
+                    vCoordinates.Y = this.m_vStart.Y + i * (this.m_vDistance.Y / this.m_iStep);
                     vCoords.W = vCoordinates.Y;
                     vCoordinates.Y += iSeed * this.m_vAlongRandomVector.Y;
                     vCoords.W +=  iSeed1* this.m_vAlongRandomVector.Y;
@@ -702,8 +701,8 @@ namespace HillsOfGloryPSM
             			iSeed = this.m_tRandomNumber[Lightning.m_iIndice] % this.m_iWidth;
             			iSeed += this.m_iCenterOffset - this.m_iSubBoltWidth -this.m_iWidth/2;
             			vCoordinates0.X = iSeed * pInfo.s_vAlongRandomVector.X;
-            			vCoordinates0.X += (pInfo.s_vPosition.X + i * ((float)pInfo.s_vDist.X / this.m_iSubStep));
-            			vCoordinates0.Y = pInfo.s_vPosition.Y + i * ((float)pInfo.s_vDist.Y / this.m_iSubStep);
+            			vCoordinates0.X += (pInfo.s_vPosition.X + i * (pInfo.s_vDist.X / this.m_iSubStep));
+            			vCoordinates0.Y = pInfo.s_vPosition.Y + i * (pInfo.s_vDist.Y / this.m_iSubStep);
             			vCoordinates0.Y += iSeed * pInfo.s_vAlongRandomVector.Y;
             			pVertexEntry0.Coord = vCoordinates0;
             			pVertexEntry0 = tmp[iIndex];
@@ -713,8 +712,8 @@ namespace HillsOfGloryPSM
             			iSeed += this.m_iSubBoltWidth + this.m_iCenterOffset;
             			iSeed -= this.m_iWidth/2;
             			vCoordinates0.X = iSeed * pInfo.s_vAlongRandomVector.X;
-            			vCoordinates0.X += (pInfo.s_vPosition.X + i * ((float)pInfo.s_vDist.X / this.m_iSubStep));
-            			vCoordinates0.Y = pInfo.s_vPosition.Y + i * ((float)pInfo.s_vDist.Y / this.m_iSubStep);
+            			vCoordinates0.X += (pInfo.s_vPosition.X + i * (pInfo.s_vDist.X / this.m_iSubStep));
+            			vCoordinates0.Y = pInfo.s_vPosition.Y + i * (pInfo.s_vDist.Y / this.m_iSubStep);
             			vCoordinates0.Y += iSeed * pInfo.s_vAlongRandomVector.Y;
             			pVertexEntry0.Coord = vCoordinates0;
 			

@@ -44,7 +44,7 @@ namespace HillsOfGloryPSM
 		{
 			BaseTile tile = _tiles[tileIdentifier];
 			
-			_reservedTiles.Add(tileIdentifier, new KeyValuePair<bool, List<BaseTile>>(dynamic, new List<BaseTile>((int)nbTiles)));
+			_reservedTiles.Add(tileIdentifier, new KeyValuePair<bool, List<BaseTile>>(dynamic, new List<BaseTile>(nbTiles)));
 			List<BaseTile> reserveList = _reservedTiles[tileIdentifier].Value;
 			
 			if(dynamic)
@@ -150,8 +150,8 @@ namespace HillsOfGloryPSM
 								if(anim > 0)
 								{
 										//animated tile
-										StaticAnimatedTile anim_tile = new StaticAnimatedTile(new Vector2((float)int.Parse(attributes["SizeX"]), (float)int.Parse(attributes["SizeY"])));
-										anim_tile.BottomLeftOffset = new Vector2((float)int.Parse(attributes["BottomLeftX"]), (float)int.Parse(attributes["BottomLeftY"]));
+										StaticAnimatedTile anim_tile = new StaticAnimatedTile(new Vector2(int.Parse(attributes["SizeX"]), int.Parse(attributes["SizeY"])));
+										anim_tile.BottomLeftOffset = new Vector2(int.Parse(attributes["BottomLeftX"]), int.Parse(attributes["BottomLeftY"]));
 										anim_tile.Atlas = atlas;
 										int defaultFramerate = int.Parse(attributes["FrameRate"]);
 										string defaultAnimation = attributes["DefaultAnimation"];
@@ -275,8 +275,8 @@ namespace HillsOfGloryPSM
 											flipX = int.Parse(tileEntryAttributes["FlipX"]);	
 										TilesEntry t_entry = new TilesEntry(uv_t, uvs_t, s_t, os_t);
 										t_entry.XFlip = (flipX == 0 ? false : true);
-										tile = new StaticTile(new Vector2((float)int.Parse(attributes["SizeX"]), (float)int.Parse(attributes["SizeY"])), t_entry );
-										tile.BottomLeftOffset = new Vector2((float)int.Parse(attributes["BottomLeftX"]), (float)int.Parse(attributes["BottomLeftY"]));
+										tile = new StaticTile(new Vector2(int.Parse(attributes["SizeX"]), int.Parse(attributes["SizeY"])), t_entry );
+										tile.BottomLeftOffset = new Vector2(int.Parse(attributes["BottomLeftX"]), int.Parse(attributes["BottomLeftY"]));
 										tile.Atlas = atlas;
 										tile.Invalidate();
 								}

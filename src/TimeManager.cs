@@ -80,7 +80,7 @@ namespace HillsOfGloryPSM
 			{
 				if(_timer == null)
 					return 0f;
-				return (float)(_timer.ElapsedMilliseconds / 1000.0) + (float)m_fTimeElapsed;
+				return (float)(_timer.ElapsedMilliseconds / 1000.0) + m_fTimeElapsed;
 			}
 		}
 		

@@ -78,7 +78,7 @@ namespace HillsOfGloryPSM
                 if(vDirection.Length() == 0)
                 	OnTargetReached();
                 
-                float fAngle = (float)(Math.Acos(vDirection.Y) * (vDirection.X < 0 ? (float)-1 : (float)1));
+                float fAngle = (float)(Math.Acos(vDirection.Y) * (vDirection.X < 0 ? -1.0f : 1.0f));
                 m_pCharacter.SetAngle(fAngle);
                 
                 //! Update animation
@@ -133,7 +133,7 @@ namespace HillsOfGloryPSM
             Vector2 vDirection = m_vEndPoint - vCurrentPos;
             float fDirSqLength = vDirection.LengthSquared();
             
-            float fDistFactor = (float)0;
+            float fDistFactor = 0.0f;
             if(fDirSqLength!=0)
 			{
             	fDistFactor = (float)Math.Sqrt(fDirSqLength/(fDirSqLength+vDirection.Y*vDirection.Y));

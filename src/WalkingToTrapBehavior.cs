@@ -64,7 +64,7 @@ namespace HillsOfGloryPSM
             //! Update angle                
             Vector2 vDirection = m_vEndPoint - m_pCharacter.GetPosition();
             vDirection = vDirection.Normalize();
-            float fAngle = (float)(Math.Acos(vDirection.Y) * (vDirection.X < 0 ? (float)-1 : (float)1));
+            float fAngle = (float)(Math.Acos(vDirection.Y) * (vDirection.X < 0 ? -1.0f : 1.0f));
             m_pCharacter.SetAngle(fAngle);
             
             //! Update animation
@@ -101,7 +101,7 @@ namespace HillsOfGloryPSM
             Vector2 vDirection = m_vEndPoint - vCurrentPos;
             float fDirSqLength = vDirection.LengthSquared();
             
-            float fDistFactor = (float)0;
+            float fDistFactor = 0.0f;
             if(fDirSqLength!=0)
             	fDistFactor = (float)Math.Sqrt(fDirSqLength/(fDirSqLength+vDirection.Y*vDirection.Y));
 			
